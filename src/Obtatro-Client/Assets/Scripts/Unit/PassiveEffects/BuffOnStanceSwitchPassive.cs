@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using CombatSystem.Units.UnitComponents;
+using CombatSystem.Units.UnitComponents.BuffsAndDebuffs;
+
+using UnityEngine;
+using System;
+
+namespace CombatSystem.Units.PassiveEffects
+{
+    [CreateAssetMenu(menuName = "Combat/PassiveEffects/BuffOnStanceSwitch")]
+    public class BuffOnStanceSwitchPassive : PassiveEffect
+    {
+        [SerializeField] private PassiveAsBuff buff;
+
+        public override void ApplyToUnit(GameObject Unit, Synthesis.Item item = null)
+        {
+            BuffManager buffManager = Unit.GetComponent<BuffManager>();
+            buffManager.OnStanceChange =
+                (Action<GameObject>) Delegate.Combine(buffManager.OnStanceChange,
+                    new Action<GameObject>(ApplyBuff));
+        }
+
+        public override void RemoveFromUnit(GameObject Unit)
+        {
+
+            BuffManager buffManager = Unit.GetComponent<BuffManager>();
+            buffManager.OnStanceChange =
+                (Action<GameObject>) Delegate.Remove(buffManager.OnStanceChange,
+                    new Action<GameObject>(ApplyBuff));
+        }
+        
+        public override void ApplyItemBuff(Synthesis.Item Item){}
+
+        void ApplyBuff(GameObject targetUnit)
+        {
+            buff.Apply(targetUnit, targetUnit);
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+using AdventureParty.UI;
+using Inventory.UI;
+
+using Library.UI;
+
+namespace Synthesis.Recipes.UI {
+  public class FinalResultUI : MonoBehaviour {
+    [SerializeField]
+    private ItemDetailUI detailUI;
+    [SerializeField]
+    private GameObject recipeSelectUI;
+    [SerializeField]
+    private Button continueButton;
+    public void SetUI(Item finalItem) {
+      detailUI.SetUI(finalItem);
+      continueButton.onClick.AddListener(Continue);
+    }
+
+    private void Update() {
+      if (Input.GetKeyDown(KeyCode.Return)) {
+        Continue();
+      }
+    }
+    
+    private void Continue() {
+      EscapeToBack.BackMultipleMenus(5);
+      Instantiate(recipeSelectUI);
+    }
+  }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Library.Localization;
+
+namespace Synthesis.Recipes.UI {
+  public class IngredientDetailUI : MonoBehaviour {
+    [SerializeField]
+    private Text nameField;
+    [SerializeField]
+    private Image icon;
+
+    public void SetUI(Item target) {
+      nameField.text = target.NameKey;
+      icon.sprite = target.Icon;
+    }
+  }
+}

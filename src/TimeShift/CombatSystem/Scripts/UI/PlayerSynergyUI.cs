@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace CombatSystem.UI
+{
+	public class PlayerSynergyUI : MonoBehaviour
+    {
+		[SerializeField]
+		List<PlayerSynergyUIElement> elements;
+
+		Team playerTeam;
+		// Use this for initialization
+		void Awake()
+		{
+		}
+      
+
+      
+		// Update is called once per frame
+		void Update()
+		{
+			playerTeam = GetComponent<TurnOrderHandler>().Players;
+
+			foreach (PlayerSynergyUIElement element in elements)
+			{
+				element.SetUI(playerTeam.CurrentSynergy);
+			}
+		}
+	}
+	
+	
+}
