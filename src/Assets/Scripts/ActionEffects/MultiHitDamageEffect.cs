@@ -66,7 +66,7 @@ namespace CombatSystem.Units.ActionEffects
             {
                 targets.AddRange(SecondaryTargets);
             }
-            List<Attack> attacks = Source.GetComponent<AttackFactoryComponent>().CreateAttack(hits, scaling, targets.Count, sourceItem);
+            List<Attack> attacks = Source.GetComponent<AttackFactoryComponent>().CreateAttack(hits, scaling, targets.Count, sourceItem, false);
 
             if (sourceItem != null)
             {

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using CombatSystem.Units.UnitComponents;
+using BuffsAndDebuffs = CombatSystem.Units.UnitComponents.BuffsAndDebuffs;
 using UnityEngine;
 
 namespace CombatSystem.Units.ActionEffects

@@ -5,7 +5,6 @@ using Characters.Spells;
 using System;
 using System.Collections;
 using ActionBars;
-using CombatSystem.Units.PlayerLogic.Action;
 using Synthesis.Pantheon;
 using Characters.Stats;
 using NodeCanvas.Framework;

@@ -2,7 +2,6 @@ using UnityEngine;
 using Characters;
 using Characters.Spells;
 using System.Collections.Generic;
-using CombatSystem.Units.PlayerLogic.Action;
 using ActionBars;
 using Synthesis.Pantheon;
 using ParadoxNotion.Serialization;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Characters;
 using Characters.Spells;
-using CombatSystem.Units.PlayerLogic.Action;
 using ActionBars;
 using Synthesis.Pantheon;
 using ParadoxNotion.Serialization;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CombatSystem.Units.PlayerLogic.Action;
 using System.Collections.Generic;
 using NodeCanvas.Framework;
 using CombatSystem.Units.UnitComponents;

@@ -15,7 +15,6 @@ using CombatSystem.UI;
 using CombatSystem.Units.UnitComponents.BuffsAndDebuffs;
 using CombatSystem.Units.UnitComponents;
 using CombatSystem.Units.PlayerLogic;
-using CombatSystem.Units.PlayerLogic.Action;
 using System.Collections.Generic;
 
 
@@ -65,7 +64,7 @@ namespace CombatSystem.Units.PassiveEffects
 
             if(amount != 0)
             {
-                List<StatBuff> buffs = unit.GetComponent<StatBuffFactoryComponent>().CreateBuff(amount*multiplier,Duration,Stat.None,statsToBuff,1, null,mergeType, buffNameKey,buffDescriptionKey);
+                List<StatBuff> buffs = unit.GetComponent<StatBuffFactoryComponent>().CreateBuff(amount*multiplier,Duration,Stat.None,statsToBuff,1, null,mergeType, buffNameKey,buffDescriptionKey, false, false);
                 unit.GetComponent<BuffManager>().Add(buffNameKey,buffs[0]);
             }
         }

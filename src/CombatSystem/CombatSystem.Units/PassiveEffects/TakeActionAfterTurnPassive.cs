@@ -16,7 +16,6 @@ using CombatSystem.UI;
 using CombatSystem.Units.UnitComponents.BuffsAndDebuffs;
 using CombatSystem.Units.UnitComponents;
 using CombatSystem.Units.PlayerLogic;
-using CombatSystem.Units.PlayerLogic.Action;
 using System.Collections.Generic;
 
 

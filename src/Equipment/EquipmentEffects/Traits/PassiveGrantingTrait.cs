@@ -1,6 +1,5 @@
 using UnityEngine;
 using CombatSystem;
-using CombatSystem.Camera;
 using CombatSystem.Damage;
 using CombatSystem.Moves;
 using CombatSystem.Units;

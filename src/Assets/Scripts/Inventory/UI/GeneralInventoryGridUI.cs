@@ -25,7 +25,7 @@ namespace Inventory.UI
         private void Awake()
         {
             searchBar.OnTextChange += OnSearchChange;
-            detailUI?.SetUI(null);
+            detailUI?.SetUI((Synthesis.Item)null);
             dropdown.onValueChanged.AddListener(OnDropdownChange);
             foreach(TMP_Dropdown.OptionData option in dropdown.options)
             {

@@ -1,6 +1,6 @@
 using Attributes.Model;
 using Characters;
-using static Characters.Stats;
+using Characters.Stats;
 using CombatSystem.Units.UnitComponents.BuffsAndDebuffs;
 using SynthesisExtensions;
 using System;

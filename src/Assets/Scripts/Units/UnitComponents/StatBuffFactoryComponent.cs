@@ -4,7 +4,7 @@ using UnityEngine;
 
 using Characters;
 using CombatSystem.Units.UnitComponents.BuffsAndDebuffs;
-using static Characters.Stats;
+using Characters.Stats;
 
 namespace CombatSystem.Units.UnitComponents
 {

@@ -36,7 +36,7 @@ namespace Synthesis.Recipes.UI {
         quantityField.text = GlobalLocalize.Localize("menu.quantityCrafted") + CurrentRecipe.ItemsProduced.ToString();
       } else {
         itemDetailUI.gameObject.SetActive(false);
-        itemDetailUI.SetUI(null);
+        itemDetailUI.SetUI((Synthesis.Item)null);
       }
 
       // Update Requirement Elemenets

@@ -96,7 +96,7 @@ namespace CombatSystem.UI
 				currentlyAvailableItems.Add(item);
 			}
 			PopulateList(currentlyAvailableItems);
-			detailUI.SetUI(null);
+			detailUI.SetUI((Synthesis.Item)null);
 			detailUI.gameObject.SetActive(false);
 			this.gameObject.GetComponent<EscapeToBack>().OnEscape += OnUndo;
 		}

@@ -58,7 +58,7 @@ namespace CombatSystem.Units.PassiveEffects
 
             DamageOverTime dot = new DamageOverTime();
             dot.Duration = duration;
-            dot.DamageType = Attack.DamageType.Fire | Attack.DamageType.DoT;
+            dot.DamageType = Attack.DamageType.Fire | Attack.DamageType.DamageOverTime;
             dot.DamageAmount = targetDamage * multiplier;
             dot.DurationType = durationType;
             dot.BuffNameKey = buffNameKey;

@@ -22,7 +22,7 @@ namespace Synthesis.Recipes.CraftingAbilities.UI
         List<Item> ingredients;
         public void SetUI(RecipeRequirement requirement, SynthesisItem synthesisItem, System.Action<InventoryItemElement> Callback)
         {
-            detailUI.SetUI(null);
+            detailUI.SetUI((Synthesis.Item)null);
             IngredientSelectCallback += Callback;
             Debug.Log(synthesisItem.Ingredients.Count);
             PopulateList(requirement, synthesisItem.Ingredients);

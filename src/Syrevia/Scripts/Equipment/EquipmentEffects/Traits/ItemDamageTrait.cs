@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using CombatSystem;
-using CombatSystem.Camera;
 using CombatSystem.Damage;
 using CombatSystem.Moves;
 using CombatSystem.Units;

@@ -1,4 +1,4 @@
-using CombatSystem.Characters.Stats;
+using Characters.Stats;
 using Library.Localization;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,0 +1,106 @@
+using System.Collections.Generic;
+using CombatSystem.Units.PassiveEffects;
+using Inventory;
+using Synthesis;
+using Unlocks;
+using UnityEngine;
+
+namespace Characters
+{
+    [CreateAssetMenu(menuName = "Characters/Character")]
+    public class Character : ScriptableObject
+    {
+        [System.Serializable]
+        public class Skill
+        {
+            [SerializeField]
+            private Object targetUnitAction;
+
+            [SerializeField]
+            private string unlockKey = "default";
+
+            public Object TargetUnitAction { get => targetUnitAction; }
+
+            public bool IsUnlocked()
+            {
+                return UnlockManager.Unlocked(unlockKey);
+            }
+        }
+
+        [SerializeField]
+        private string characterNameKey;
+
+        [SerializeField]
+        private Sprite combatFaceIcon;
+
+        [SerializeField]
+        private GameObject combatPrefab;
+
+        [SerializeField]
+        private GameObject modelPrefab;
+
+        [SerializeField]
+        private int level = 1;
+
+        [SerializeField]
+        private CombatSystem.Stats baseStats;
+
+        [SerializeField]
+        private CombatSystem.Stats statsPerLevel;
+
+        [SerializeField]
+        private List<Skill> skills = new List<Skill>();
+
+        [SerializeField]
+        private List<PassiveEffect> passives = new List<PassiveEffect>();
+
+        [SerializeField]
+        private List<EquipmentSlot> equipmentSlots = new List<EquipmentSlot>();
+
+        private CombatSystem.Stats currentStats;
+
+        public string CharacterNameKey { get => characterNameKey; }
+        public Sprite CombatFaceIcon { get => combatFaceIcon; }
+        public GameObject CombatPrefab { get => combatPrefab; }
+        public GameObject ModelPrefab { get => modelPrefab; }
+        public int Level { get => level; set => level = value; }
+        public List<Skill> Skills { get => skills; }
+        public List<PassiveEffect> Passives { get => passives; }
+        public List<EquipmentSlot> EquipmentSlots { get => equipmentSlots; }
+        public CombatSystem.Stats CurrentStats { get => currentStats; }
+
+        /// <summary>
+        /// Rebuilds CurrentStats from level and equipment, keeping the health and mana missing
+        /// </summary>
+        public void SetCurrentStats()
+        {
+            if (currentStats == null)
+            {
+                currentStats = CreateInstance<CombatSystem.Stats>();
+            }
+            int levelsGained = Level - 1;
+            currentStats.Attack = baseStats.Attack + statsPerLevel.Attack * levelsGained;
+            currentStats.Defense = baseStats.Defense + statsPerLevel.Defense * levelsGained;
+            currentStats.Speed = baseStats.Speed + statsPerLevel.Speed * levelsGained;
+            currentStats.Health = baseStats.Health + statsPerLevel.Health * levelsGained;
+            currentStats.Mana = baseStats.Mana + statsPerLevel.Mana * levelsGained;
+            foreach (EquipmentSlot slot in equipmentSlots)
+            {
+                Equipment equipment = slot.Equipment;
+                if (equipment != null)
+                {
+                    currentStats.Attack += equipment.FullBonusAttack;
+                    currentStats.Defense += equipment.FullBonusDefense;
+                    currentStats.Speed += equipment.FullBonusSpeed;
+                    currentStats.Health += equipment.FullBonusHealth;
+                    currentStats.Mana += equipment.FullBonusMana;
+                }
+            }
+        }
+
+        public void ApplyToUnit(GameObject unit)
+        {
+            throw new System.NotImplementedException();
+        }
+    }
+}

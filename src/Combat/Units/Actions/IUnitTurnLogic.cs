@@ -1,0 +1,7 @@
+namespace CombatSystem.Units
+{
+    public interface IUnitTurnLogic
+    {
+        void StartTurn();
+    }
+}

@@ -1,0 +1,7 @@
+using CombatSystem.Units;
+
+namespace Synthesis.Traits {
+  public interface IUsableItemActionModifyingTrait {
+    void ModifyAction(ItemAction action);
+  }
+}
