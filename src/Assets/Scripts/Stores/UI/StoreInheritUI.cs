@@ -1,3 +1,4 @@
+using Inventory.UI;
 using Synthesis.Recipes;
 using UnityEngine;
 
@@ -10,7 +11,11 @@ namespace Stores.UI
         /// </summary>
         public void SetUI(Store store, RecipeRequirement requirement)
         {
-            throw new System.NotImplementedException();
+            //The affix screen of this menu lists the affixable items, the store only serves those matching its requirement
+            foreach (InventoryItemElement element in GetComponentsInChildren<InventoryItemElement>())
+            {
+                element.gameObject.SetActive(requirement.Matches(element.TargetInventoryItem));
+            }
         }
     }
 }
