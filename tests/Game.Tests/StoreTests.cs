@@ -1,9 +1,11 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using AdventureParty;
 using GameTime;
 using I2.Loc;
 using Inventory;
+using Inventory.Serialization;
 using Inventory.UI;
 using Library.Localization;
 using Library.UI;
@@ -136,6 +138,56 @@ namespace Game.Tests
             Assert.False(unbought);
             Assert.True(bought);
             Assert.Empty(Host.Errors);
+        }
+
+        [Fact]
+        public void StoresAndMoneyAreSavedAndLoaded()
+        {
+            var trait = ScriptableObject.CreateInstance<Trait>();
+            trait.SerializationId = 7;
+            var sword = NewItem("sword", 10, 20);
+            sword.Traits.Add(trait);
+            var recipe = ScriptableObject.CreateInstance<Recipe>();
+            Host.Set(recipe, "resultingItem", sword);
+            recipe.SerializationId = 4;
+            var recipes = ScriptableObject.CreateInstance<RecipeList>();
+            Host.Set(recipes, "recipes", new List<ScriptableObject> { recipe });
+            var traits = ScriptableObject.CreateInstance<TraitSerializationList>();
+            Host.Set(traits, "traits", new List<ScriptableObject> { trait });
+            string path = Path.GetTempFileName();
+
+            // A new game: no stores known yet.
+            File.WriteAllBytes(path, new byte[4]);
+            using (var file = File.OpenRead(path))
+                StoreInventorySerialization.Load(file, recipes, traits);
+            GameTimeHandler.CurrentDateTime = new GameTime.DateTime();
+            GameTimeHandler.CurrentDateTime.Hours += 24 * 6;
+            var store = NewStore(4, (sword, 3));
+            Npc(store);
+            Host.Step();
+            Currencies.Money = 123.5f;
+            using (var file = File.Create(path))
+            {
+                StoreInventorySerialization.Save(file, recipes, traits);
+                Currencies.Save(file);
+            }
+
+            store.storeItems[0].count = 0;
+            Currencies.Money = 0;
+            GameTimeHandler.CurrentDateTime.Hours += 24 * 3;
+            using (var file = File.OpenRead(path))
+            {
+                StoreInventorySerialization.Load(file, recipes, traits);
+                Currencies.Load(file);
+            }
+            File.Delete(path);
+
+            var loaded = StoreInventorySerialization.GetStore(store.StoreKey);
+            Assert.NotSame(store, loaded);
+            var stock = Assert.Single(loaded.storeItems);
+            Assert.Equal(("sword", 20, trait, 3), (stock.item.NameKey, stock.item.Quality, stock.item.Traits.Single(), stock.count));
+            Assert.Equal(6, loaded.LastRestockedDay);
+            Assert.Equal(123.5f, Currencies.Money);
         }
 
         [Fact]

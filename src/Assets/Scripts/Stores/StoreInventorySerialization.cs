@@ -101,10 +101,11 @@ namespace Stores
             byte[] byteStore = new byte[sizeof(int)];
             file.Read(byteStore, 0, byteStore.Length);
             int storeCount = BitConverter.ToInt32(byteStore, 0);
+            stores.Clear();
 
             for (int i = 0; i < storeCount; i++)
             {
-                AddStore(LoadStore(file, recipes, traits));
+                stores.Add(LoadStore(file, recipes, traits));
             }
         }
         static Store LoadStore(FileStream file, RecipeList recipes, TraitSerializationList traits)
