@@ -148,6 +148,36 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void DifficultyCombinesModifiersRaisesEnemiesAndIsSaved()
+        {
+            DifficultyHandler.WorldLevel = 0;
+            LoadModifiers(
+                new List<DifficultyModifier> { Modifier<DifficultyModifier>(0, 1), Modifier<LevelDifficulty>(0.5f, 1.5f, ("levelModifier", 2f)) },
+                new List<DifficultyModifier> { Modifier<DifficultyModifier>(0, 1), Modifier<LevelFloorDifficulty>(0.25f, 2, ("floor", 6)) });
+            new DifficultyHandler().AdditiveModifiers.Add(Modifier<EncounterDifficulty>(0.25f, 1));
+            var worldEvent = ScriptableObject.CreateInstance<SetWorldLevelEvent>();
+            Host.Set(worldEvent, "worldLevel", 1);
+            Host.Add<GameEventHandler>(new GameObject("Events"), ("zoneEvents", new List<ZoneEvent> { worldEvent }), ("runOnStart", true));
+            DifficultyHandler.StarLevel = 2;
+
+            Assert.Equal((2f, 3f), (DifficultyHandler.LootQualityModifier, DifficultyHandler.LootQuantityMultiplier));
+            var enemy = ScriptableObject.CreateInstance<Character>();
+            enemy.Level = 5;
+            DifficultyHandler.ModifyEnemy(enemy);
+            Assert.Equal(7, enemy.Level);
+            new DifficultyHandler().AdditiveModifiers.Clear();
+
+            string path = Path.GetTempFileName();
+            using (var file = File.Create(path))
+                DifficultySerialization.Save(file);
+            (DifficultyHandler.WorldLevel, DifficultyHandler.StarLevel) = (0, 1);
+            using (var file = File.OpenRead(path))
+                DifficultySerialization.Load(file);
+            File.Delete(path);
+            Assert.Equal((1, 2), (DifficultyHandler.WorldLevel, DifficultyHandler.StarLevel));
+        }
+
+        [Fact]
         public void ZoneChangeMovesTheClockAndDoorsAndDayOrNightFollow()
         {
             GameTimeHandler.CurrentDateTime = new GameTime.DateTime { Hours = 10 };

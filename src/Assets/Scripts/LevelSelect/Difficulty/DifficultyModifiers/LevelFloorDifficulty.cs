@@ -14,7 +14,7 @@ namespace LevelSelect.Difficulty.DifficultyModifiers
 
         public override void ModifyEnemy(Character enemy)
         {
-            enemy.Level = Mathf.Min(enemy.Level, floor);
+            enemy.Level = Mathf.Max(enemy.Level, floor);
         }
     }
 }
