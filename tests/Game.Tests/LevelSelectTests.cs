@@ -215,6 +215,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void DifficultyHoldsWithoutModifiersFloorsWeakEnemiesAndAWorldLevelEventRunsOnce()
+        {
+            LoadModifiers(new List<DifficultyModifier>(), new List<DifficultyModifier>());
+            (DifficultyHandler.WorldLevel, DifficultyHandler.StarLevel) = (0, 1);
+            var enemy = ScriptableObject.CreateInstance<Character>();
+            DifficultyHandler.ModifyEnemy(enemy);
+            Assert.Equal((1f, 1f, 1), (DifficultyHandler.LootQualityModifier, DifficultyHandler.LootQuantityMultiplier, enemy.Level));
+
+            LoadModifiers(new List<DifficultyModifier> { Modifier<LevelDifficulty>(0, 1, ("levelModifier", 2f)) },
+                new List<DifficultyModifier> { Modifier<LevelFloorDifficulty>(0, 1, ("floor", 6)) });
+            DifficultyHandler.ModifyEnemy(enemy);
+            Assert.Equal(6, enemy.Level);
+
+            const string done = "levelSelectTests.worldLevel2";
+            var worldEvent = ScriptableObject.CreateInstance<SetWorldLevelEvent>();
+            Host.Set(worldEvent, "worldLevel", 2);
+            Host.Set(worldEvent, "ignoreKeys", new List<string> { done });
+            Host.Set(worldEvent, "keysToSet", new List<string> { done });
+            Host.Add<GameEventHandler>(new GameObject("Events"), ("zoneEvents", new List<ZoneEvent> { worldEvent }), ("runOnStart", true));
+            Assert.Equal((2, true), (DifficultyHandler.WorldLevel, UnlockManager.Unlocked(done)));
+            DifficultyHandler.WorldLevel = 3; // raised later in the story; entering the zone again keeps it
+            Host.Add<GameEventHandler>(new GameObject("Events"), ("zoneEvents", new List<ZoneEvent> { worldEvent }), ("runOnStart", true));
+            Assert.Equal(3, DifficultyHandler.WorldLevel);
+        }
+
+        [Fact]
         public void OnlyThePlayerChangesZoneOrUsesADoorAndDoorsRestThreeSeconds()
         {
             string scene = Scene;
