@@ -33,6 +33,7 @@ namespace GameTime
             hour = savedValues[0];
             day = savedValues[1];
 
+            CurrentDateTime = new DateTime();
             CurrentDateTime.Hours = hour;
             CurrentDateTime.Days = day;
         }

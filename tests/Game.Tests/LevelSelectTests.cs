@@ -259,5 +259,19 @@ namespace Game.Tests
             Host.Touch(player, b);
             Assert.Equal(a.transform.position, player.transform.position);
         }
+
+        [Fact]
+        public void LoadingAGameAfterTimeMovedOnGivesTheSavedDate()
+        {
+            GameTimeHandler.CurrentDateTime = new GameTime.DateTime { Hours = 24 * 40 + 5 };
+            string path = Path.GetTempFileName();
+            using (var file = File.Create(path))
+                GameTimeHandler.Save(file);
+            Now.Hours += 24 * 400;
+            using (var file = File.OpenRead(path))
+                GameTimeHandler.Load(file);
+            File.Delete(path);
+            Assert.Equal((5, 9, 1, 0, 40), (Now.Hours, Now.Days, Now.Months, Now.Years, Now.PureDays));
+        }
     }
 }
