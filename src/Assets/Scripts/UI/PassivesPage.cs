@@ -12,7 +12,7 @@ namespace Characters.UI
         public void SetUI(Character character)
         {
             int counter = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < 4 && i < character.Skills.Count; i++)
             {
                 if (character.Skills[i].IsUnlocked())
                 {
@@ -20,7 +20,7 @@ namespace Characters.UI
                     counter++;
                 }
             }
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < 3 && i < character.Passives.Count; i++)
             {
                 elements[counter].SetUIPassive(character.Passives[i]);
                 counter++;
