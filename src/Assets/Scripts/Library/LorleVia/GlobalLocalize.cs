@@ -9,7 +9,7 @@ namespace Library.Localization
     {
         private static GlobalLocalize instance;
 
-        private void Start() {
+        private void Awake() {
             instance = this;
         }
 
