@@ -31,6 +31,7 @@ namespace Library.UI
 
         private void OnEnable()
         {
+            uis.Remove(this);
             uis.Add(this);
         }
 
@@ -75,7 +76,7 @@ namespace Library.UI
 
         private void OnDestroy()
         {
-            uis.Remove(this);
+            uis.RemoveAll(u => u == this);
         }
 
         public static void BackMultipleMenus(int numberOfMenus)
