@@ -41,7 +41,7 @@ namespace Library.Art
                 colorTwo = Color;
             }
 
-            GetComponent<Renderer>().material.color = Color.Lerp(colorOne, colorTwo, timer % interpolateTimer);
+            GetComponent<Renderer>().material.color = Color.Lerp(colorOne, colorTwo, (timer % interpolateTimer) / interpolateTimer);
         }
     }
 }
