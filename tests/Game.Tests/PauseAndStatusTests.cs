@@ -63,6 +63,7 @@ namespace Game.Tests
         public void PauseOpensMenusByKeyAndButtonAndEscapeOrBackClosesTheNewest()
         {
             EscapeToBack.uis.Clear();
+            UserTextField.IsTyping = false;
             GameObject Menu(string name, params KeyCode[] extraKeys)
             {
                 var menu = Host.Prefab(name);
@@ -220,6 +221,7 @@ namespace Game.Tests
         [Fact]
         public void LevelUpShowsEachStatRisingAndReturnOrEscapeHandsBackTheLists()
         {
+            UserTextField.IsTyping = false;
             var prefab = Host.Prefab("LevelUp");
             Host.Add<EscapeToBack>(prefab);
             Host.Add<LevelUpUI>(prefab, new[] { "level", "hp", "mp", "atk", "def", "speed" }.Select(stat =>
