@@ -124,6 +124,8 @@ namespace UnityEngine
 
         public GameObject gameObject => go;
 
+        public override string name { get => go.name; set => go.name = value; }
+
         public Transform transform => go.transform;
 
         public string tag { get => go.tag; set => go.tag = value; }

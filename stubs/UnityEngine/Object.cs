@@ -6,7 +6,7 @@ namespace UnityEngine
     {
         internal bool destroyed;
 
-        public string name { get; set; } = "";
+        public virtual string name { get; set; } = "";
 
         public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
 
