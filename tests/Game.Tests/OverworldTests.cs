@@ -1,0 +1,91 @@
+using System.Linq;
+using I2.Loc;
+using Library.UI;
+using Overworld.TopDownCharacterControls;
+using Overworld.TopDownCharacterControls.Clickables;
+using Overworld.UI;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class OverworldTests : HostTest
+    {
+        readonly Texture2D normal = new Texture2D(), interactable = new Texture2D(), enemy = new Texture2D();
+
+        // A box collider at (x, y) with a tag, as the scene holds walkable ground, NPCs and enemies.
+        static GameObject Thing(string name, string tag, float x, float y, float z = 0f)
+        {
+            var go = new GameObject(name) { tag = tag };
+            go.transform.position = new Vector3(x, y, z);
+            go.AddComponent<Collider>();
+            return go;
+        }
+
+        // The player at the origin on a wide ground (its top at z = 0), seen by a camera in front of it.
+        GameObject Player()
+        {
+            EscapeToBack.uis.Clear();
+            var camera = new GameObject("Camera");
+            camera.transform.position = new Vector3(0, 0, -10);
+            Thing("Ground", "Ground", 0, 0, 0.5f).GetComponent<Collider>().size = new Vector3(100, 100, 1);
+            var player = Thing("Player", "Player", 0, 0);
+            Host.Add<NavMeshAgent>(player, ("speed", 60f));
+            player.AddComponent<Rigidbody>();
+            Host.Add<PlayerController>(player, ("aimCamera", camera.AddComponent<Camera>()),
+                ("defaultCursor", normal), ("interactableCursor", interactable), ("enemyCursor", enemy));
+            return player;
+        }
+
+        [Fact]
+        public void PlayerWalksWhereHeldStopsInAMenuAndOpensAClickableInRange()
+        {
+            var player = Player();
+            var menuPrefab = Host.Prefab("NpcMenu");
+            var buttons = new GameObject("Buttons");
+            buttons.transform.SetParent(menuPrefab.transform, false);
+            var buttonPrefab = Host.Prefab("MenuButton");
+            var label = new GameObject("Label");
+            label.transform.SetParent(buttonPrefab.transform, false);
+            label.AddComponent<Text>();
+            label.AddComponent<Localize>();
+            Host.Add<OverworldInteractableMenu>(menuPrefab, ("buttonPrefab", buttonPrefab.AddComponent<Button>()), ("buttonParent", buttons.transform));
+            menuPrefab.AddComponent<EscapeToBack>();
+            var npc = Host.Add<CreateOverworldInteractableMenuOnClick>(Thing("Npc", "Interactable", 3, 0), ("distance", 4f), ("menuPrefab", menuPrefab));
+            int talked = 0;
+            npc.Actions.Add(() => talked++);
+            npc.ButtonNames.Add("menu.talk");
+
+            Host.MousePosition = new Vector3(1, 2, 0);
+            Host.PressMouse(0, true);
+            Host.Step(5);
+            Assert.Equal(new Vector3(1, 2, 0), player.transform.position);
+            Assert.Same(normal, Cursor.current);
+
+            Host.ReleaseMouse(0);
+            Host.MousePosition = new Vector3(3, 0, 0);
+            Host.Step();
+            Assert.Same(interactable, Cursor.current);
+            Host.PressMouse(0);
+            Host.Step();
+            var menu = EscapeToBack.newestUiObject;
+            Assert.Equal(new[] { "menu.talk", "menu.exit" }, menu.GetComponentsInChildren<Text>().Select(t => t.text));
+            Assert.Same(normal, Cursor.current);
+
+            Host.MousePosition = new Vector3(-5, 0, 0);
+            Host.PressMouse(0, true);
+            Host.Step(3);
+            Assert.Equal(new Vector3(1, 2, 0), player.transform.position);
+            var menuButtons = menu.GetComponentsInChildren<Button>();
+            menuButtons[0].onClick.Invoke();
+            menuButtons[1].onClick.Invoke();
+            Host.Step(9);
+            Assert.Equal(1, talked);
+            Assert.False(menu);
+            Assert.Equal(new Vector3(-5, 0, 0), player.transform.position);
+            Assert.Empty(Host.Errors);
+        }
+    }
+}
