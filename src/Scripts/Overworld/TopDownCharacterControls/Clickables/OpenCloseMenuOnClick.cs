@@ -13,12 +13,13 @@ namespace Overworld.TopDownCharacterControls.Clickables
         private Action whenDoneCallback;
         public bool Click(GameObject player, Action onDone)
         {
-            if ((player.transform.position - transform.position).sqrMagnitude < distance * distance)
+            bool inRange = (player.transform.position - transform.position).sqrMagnitude < distance * distance;
+            if (inRange)
             {
                 menuInstance = Instantiate(menuPrefab);
                 whenDoneCallback = onDone;
             }
-            return menuInstance != null;
+            return inRange && menuInstance != null;
         }
     }
 }
