@@ -87,5 +87,44 @@ namespace Game.Tests
             Assert.Equal(new Vector3(-5, 0, 0), player.transform.position);
             Assert.Empty(Host.Errors);
         }
+
+        [Fact]
+        public void FarClicksOnClickablesWalkThereAndEnemiesShowTheirCursor()
+        {
+            var player = Player();
+            var signMenu = Host.Prefab("SignMenu");
+            Host.Add<EscapeToBack>(signMenu, ("hide", true));
+            Host.Add<OpenCloseMenuOnClick>(Thing("Sign", "Interactable", 2, 0), ("distance", 3f), ("menuPrefab", signMenu));
+            Host.Add<CreateOverworldInteractableMenuOnClick>(Thing("Npc", "Interactable", -10, 0), ("distance", 3f), ("menuPrefab", Host.Prefab("NpcMenu")));
+            Thing("Wolf", "Enemy", -10, 8);
+
+            Host.MousePosition = new Vector3(2, 0, 0);
+            Host.PressMouse(0);
+            Host.Step();
+            Assert.Equal("SignMenu(Clone)", EscapeToBack.newestUiObject.name);
+            Host.PressKey(KeyCode.Escape);
+            Host.Step();
+            Assert.Empty(EscapeToBack.uis);
+
+            Host.MousePosition = new Vector3(-10, 0, 0);
+            Host.PressMouse(0);
+            Host.Step(12);
+            Assert.Equal(new Vector3(-10, 0, -0.5f), player.transform.position);
+            Assert.Same(interactable, Cursor.current);
+            Assert.Empty(EscapeToBack.uis);
+
+            Host.MousePosition = new Vector3(-10, 8, 0);
+            Host.PressMouse(0);
+            Host.Step(9);
+            Assert.Same(enemy, Cursor.current);
+            Assert.Equal(new Vector3(-10, 8, -0.5f), player.transform.position);
+
+            Host.MousePosition = new Vector3(2, 0, 0);
+            Host.PressMouse(0);
+            Host.Step(16);
+            Assert.Equal(new Vector3(2, 0, -0.5f), player.transform.position);
+            Assert.Empty(EscapeToBack.uis);
+            Assert.Empty(Host.Errors);
+        }
     }
 }
