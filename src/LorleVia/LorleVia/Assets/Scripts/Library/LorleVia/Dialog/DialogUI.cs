@@ -77,9 +77,8 @@ namespace Dialog
         }
         void ProgressUI()
         {
-            if(routine != null)
+            if(routine != null && FinishDialog())
             {
-                FinishDialog();
                 return;
             }
 
@@ -140,11 +139,13 @@ namespace Dialog
             }
         }
 
-        void FinishDialog()
+        bool FinishDialog()
         {
+            bool skipped = false;
             while (routine.MoveNext())
-            { }
+            { skipped = true; }
             routine = null;
+            return skipped;
         }
     }
 
