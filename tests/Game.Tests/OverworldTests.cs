@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using Dialog;
 using I2.Loc;
 using Library.UI;
 using Overworld.TopDownCharacterControls;
@@ -37,6 +39,32 @@ namespace Game.Tests
             Host.Add<PlayerController>(player, ("aimCamera", camera.AddComponent<Camera>()),
                 ("defaultCursor", normal), ("interactableCursor", interactable), ("enemyCursor", enemy));
             return player;
+        }
+
+        // A dialog box as its prefab holds it: four portraits, a name under its parent, the text, Next under a parent, a background.
+        static DialogUI DialogBox(GameObject root, params (string, object)[] fields)
+        {
+            GameObject Child(string name, GameObject parent)
+            {
+                var go = new GameObject(name);
+                go.transform.SetParent(parent.transform, false);
+                return go;
+            }
+            Text Label(string name, GameObject parent)
+            {
+                var text = Child(name, parent).AddComponent<Text>();
+                text.gameObject.AddComponent<Localize>();
+                return text;
+            }
+            var nameParent = Child("NameParent", root);
+            var parts = new (string, object)[]
+            {
+                ("characterPortraits", Enumerable.Range(0, 4).Select(i => Child("Portrait", root).AddComponent<Image>()).ToList()),
+                ("nameParent", nameParent.transform), ("nameField", Label("Name", nameParent)), ("dialogField", Label("Text", root)),
+                ("nextButton", Child("Next", Child("NextParent", root)).AddComponent<Button>()),
+                ("backGroundImage", Child("Background", root).AddComponent<Image>()),
+            };
+            return Host.Add<DialogUI>(root, parts.Concat(fields).ToArray());
         }
 
         [Fact]
@@ -124,6 +152,47 @@ namespace Game.Tests
             Host.Step(16);
             Assert.Equal(new Vector3(2, 0, -0.5f), player.transform.position);
             Assert.Empty(EscapeToBack.uis);
+            Assert.Empty(Host.Errors);
+        }
+
+        [Fact]
+        public void DialogTypesOutEachScreenAndClosesAfterTheLastWhileThePlayerWaits()
+        {
+            var player = Player();
+            Sprite face = new Sprite(), room = new Sprite();
+            var cutscene = ScriptableObject.CreateInstance<Cutscene>();
+            cutscene.DialogScreens = new List<DialogScreen>
+            {
+                new DialogScreen { characterNameKey = "characterName.MC", textKey = "dialog.hello", backGroundImage = room, characterPortraits = new[] { null, face, null, null } },
+                new DialogScreen { characterNameKey = "", textKey = "farewell" },
+            };
+            Host.Step(0.5f);
+            var ui = DialogBox(new GameObject("Dialog"), ("defaultCutscene", cutscene), ("charactersPerSecond", 6f));
+            var texts = ui.GetComponentsInChildren<Text>(true);
+            var images = ui.GetComponentsInChildren<Image>(true);
+            Assert.True(DialogUI.DialogActive());
+            Assert.Equal(("characterName.MC", "dia"), (texts[0].text, texts[1].text));
+            Assert.Equal(new[] { false, true, false, false, true }, images.Select(i => i.gameObject.activeSelf));
+            Assert.Equal((face, room), (images[1].sprite, images[4].sprite));
+
+            Host.MousePosition = new Vector3(20, 0, 0);
+            Host.PressMouse(0, true);
+            Host.Step(4, 0.5f);
+            Assert.Equal("dialog.hello", texts[1].text);
+            Assert.Equal(Vector3.zero, player.transform.position);
+            Host.PressKey(KeyCode.Return);
+            Host.Step(0.5f);
+            Assert.Equal("far", texts[1].text);
+            Assert.False(texts[0].transform.parent.gameObject.activeSelf);
+            Assert.All(images, i => Assert.False(i.gameObject.activeSelf));
+
+            Host.Step(4, 0.5f);
+            ui.GetComponentInChildren<Button>().onClick.Invoke();
+            Host.Step(0.5f);
+            Assert.False(ui);
+            Assert.False(DialogUI.DialogActive());
+            Host.Step(2, 0.5f);
+            Assert.Equal(new Vector3(20, 0, 0), player.transform.position);
             Assert.Empty(Host.Errors);
         }
     }
