@@ -16,6 +16,7 @@ namespace Overworld.OnZoneEnterEvents
         public override void Run(Action OnFinishedCallback)
         {
             partyMember.FriendshipLevel = frienshipLevel;
+            base.Run(OnFinishedCallback);
         }
     }
 }
