@@ -1,11 +1,21 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using AdventureParty;
+using Characters;
 using Dialog;
 using I2.Loc;
+using Inventory;
+using LevelSelect.Difficulty;
 using Library.UI;
+using Overworld.OnZoneEnterEvents;
 using Overworld.TopDownCharacterControls;
 using Overworld.TopDownCharacterControls.Clickables;
 using Overworld.UI;
+using Synthesis;
+using Unlocks;
+using Unlocks.Tutorials;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.UI;
@@ -65,6 +75,17 @@ namespace Game.Tests
                 ("backGroundImage", Child("Background", root).AddComponent<Image>()),
             };
             return Host.Add<DialogUI>(root, parts.Concat(fields).ToArray());
+        }
+
+        // A zone event asset that sets one key when it has run.
+        static T Event<T>(int priority, string keyToSet, params (string field, object value)[] fields) where T : ZoneEvent
+        {
+            var ev = ScriptableObject.CreateInstance<T>();
+            Host.Set(ev, "priority", priority);
+            Host.Set(ev, "keysToSet", new[] { keyToSet });
+            foreach (var (field, value) in fields)
+                Host.Set(ev, field, value);
+            return ev;
         }
 
         [Fact]
@@ -194,6 +215,55 @@ namespace Game.Tests
             Host.Step(2, 0.5f);
             Assert.Equal(new Vector3(20, 0, 0), player.transform.position);
             Assert.Empty(Host.Errors);
+        }
+
+        [Fact]
+        public void ZoneEventsRunOnStartByPriorityDoTheirPartAndSetTheirKeys()
+        {
+            string k = Guid.NewGuid() + ".";
+            int worldLevel = DifficultyHandler.WorldLevel;
+            var herb = ScriptableObject.CreateInstance<Item>();
+            PlayerParty.Instance.AdventureInventory.Items.Add(herb);
+            var member = ScriptableObject.CreateInstance<AdventurePartyMember>();
+            member.Character = ScriptableObject.CreateInstance<Character>();
+            var cutscene = ScriptableObject.CreateInstance<Cutscene>();
+            cutscene.DialogScreens = new List<DialogScreen> { new DialogScreen { textKey = "dialog.welcome" } };
+            var cutscenePrefab = Host.Prefab("Cutscene");
+            DialogBox(cutscenePrefab, ("charactersPerSecond", 1000f));
+            cutscenePrefab.AddComponent<TutorialElement>();
+            var cut = Event<CutsceneOnZoneEvent>(1, k + "seen", ("ignoreKeys", new[] { k + "seen" }), ("zoneNames", new[] { "forest" }),
+                ("cutscene", cutscene), ("cutscenePrefab", cutscenePrefab));
+            var events = new ZoneEvent[]
+            {
+                cut, Event<SetWorldLevelEvent>(2, k + "world", ("worldLevel", 1)),
+                Event<CharacterUnlockEvent>(5, k + "joined", ("unlockKeys", new[] { k + "deposited" }), ("partyMember", member)),
+                Event<FriendshipLevelEvent>(3, k + "friends", ("partyMember", member), ("frienshipLevel", 2)),
+                Event<DepositAdventureInventoryEvent>(9, k + "deposited"),
+            };
+            Host.Add<GameEventHandler>(new GameObject("Events"), ("triggerKey", "forest"), ("runOnStart", true), ("zoneEvents", events));
+
+            Assert.Contains(herb, InventoryObject.Instance.ItemsInInventory);
+            Assert.Empty(PlayerParty.Instance.AdventureInventory.Items);
+            Assert.True(member.Unlocked);
+            Assert.Contains(member, PlayerParty.Instance.ActiveCharacters.Concat(PlayerParty.Instance.InactiveCharacters));
+            Assert.Equal((2, 1), (member.FriendshipLevel, DifficultyHandler.WorldLevel));
+            Assert.All(new[] { "deposited", "joined", "friends", "world" }, key => Assert.True(UnlockManager.Unlocked(k + key)));
+            var dialog = (GameObject)typeof(CutsceneOnZoneEvent).GetField("instance", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cut);
+            Assert.Equal(new[] { k + "seen" }, dialog.GetComponent<TutorialElement>().IgnoreIds);
+            Assert.False(UnlockManager.Unlocked(k + "seen"));
+            Host.Step(2);
+            Host.PressKey(KeyCode.Return);
+            Host.Step();
+            Assert.False(dialog);
+            Assert.True(UnlockManager.Unlocked(k + "seen"));
+            Assert.Empty(Host.Errors);
+
+            DifficultyHandler.WorldLevel = worldLevel;
+            InventoryObject.Instance.ItemsInInventory.Remove(herb);
+            int slot = PlayerParty.Instance.ActiveCharacters.IndexOf(member);
+            if (slot >= 0)
+                PlayerParty.Instance.ActiveCharacters[slot] = null;
+            PlayerParty.Instance.InactiveCharacters.Remove(member);
         }
     }
 }
