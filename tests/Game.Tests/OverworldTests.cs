@@ -9,6 +9,9 @@ using I2.Loc;
 using Inventory;
 using LevelSelect.Difficulty;
 using Library.UI;
+using Overworld.ArtSupport;
+using Overworld.EnemySupport;
+using Overworld.EnvironmentBehaviour;
 using Overworld.OnZoneEnterEvents;
 using Overworld.TopDownCharacterControls;
 using Overworld.TopDownCharacterControls.Clickables;
@@ -264,6 +267,49 @@ namespace Game.Tests
             if (slot >= 0)
                 PlayerParty.Instance.ActiveCharacters[slot] = null;
             PlayerParty.Instance.InactiveCharacters.Remove(member);
+        }
+
+        [Fact]
+        public void PatrolsWalkTheirPathRespawnersRefillAndArtReactsToThePlayerNearby()
+        {
+            var player = Player();
+            GameObject At(string name, float x, float y)
+            {
+                var go = new GameObject(name);
+                go.transform.position = new Vector3(x, y, 0);
+                return go;
+            }
+            var guard = new GameObject("Guard");
+            Host.Add<NavMeshAgent>(guard, ("speed", 2f));
+            Host.Add<PatrolUnit>(guard, ("path", new[] { At("A", 20, 0).transform, At("B", 24, 0).transform }), ("waitTime", 1f));
+            var spot = Host.Add<SimpleRespawner>(At("HerbSpot", 30, 0), ("prefab", Host.Prefab("Herb")), ("respawnTime", 1f),
+                ("waitTillDestroyed", true), ("spawnOnAwake", true)).transform;
+            GameObject lamp = At("Lamp", 0, 5), ghost = At("Ghost", 0, 5), fire = At("Fire", 0, 5);
+            Host.Add<BlinkColorWhenPlayerNearby>(lamp, ("targetColor", Color.red), ("distance", 2f)).gameObject.AddComponent<Renderer>();
+            Host.Add<BlinkTransparencyWhenPlayerNearby>(ghost, ("min", 0.2f), ("max", 0.8f), ("awayAmount", 1f), ("distance", 2f)).gameObject.AddComponent<Renderer>();
+            var particles = Host.Add<EnableParticlesBasedOnProximity>(fire, ("distance", 2f), ("particles", fire.AddComponent<ParticleSystem>())).GetComponent<ParticleSystem>();
+            (Color, float, bool) Art() => (lamp.GetComponent<Renderer>().material.color, ghost.GetComponent<Renderer>().material.color.a, particles.isPlaying);
+
+            Host.Step(4, 0.5f);
+            Assert.Equal(new Vector3(24, 0, 0), guard.transform.position);
+            Assert.Equal((Color.white, 1f, false), Art());
+            player.transform.position = new Vector3(0, 4, 0);
+            Host.Step(0.5f);
+            Assert.Equal(new Vector3(24, 0, 0), guard.transform.position);
+            Assert.Equal(new Color(1, 0.5f, 0.5f, 1), Art().Item1);
+            Assert.Equal(0.2f + 0.5f, Art().Item2, 3);
+            Assert.True(Art().Item3);
+            player.transform.position = Vector3.zero;
+            Host.Step(5, 0.5f);
+            Assert.Equal(new Vector3(20, 0, 0), guard.transform.position);
+            Assert.Equal((Color.white, 1f, false), Art());
+
+            UnityEngine.Object.Destroy(spot.GetChild(0).gameObject);
+            Host.Step(2, 0.5f);
+            Assert.Equal(0, spot.childCount);
+            Host.Step(0.5f);
+            Assert.Equal(new Vector3(30, 0, 0), spot.GetChild(0).position);
+            Assert.Empty(Host.Errors);
         }
     }
 }
