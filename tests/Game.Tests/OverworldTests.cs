@@ -54,21 +54,24 @@ namespace Game.Tests
             return player;
         }
 
+        static GameObject Child(string name, GameObject parent)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+
+        // A text that shows its I2 term.
+        static Text Label(string name, GameObject parent)
+        {
+            var text = Child(name, parent).AddComponent<Text>();
+            text.gameObject.AddComponent<Localize>();
+            return text;
+        }
+
         // A dialog box as its prefab holds it: four portraits, a name under its parent, the text, Next under a parent, a background.
         static DialogUI DialogBox(GameObject root, params (string, object)[] fields)
         {
-            GameObject Child(string name, GameObject parent)
-            {
-                var go = new GameObject(name);
-                go.transform.SetParent(parent.transform, false);
-                return go;
-            }
-            Text Label(string name, GameObject parent)
-            {
-                var text = Child(name, parent).AddComponent<Text>();
-                text.gameObject.AddComponent<Localize>();
-                return text;
-            }
             var nameParent = Child("NameParent", root);
             var parts = new (string, object)[]
             {
@@ -96,14 +99,9 @@ namespace Game.Tests
         {
             var player = Player();
             var menuPrefab = Host.Prefab("NpcMenu");
-            var buttons = new GameObject("Buttons");
-            buttons.transform.SetParent(menuPrefab.transform, false);
             var buttonPrefab = Host.Prefab("MenuButton");
-            var label = new GameObject("Label");
-            label.transform.SetParent(buttonPrefab.transform, false);
-            label.AddComponent<Text>();
-            label.AddComponent<Localize>();
-            Host.Add<OverworldInteractableMenu>(menuPrefab, ("buttonPrefab", buttonPrefab.AddComponent<Button>()), ("buttonParent", buttons.transform));
+            Label("Label", buttonPrefab);
+            Host.Add<OverworldInteractableMenu>(menuPrefab, ("buttonPrefab", buttonPrefab.AddComponent<Button>()), ("buttonParent", Child("Buttons", menuPrefab).transform));
             menuPrefab.AddComponent<EscapeToBack>();
             var npc = Host.Add<CreateOverworldInteractableMenuOnClick>(Thing("Npc", "Interactable", 3, 0), ("distance", 4f), ("menuPrefab", menuPrefab));
             int talked = 0;
@@ -309,6 +307,62 @@ namespace Game.Tests
             Assert.Equal(0, spot.childCount);
             Host.Step(0.5f);
             Assert.Equal(new Vector3(30, 0, 0), spot.GetChild(0).position);
+            Assert.Empty(Host.Errors);
+        }
+
+        [Fact]
+        public void ZoneEventsRunWhenAskedOnlyInTheirZoneWithTheirKeysSetAndTheirDoneKeyUnset()
+        {
+            string k = Guid.NewGuid() + ".";
+            var member = ScriptableObject.CreateInstance<AdventurePartyMember>();
+            var handler = Host.Add<GameEventHandler>(new GameObject("Events"), ("triggerKey", "forest"), ("zoneEvents", new ZoneEvent[]
+            {
+                Event<ZoneEvent>(0, k + "gated", ("unlockKeys", new[] { k + "gate" })),
+                Event<ZoneEvent>(0, k + "cave", ("zoneNames", new[] { "cave" })),
+                Event<FriendshipLevelEvent>(0, k + "once", ("ignoreKeys", new[] { k + "once" }), ("partyMember", member), ("frienshipLevel", 4)),
+            }));
+            bool[] Set() => new[] { "gated", "cave", "once" }.Select(key => UnlockManager.Unlocked(k + key)).ToArray();
+            Assert.Equal(new[] { false, false, false }, Set());
+            handler.RunEvents();
+            Assert.Equal(new[] { false, false, true }, Set());
+            member.FriendshipLevel = 0;
+            UnlockManager.Unlock(k + "gate");
+            handler.RunEvents();
+            Assert.Equal(new[] { true, false, true }, Set());
+            Assert.Equal(0, member.FriendshipLevel);
+        }
+
+        [Fact]
+        public void APressWhileTypingFinishesTheScreenTheNextGoesOnAndAHiddenNextIgnoresReturn()
+        {
+            Host.Step(0.5f);
+            int done = 0;
+            var ui = DialogBox(new GameObject("Dialog"), ("charactersPerSecond", 6f));
+            var text = ui.GetComponentsInChildren<Text>(true)[1];
+            var next = ui.GetComponentInChildren<Button>();
+            ui.SetUI(new List<DialogScreen> { new DialogScreen { textKey = "dialog.hello" }, new DialogScreen { textKey = "farewell" } }, () => done++);
+            Host.PressKey(KeyCode.Return);
+            Host.Step(0.5f);
+            Assert.Equal("dialog.hello", text.text);
+            next.onClick.Invoke();
+            Assert.Equal("far", text.text);
+            next.onClick.Invoke();
+            Assert.Equal(("farewell", 0), (text.text, done));
+            next.onClick.Invoke();
+            Host.Step(0.5f);
+            Assert.Equal(1, done);
+            Assert.False(ui);
+
+            var silent = DialogBox(new GameObject("Silent"), ("charactersPerSecond", 6f), ("disableNextButton", true), ("isBlockingDialogUI", false));
+            silent.SetUI(new List<DialogScreen> { new DialogScreen { textKey = "dialog.hello" }, new DialogScreen { textKey = "farewell" } }, null);
+            Assert.False(silent.GetComponentInChildren<Button>());
+            Assert.False(DialogUI.DialogActive());
+            Host.Step(5, 0.5f);
+            Host.PressKey(KeyCode.Return);
+            Host.Step(0.5f);
+            Assert.Equal("dialog.hello", silent.GetComponentsInChildren<Text>(true)[1].text);
+            UnityEngine.Object.Destroy(silent.gameObject);
+            Host.Step();
             Assert.Empty(Host.Errors);
         }
     }
