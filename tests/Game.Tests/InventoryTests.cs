@@ -1,6 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using I2.Loc;
+using AdventureParty;
+using Characters;
+using Characters.UI;
+using CombatSystem;
+using CombatSystem.Units.PassiveEffects;
 using Inventory;
 using Inventory.UI;
 using Library.Localization;
@@ -54,6 +59,7 @@ namespace Game.Tests
             go.AddComponent<Text>();
             go.AddComponent<Localize>();
             go.AddComponent<GlobalLocalize>();
+            Host.Step();
         }
 
         // An inventory element: a button with hover, its icon and price
@@ -67,14 +73,31 @@ namespace Game.Tests
             return prefab;
         }
 
+        static SearchBar SearchBar(Transform parent)
+        {
+            var input = Go("search", parent).AddComponent<InputField>();
+            return Host.Add<SearchBar>(input.gameObject, ("searchBar", input));
+        }
+
+        // Types into the search bar of the UI, then leaves it
+        static void Search(GameObject ui, string text)
+        {
+            var input = Find<InputField>(ui, "search");
+            input.Select();
+            Host.Step();
+            input.text = text;
+            Host.Step();
+            new GameObject("elsewhere").AddComponent<Button>().Select();
+            Host.Step();
+        }
+
         static GeneralInventoryGridUI Grid(Transform parent, ItemDetailUI detail = null)
         {
             var grid = Go("grid", parent);
-            var input = Go("search", grid.transform).AddComponent<InputField>();
             var dropdown = Go("sort", grid.transform).AddComponent<TMP_Dropdown>();
             dropdown.options = new[] { "sort.original", "sort.quality", "sort.value", "sort.cost", "sort.price" }
                 .Select(t => new TMP_Dropdown.OptionData(t)).ToList();
-            return Host.Add<GeneralInventoryGridUI>(grid, ("searchBar", Host.Add<SearchBar>(input.gameObject, ("searchBar", input))),
+            return Host.Add<GeneralInventoryGridUI>(grid, ("searchBar", SearchBar(grid.transform)),
                 ("itemElement", ElementPrefab()), ("itemParent", Go("items", grid.transform).transform), ("detailUI", detail), ("dropdown", dropdown));
         }
 
@@ -120,6 +143,54 @@ namespace Game.Tests
             return prefab;
         }
 
+        static GameObject SelectPrefab()
+        {
+            var prefab = Host.Prefab("select");
+            Host.Add<EscapeToBack>(prefab);
+            Host.Add<EquipmentSelectUI>(prefab, ("searchBar", SearchBar(prefab.transform)), ("itemElement", ElementPrefab()),
+                ("itemParent", Go("items", prefab.transform).transform), ("detailUI", Detail(prefab.transform)), ("unequipImage", Go("unequip", prefab.transform)));
+            return prefab;
+        }
+
+        // The status screen of a character with one equipment slot, as StatusUI opens it
+        static CharacterStatusUI StatusScreen(AdventurePartyMember member)
+        {
+            var t = Host.Prefab("status").transform;
+            StatusSkillElement Passive(int i)
+            {
+                var e = Go("passive" + i, t);
+                e.AddComponent<OnHoverGeneric>();
+                return Host.Add<StatusSkillElement>(e, ("nameField", Label(e.transform)), ("icon", e.AddComponent<Image>()),
+                    ("manaField", Label(e.transform)), ("descriptionParent", e.transform), ("descriptionField", Label(e.transform)));
+            }
+            var passives = Host.Add<PassivesPage>(Go("passives", t), ("elements", new[] { Passive(0), Passive(1), Passive(2) }));
+            var slot = Go("slot", t);
+            var slotElement = Host.Add<EquipmentSlotElement>(slot, ("icon", slot.AddComponent<Image>()), ("nameField", Label(slot.transform, "slotName")),
+                ("button", slot.AddComponent<Button>()));
+            Host.Add<CharacterStatusUI>(t.gameObject, ("pages", new[] { passives.transform }), ("passivesPage", passives), ("nameField", Label(t)),
+                ("levelField", Go("level", t).AddComponent<TextMeshProUGUI>()), ("attackText", Label(t, "attack")), ("defenseText", Label(t, "defense")),
+                ("speedText", Label(t)), ("healthText", Label(t, "health")), ("manaText", Label(t)), ("slots", new[] { slotElement }),
+                ("equipmentSelectParent", t), ("equipmentSelectUIPrefab", SelectPrefab()), ("pageField", Label(t)),
+                ("pageButton", Go("page", t).AddComponent<Button>()), ("friendshipLevelIcons", new Image[0]),
+                ("craftingLevelField", Go("crafting", t).AddComponent<TextMeshProUGUI>()));
+            var status = Object.Instantiate(t.gameObject).GetComponent<CharacterStatusUI>();
+            status.SetUI(member);
+            return status;
+        }
+
+        static Stats Stats(int attack, int defense, int health) => Asset<Stats>(("attack", attack), ("defense", defense), ("health", health));
+
+        // A character whose skills are still locked, with three passives and the given equipment slots
+        static AdventurePartyMember Member(params EquipmentSlot[] slots)
+        {
+            var skills = Enumerable.Range(0, 4).Select(i => new Character.Skill()).ToList();
+            skills.ForEach(s => Host.Set(s, "unlockKey", "test.locked"));
+            var passive = Asset<DamageBonusPassive>(("nameKey", "passive.test"));
+            var character = Asset<Character>(("characterNameKey", "characterName.test"), ("baseStats", Stats(5, 3, 50)), ("statsPerLevel", Stats(0, 0, 0)),
+                ("skills", skills), ("passives", new[] { passive, passive, passive }), ("equipmentSlots", slots));
+            return Asset<AdventurePartyMember>(("character", character));
+        }
+
         static T Item<T>(string key, int quality, int value, int cost, float price, Item.CraftingType types = 0, params Trait[] traits) where T : Item =>
             Asset<T>(("nameKey", key), ("quality", quality), ("craftingValue", value), ("itemCost", cost), ("basePrice", price),
                 ("craftingTypes", types), ("traits", traits));
@@ -128,11 +199,11 @@ namespace Game.Tests
         {
             var items = Find<Transform>(ui, "items");
             return Enumerable.Range(0, items.childCount).Select(i => items.GetChild(i).gameObject)
-                .Where(e => !activeOnly || e.activeSelf).Select(e => e.GetComponent<InventoryItemElement>().TargetInventoryItem.NameKey).ToList();
+                .Where(e => !activeOnly || e.activeSelf).Select(e => e.GetComponent<InventoryItemElement>().TargetInventoryItem?.NameKey).ToList();
         }
 
         static GameObject Element(GameObject ui, string key) => Find<Transform>(ui, "items").GetComponentsInChildren<InventoryItemElement>(true)
-            .First(e => e.TargetInventoryItem.NameKey == key).gameObject;
+            .First(e => e.TargetInventoryItem?.NameKey == key).gameObject;
 
         [Fact]
         public void InventoryScreenSearchesSortsShowsDetailsAndThrowsAway()
@@ -154,15 +225,9 @@ namespace Game.Tests
             Find<TMP_Dropdown>(ui, "sort").value = 1;
             Assert.Equal(new[] { "item.herb", "item.ore", "item.sword" }, Listed(ui));
 
-            var search = Find<InputField>(ui, "search");
-            search.Select();
-            Host.Step();
-            search.text = "sharp";
-            Host.Step();
+            Search(ui, "sharp");
             Assert.Equal(new[] { "item.ore" }, Listed(ui, true));
-            search.text = "";
-            Find<Button>(ui, "next").Select();
-            Host.Step();
+            Search(ui, "");
 
             Host.PointerEnter(Element(ui, "item.sword"));
             Assert.Equal(("item.sword", "10", "9", "1/4"), (Text(ui, "name"), Text(ui, "quality"), Text(ui, "value"), Text(ui, "page")));
@@ -177,6 +242,55 @@ namespace Game.Tests
             Assert.Equal(new[] { "item.herb", "item.sword" }, Listed(ui));
             Assert.Equal(new Item[] { herb, sword }, InventoryObject.Instance.ItemsInInventory);
             Assert.True(ore == null && confirm == null);
+            Assert.Empty(Host.Errors);
+        }
+
+        [Fact]
+        public void EquipmentSelectPreviewsOnHoverEquipsOnClickAndEscRestores()
+        {
+            GlobalLocalizer();
+            EscapeToBack.uis.Clear();
+            UserTextField.IsTyping = false;
+            const Equipment.EquipmentCategory weapon = (Equipment.EquipmentCategory)1, armour = (Equipment.EquipmentCategory)2;
+            Equipment Gear(string key, int quality, Equipment.EquipmentCategory category, int attack, int health)
+            {
+                var gear = Item<Equipment>(key, quality, 0, 0, 0);
+                Host.Set(gear, "category", category);
+                (gear.BaseBonusAttack, gear.BaseBonusHealth) = (attack, health);
+                return gear;
+            }
+            Equipment club = Gear("item.club", 0, weapon, 2, 0), sword = Gear("item.sword", 50, weapon, 10, 20),
+                axe = Gear("item.axe", 0, weapon, 4, 0), helmet = Gear("item.helmet", 0, armour, 0, 10);
+            var slot = Asset<EquipmentSlot>(("equipmentCategories", weapon), ("equipment", club));
+            var member = Member(slot);
+            PlayerParty.Instance.InactiveCharacters.Add(member);
+            InventoryObject.Instance.ItemsInInventory = new List<Item> { club, helmet, sword, axe };
+            var status = StatusScreen(member);
+            var ui = status.gameObject;
+            Assert.Equal(("7", "50/50"), (Text(ui, "attack"), Text(ui, "health")));
+
+            Find<Button>(ui, "slot").onClick.Invoke();
+            var select = EscapeToBack.newestUiObject;
+            Assert.Equal(new[] { "item.sword", "item.axe", null }, Listed(select));
+            Search(select, "axe");
+            Assert.Equal(new[] { "item.axe" }, Listed(select, true));
+            Search(select, "");
+
+            Host.PointerEnter(Element(select, "item.sword"));
+            Host.Step();
+            Assert.Equal(("20", "80/80", "item.sword"), (Text(ui, "attack"), Text(ui, "health"), Text(ui, "slotName")));
+            Host.PressKey(KeyCode.Escape);
+            Host.Step(2);
+            Assert.True(select == null);
+            Assert.Equal(("7", "50/50", club), (Text(ui, "attack"), Text(ui, "health"), slot.Equipment));
+
+            Find<Button>(ui, "slot").onClick.Invoke();
+            select = EscapeToBack.newestUiObject;
+            Element(select, "item.sword").GetComponent<Button>().onClick.Invoke();
+            Host.Step();
+            Assert.True(select == null);
+            Assert.Equal(("20", "80/80", sword), (Text(ui, "attack"), Text(ui, "health"), slot.Equipment));
+            PlayerParty.Instance.InactiveCharacters.Remove(member);
             Assert.Empty(Host.Errors);
         }
     }
