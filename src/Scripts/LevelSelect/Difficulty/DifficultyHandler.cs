@@ -11,7 +11,7 @@ namespace LevelSelect.Difficulty
         private static int worldLevel = 0;
         public static int WorldLevel { get => worldLevel;  set => worldLevel = value; }
 
-        private static DifficultyModifier worldModifier => possibleStarModifiers[worldLevel];
+        private static DifficultyModifier worldModifier => worldLevel < possibleWorldModifiers.Count ? possibleWorldModifiers[worldLevel] : null;
         private static List<DifficultyModifier> possibleStarModifiers = new List<DifficultyModifier>();
         public static List<DifficultyModifier> PossibleStarModifiers { get => possibleStarModifiers; set => possibleStarModifiers = value; }
         
@@ -62,7 +62,7 @@ namespace LevelSelect.Difficulty
 
         private static int starLevel = 1;
         public static int StarLevel { get => starLevel; set => starLevel = value; }
-        private static DifficultyModifier starModifier => possibleStarModifiers[starLevel - 1];
+        private static DifficultyModifier starModifier => starLevel - 1 < possibleStarModifiers.Count ? possibleStarModifiers[starLevel - 1] : null;
 
         public static void ModifyEnemy(Character enemy)
         {
