@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using AdventureParty;
+using Inventory;
+using Inventory.UI;
 using Synthesis;
 using UnityEngine;
 
@@ -6,12 +9,18 @@ namespace Overworld.UI
 {
     public class CollectionNodeUI : MonoBehaviour
     {
+        [SerializeField]
+        private GeneralInventoryGridUI grid;
+
+        private List<Item> items = new List<Item>();
+
         /// <summary>
         /// Shows the gathered items to pick up
         /// </summary>
         public void SetUI(List<Item> items)
         {
-            throw new System.NotImplementedException();
+            this.items = items;
+            grid.SetUI(items, PickItem);
         }
 
         /// <summary>
@@ -19,7 +28,19 @@ namespace Overworld.UI
         /// </summary>
         public bool IsEmpty()
         {
-            throw new System.NotImplementedException();
+            return items.Count == 0;
+        }
+
+        private void PickItem(InventoryItemElement element)
+        {
+            AdventureInventory adventureInventory = PlayerParty.Instance.AdventureInventory;
+            if (adventureInventory.Items.Count >= adventureInventory.Capacity)
+            {
+                return;
+            }
+            items.Remove(element.TargetInventoryItem);
+            adventureInventory.Items.Add(element.TargetInventoryItem);
+            grid.SetUI(items, PickItem);
         }
     }
 }
