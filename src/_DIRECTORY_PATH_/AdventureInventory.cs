@@ -11,7 +11,7 @@ namespace Inventory
         public List<Item> Items { get => items; set => items = value; }
         public int Capacity { get => capacity; set => capacity = value; }
 
-        private int capacity;
+        private int capacity = 30;
 
         public void AddItemsToInventory()
         {
