@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using I2.Loc;
 using AdventureParty;
@@ -7,6 +8,14 @@ using Characters.UI;
 using CombatSystem;
 using CombatSystem.Units.PassiveEffects;
 using Inventory;
+using Inventory.DropTables;
+using Inventory.Serialization;
+using GameTime;
+using LevelSelect.Difficulty;
+using Overworld.OnZoneEnterEvents;
+using Overworld.TopDownCharacterControls;
+using Overworld.TopDownCharacterControls.Clickables;
+using Overworld.UI;
 using Inventory.UI;
 using Library.Localization;
 using Library.UI;
@@ -16,6 +25,7 @@ using Synthesis.Recipes.UI;
 using Synthesis.Traits;
 using TMPro;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.UI;
 using Xunit;
 
@@ -291,6 +301,142 @@ namespace Game.Tests
             Assert.True(select == null);
             Assert.Equal(("20", "80/80", sword), (Text(ui, "attack"), Text(ui, "health"), slot.Equipment));
             PlayerParty.Instance.InactiveCharacters.Remove(member);
+            Assert.Empty(Host.Errors);
+        }
+
+        static string Keys(List<Trait> traits) => string.Join(",", traits.Select(t => t.NameKey));
+
+        static object Saved(Item i) => (i.NameKey, i.Quality, i.CraftingValue, i.ItemCost, i.CraftingTypes, Keys(i.InherentTraits), Keys(i.Traits), i is Equipment e ? (e.BaseBonusAttack, e.BaseBonusDefense, e.BaseBonusHealth, e.BaseBonusMana, e.BaseBonusSpeed) : default,
+            (i as CombatConsumableItem)?.Uses);
+
+        static List<Item> SaveAndLoad(List<Item> items, RecipeList recipes, TraitSerializationList traits)
+        {
+            string path = Path.GetTempFileName();
+            InventoryObject.Instance.ItemsInInventory = items;
+            using (var file = File.Create(path))
+                InventoryObject.Instance.Save(file, recipes, traits);
+            InventoryObject.Instance.ItemsInInventory = new List<Item>();
+            using (var file = File.OpenRead(path))
+                InventoryObject.Instance.Load(file, recipes, traits);
+            File.Delete(path);
+            return InventoryObject.Instance.ItemsInInventory;
+        }
+
+        [Fact]
+        public void SavedItemsLoadBackWithTheirValuesTraitsBonusesAndUses()
+        {
+            Trait hard = Trait("trait.hard", 0), sharp = Trait("trait.sharp", 1), light = Trait("trait.light", 2);
+            var traits = Asset<TraitSerializationList>(("traits", new ScriptableObject[] { hard, Asset<TraitSerializationList>(("traits", new[] { sharp, light })) }));
+            var ore = Item<Item>("item.ore", 0, 0, 0, 5);
+            var sword = Item<Equipment>("item.sword", 0, 0, 0, 50);
+            var potion = Item<CombatConsumableItem>("item.potion", 0, 0, 0, 10);
+            Recipe Recipe(Item item, int id) => Asset<Recipe>(("resultingItem", item), ("serializationId", id));
+            var recipes = Asset<RecipeList>(("recipes", new ScriptableObject[] { Recipe(ore, 0), Asset<RecipeList>(("recipes", new[] { Recipe(sword, 1), Recipe(potion, 2) })) }));
+
+            var items = new List<Item> { Object.Instantiate(sword), Object.Instantiate(ore), Object.Instantiate(potion) };
+            foreach (var (item, i) in items.Select((item, i) => (item, i)))
+            {
+                (item.Quality, item.CraftingValue, item.ItemCost, item.CraftingTypes) = (40 + i, 7 + i, 12 + i, Synthesis.Item.CraftingType.Red | Synthesis.Item.CraftingType.Purple);
+                item.InherentTraits.Add(light);
+                item.Traits.AddRange(new[] { sharp, hard }.Skip(i));
+            }
+            var saved = (Equipment)items[0];
+            (saved.BaseBonusAttack, saved.BaseBonusDefense, saved.BaseBonusHealth, saved.BaseBonusMana, saved.BaseBonusSpeed) = (9, 8, 30, 4, 2);
+            ((CombatConsumableItem)items[2]).Uses = 3;
+            var expected = items.Select(Saved).ToList();
+
+            var loaded = SaveAndLoad(items, recipes, traits);
+            Assert.Equal(expected, loaded.Select(Saved));
+            Assert.Equal(new[] { typeof(Equipment), typeof(Item), typeof(CombatConsumableItem) }, loaded.Select(i => i.GetType()));
+        }
+
+        static TraitList Traits(bool tiered, params (Object trait, int minimumWorldLevel)[] elements)
+        {
+            var list = Asset<TraitList>(("tieredList", tiered));
+            var type = typeof(TraitList).GetNestedType("TraitListElement", System.Reflection.BindingFlags.NonPublic);
+            Host.Set(list, "elements", elements.Select(e =>
+            {
+                var element = System.Activator.CreateInstance(type);
+                Host.Set(element, "Item", e.trait);
+                Host.Set(element, "MinimumWorldLevel", e.minimumWorldLevel);
+                return element;
+            }));
+            return list;
+        }
+
+        static DropTable Table(bool tiered, TraitList mandatory, TraitList random, params (Object element, int minimumWorldLevel)[] drops) =>
+            Asset<DropTable>(("tieredList", tiered), ("mandatoryTraits", mandatory), ("randomTraits", random),
+                ("drops", drops.Select(d => new DropTable.DropElement { Element = d.element, Chance = 1, MinimumWorldLevel = d.minimumWorldLevel })));
+
+        static void Difficulty(int worldLevel, params DifficultyModifier[] worldModifiers)
+        {
+            DifficultyHandler.WorldLevel = worldLevel;
+            DifficultyHandler.StarLevel = 1;
+            DifficultyHandler.PossibleWorldModifiers = worldModifiers.ToList();
+            DifficultyHandler.PossibleStarModifiers = new List<DifficultyModifier>();
+        }
+
+        // A gathering node at (5, 0) that drops two items, a player and the camera that aims the clicks
+        static CreateCollectionNodeMenuOnClick Node(DropTable table)
+        {
+            var menu = Host.Prefab("nodeMenu");
+            Host.Add<EscapeToBack>(menu, ("hide", true));
+            Host.Add<CollectionNodeUI>(menu, ("grid", Grid(menu.transform)));
+            var node = new GameObject("node");
+            node.transform.position = new Vector3(5, 0, 0);
+            node.AddComponent<Collider>();
+            var camera = new GameObject("camera");
+            camera.transform.position = new Vector3(0, 0, -10);
+            var player = new GameObject("player");
+            player.AddComponent<NavMeshAgent>();
+            player.AddComponent<Rigidbody>();
+            Host.Add<PlayerController>(player, ("aimCamera", camera.AddComponent<Camera>()));
+            return Host.Add<CreateCollectionNodeMenuOnClick>(node, ("menuPrefab", menu), ("table", table), ("minimumDrops", 2), ("maximumDrops", 2), ("hoursLost", 3));
+        }
+
+        static void Click(Vector3 position)
+        {
+            Host.MousePosition = position;
+            Host.PressMouse(0);
+            Host.Step();
+        }
+
+        [Fact]
+        public void GatheringNodeRollsLootIntoTheAdventureInventoryThatIsDepositedOnEnteringTown()
+        {
+            GlobalLocalizer();
+            EscapeToBack.uis.Clear();
+            UserTextField.IsTyping = false;
+            Difficulty(0);
+            GameTimeHandler.CurrentDateTime = new GameTime.DateTime();
+            PlayerParty.Instance.AdventureInventory.Items = new List<Item>();
+            InventoryObject.Instance.ItemsInInventory = new List<Item>();
+            Trait hard = Trait("trait.hard"), sharp = Trait("trait.sharp");
+            var ore = Item<Item>("item.ore", 0, 0, 0, 5);
+            var node = Node(Table(false, Traits(false, (hard, 0)), Traits(false, (sharp, 0)), (ore, 0), (Item<Item>("item.gem", 0, 0, 0, 5), 1)));
+
+            Click(new Vector3(5, 0, 0));
+            var menu = EscapeToBack.newestUiObject;
+            Assert.Equal(new[] { "item.ore", "item.ore" }, Listed(menu));
+            Assert.Equal(3, GameTimeHandler.CurrentDateTime.Hours);
+            var drops = Find<Transform>(menu, "items").GetComponentsInChildren<InventoryItemElement>().Select(e => e.TargetInventoryItem).ToList();
+            Assert.All(drops, d => Assert.True(d != ore && d.Quality >= 10 && d.Quality <= 20 && d.Traits[0] == hard && d.Traits.Skip(1).All(t => t == sharp)));
+
+            for (int i = 0; i < 2; i++)
+            {
+                Element(menu, "item.ore").GetComponent<Button>().onClick.Invoke();
+                Host.Step();
+            }
+            Assert.Empty(Listed(menu));
+            Assert.Equal(drops, PlayerParty.Instance.AdventureInventory.Items);
+            Host.PressKey(KeyCode.Escape);
+            Host.Step(2);
+            Assert.True(node == null && !menu.activeSelf);
+
+            Host.Add<GameEventHandler>(new GameObject("town"), ("triggerKey", "town"), ("runOnStart", true),
+                ("zoneEvents", new[] { ScriptableObject.CreateInstance<DepositAdventureInventoryEvent>() }));
+            Assert.Equal(drops, InventoryObject.Instance.ItemsInInventory);
+            Assert.Empty(PlayerParty.Instance.AdventureInventory.Items);
             Assert.Empty(Host.Errors);
         }
     }
