@@ -15,7 +15,7 @@ namespace Inventory.UI
 
         void Awake()
         {
-            grid.SetUI(InventoryObject.Instance.ItemsInInventory, AttemptThrowaway);
+            grid.SetUI(InventoryObject.Instance.NonEquipmentItemsInInventory, AttemptThrowaway);
         }
 
         void AttemptThrowaway(InventoryItemElement element)
@@ -24,7 +24,7 @@ namespace Inventory.UI
             confirmInstance.GetComponent<ConfirmationPopup>().SetUI("confirm.discard", () =>
             {
                 InventoryObject.Instance.RemoveItem(element.TargetInventoryItem);
-                grid.SetUI(InventoryObject.Instance.ItemsInInventory, AttemptThrowaway);
+                grid.SetUI(InventoryObject.Instance.NonEquipmentItemsInInventory, AttemptThrowaway);
             }, null);
         }
 
