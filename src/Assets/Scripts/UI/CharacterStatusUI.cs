@@ -117,7 +117,7 @@ namespace Characters.UI
         {
             if (equipmentSelectUIInstance != null)
             {
-                Destroy(equipmentSelectUIInstance);
+                equipmentSelectUIInstance.GetComponent<EscapeToBack>().Back();
             }
             equipmentSelectUIInstance = Instantiate(equipmentSelectUIPrefab, equipmentSelectParent);
             equipmentSelectUIInstance.GetComponent<EquipmentSelectUI>().SetUI(slot, this.target.Character);
