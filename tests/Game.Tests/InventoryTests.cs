@@ -439,5 +439,81 @@ namespace Game.Tests
             Assert.Empty(PlayerParty.Instance.AdventureInventory.Items);
             Assert.Empty(Host.Errors);
         }
+    
+        [Fact]
+        public void InventoryLeavesEquippedItemsOutSortsByEachKeyAndKeepsAnItemOnNo()
+        {
+            GlobalLocalizer();
+            var ore = Item<Item>("item.ore", 30, 5, 10, 20);
+            var herb = Item<Item>("item.herb", 50, 2, 30, 40);
+            var gem = Item<Item>("item.gem", 40, 9, 20, 30);
+            var sword = Item<Equipment>("item.sword", 0, 0, 0, 0);
+            Host.Set(sword, "category", (Equipment.EquipmentCategory)1);
+            var member = Member(Asset<EquipmentSlot>(("equipmentCategories", (Equipment.EquipmentCategory)1), ("equipment", sword)));
+            PlayerParty.Instance.InactiveCharacters.Add(member);
+            InventoryObject.Instance.ItemsInInventory = new List<Item> { ore, sword, herb, gem };
+            var ui = Object.Instantiate(InventoryPrefab());
+            Assert.Equal(new[] { "item.ore", "item.herb", "item.gem" }, Listed(ui));
+
+            var sort = Find<TMP_Dropdown>(ui, "sort");
+            var orders = new[] { 1, 2, 3, 4, 0 }.Select(value => { sort.value = value; return string.Join(",", Listed(ui)); }).ToList();
+            Assert.Equal(new[] { "item.herb,item.gem,item.ore", "item.gem,item.ore,item.herb", "item.ore,item.gem,item.herb",
+                "item.herb,item.gem,item.ore", "item.ore,item.herb,item.gem" }, orders);
+
+            Host.PointerEnter(Element(ui, "item.gem"));
+            Host.PressKey(KeyCode.Tab);
+            Host.Step();
+            Assert.Equal("2/3", Text(ui, "page"));
+
+            Element(ui, "item.ore").GetComponent<Button>().onClick.Invoke();
+            var confirm = EscapeToBack.newestUiObject;
+            Host.Step();
+            Find<Button>(confirm, "no").onClick.Invoke();
+            Host.Step();
+            Assert.True(confirm == null && ore != null);
+            Assert.Equal(new Item[] { ore, sword, herb, gem }, InventoryObject.Instance.ItemsInInventory);
+            PlayerParty.Instance.InactiveCharacters.Remove(member);
+            Assert.Empty(Host.Errors);
+        }
+    
+        [Fact]
+        public void EquipmentSelectOffersOnlyFreeFittingGearAndUnequipsOrRestoresAPreviewWhenAnotherSlotOpens()
+        {
+            GlobalLocalizer();
+            EscapeToBack.uis.Clear();
+            const Equipment.EquipmentCategory weapon = (Equipment.EquipmentCategory)1;
+            Equipment Gear(string key, Equipment.EquipmentCategory category, int attack)
+            {
+                var gear = Item<Equipment>(key, 0, 0, 0, 0);
+                Host.Set(gear, "category", category);
+                gear.BaseBonusAttack = attack;
+                return gear;
+            }
+            Equipment club = Gear("item.club", weapon, 4), axe = Gear("item.axe", weapon, 6), spear = Gear("item.spear", weapon, 8),
+                helmet = Gear("item.helmet", (Equipment.EquipmentCategory)2, 0);
+            var slot = Asset<EquipmentSlot>(("equipmentCategories", weapon), ("equipment", club));
+            var member = Member(slot);
+            var other = Member(Asset<EquipmentSlot>(("equipmentCategories", weapon), ("equipment", axe)));
+            PlayerParty.Instance.InactiveCharacters.AddRange(new[] { member, other });
+            InventoryObject.Instance.ItemsInInventory = new List<Item> { club, axe, helmet, spear };
+            var ui = StatusScreen(member).gameObject;
+
+            Find<Button>(ui, "slot").onClick.Invoke();
+            var select = EscapeToBack.newestUiObject;
+            Assert.Equal(new[] { "item.spear", null }, Listed(select));
+            Host.PointerEnter(Element(select, "item.spear"));
+            Assert.Equal(spear, slot.Equipment);
+            Find<Button>(ui, "slot").onClick.Invoke();
+            Host.Step();
+            Assert.Equal(("9", club), (Text(ui, "attack"), slot.Equipment));
+
+            Element(EscapeToBack.newestUiObject, null).GetComponent<Button>().onClick.Invoke();
+            Host.Step();
+            Assert.Equal(("5", null), (Text(ui, "attack"), slot.Equipment));
+            slot.Equipment = helmet;
+            Assert.Null(slot.Equipment);
+            PlayerParty.Instance.InactiveCharacters.RemoveAll(m => m == member || m == other);
+            Assert.Empty(Host.Errors);
+        }
     }
 }
