@@ -503,6 +503,13 @@ public class InventoryTests : HostTest
         Assert.True(node != null && !menu.activeSelf);
         Assert.Equal(menu, ClickNode());
         Assert.Equal((true, 2, 3), (menu.activeSelf, Listed(menu).Count, GameTimeHandler.CurrentDateTime.Hours));
+        Host.PressKey(KeyCode.Escape);
+        Host.Step();
+        node.tag = "Interactable";
+        Host.Set(node, "distance", 1f);
+        ClickNode();
+        Host.Step(10);
+        Assert.True(!menu.activeSelf && PlayerController.Instance.transform.position.x > 0);
         adventure.Capacity = capacity;
         Difficulty(0);
         Assert.Empty(Host.Errors);

@@ -27,7 +27,8 @@ namespace Overworld.TopDownCharacterControls.Clickables
         [SerializeField] private int hoursLost;
         public bool Click(GameObject player, Action onDone)
         {
-            if ((player.transform.position - transform.position).sqrMagnitude < distance * distance)
+            bool inRange = (player.transform.position - transform.position).sqrMagnitude < distance * distance;
+            if (inRange)
             {
                 if (menuInstance == null)
                 {
@@ -44,7 +45,7 @@ namespace Overworld.TopDownCharacterControls.Clickables
                 whenDoneCallback = onDone;
                
             }
-            return menuInstance != null;
+            return inRange && menuInstance != null;
         }
 
         private void OnEscape()
