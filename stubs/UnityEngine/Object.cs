@@ -6,7 +6,20 @@ namespace UnityEngine
     {
         internal bool destroyed;
 
-        public string name { get; set; } = "";
+        string objectName = "";
+
+        // A component's name is its GameObject's, as in Unity.
+        public string name
+        {
+            get => this is Component c && !(c.gameObject is null) ? c.gameObject.name : objectName;
+            set
+            {
+                if (this is Component c && !(c.gameObject is null))
+                    c.gameObject.name = value;
+                else
+                    objectName = value;
+            }
+        }
 
         public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
 
