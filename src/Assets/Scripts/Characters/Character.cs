@@ -1,5 +1,8 @@
 using System.Collections.Generic;
+using System.Linq;
 using CombatSystem.Units.PassiveEffects;
+using CombatSystem.Units.PlayerLogic;
+using CombatSystem.Units.UnitComponents;
 using Inventory;
 using Synthesis;
 using Unlocks;
@@ -47,6 +50,12 @@ namespace Characters
 
         [SerializeField]
         private CombatSystem.Stats statsPerLevel;
+
+        /// <summary>
+        /// The action of the Attack button, for player units
+        /// </summary>
+        [SerializeField]
+        private Object basicAttack;
 
         [SerializeField]
         private List<Skill> skills = new List<Skill>();
@@ -98,9 +107,37 @@ namespace Characters
             }
         }
 
+        /// <summary>
+        /// Wires the character into its spawned combat unit: character, stats, basic attack, unlocked skills and passives
+        /// </summary>
         public void ApplyToUnit(GameObject unit)
         {
-            throw new System.NotImplementedException();
+            unit.GetComponent<CharacterComponent>().SetCharacter(this);
+            unit.GetComponent<StatsComponent>().SetStats(CurrentStats);
+            unit.GetComponent<HealthComponent>().OnGoingStats = CurrentStats;
+            unit.GetComponent<ManaComponent>().OnGoingStats = CurrentStats;
+
+            BasicAttackComponent basicAttackComponent = unit.GetComponent<BasicAttackComponent>();
+            if (basicAttackComponent != null)
+            {
+                basicAttackComponent.Initialize(basicAttack);
+            }
+
+            CreateSkillMenuAction skillMenu = unit.GetComponent<CreateSkillMenuAction>();
+            if (skillMenu != null)
+            {
+                skillMenu.Actions = skills.Where(skill => skill.IsUnlocked()).Select(skill => skill.TargetUnitAction).ToList();
+            }
+
+            foreach (PassiveEffect passive in passives)
+            {
+                if (passive != null)
+                {
+                    PassiveEffect unitPassive = Instantiate(passive);
+                    unitPassive.SetPassiveSource(unit);
+                    unitPassive.ApplyToUnit(unit);
+                }
+            }
         }
     }
 }
