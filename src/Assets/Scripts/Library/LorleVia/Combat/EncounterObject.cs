@@ -1,3 +1,4 @@
+using Overworld;
 using UnityEngine;
 
 namespace CombatSystem.Encounters
@@ -6,11 +7,17 @@ namespace CombatSystem.Encounters
     public class EncounterObject : ScriptableObject
     {
         /// <summary>
+        /// The scene the game goes back to when the encounter ends
+        /// </summary>
+        [SerializeField]
+        private string returnScene;
+
+        /// <summary>
         /// Called when the enemy team is empty
         /// </summary>
         public void OnPlayerWin()
         {
-            throw new System.NotImplementedException();
+            LevelSwitch.GoToLevel(returnScene, 0);
         }
 
         /// <summary>
@@ -18,7 +25,7 @@ namespace CombatSystem.Encounters
         /// </summary>
         public void OnEnemyWin()
         {
-            throw new System.NotImplementedException();
+            LevelSwitch.GoToLevel(returnScene, 0);
         }
 
         /// <summary>
@@ -26,7 +33,7 @@ namespace CombatSystem.Encounters
         /// </summary>
         public void OnFlee()
         {
-            throw new System.NotImplementedException();
+            LevelSwitch.GoToLevel(returnScene, 0);
         }
     }
 }
