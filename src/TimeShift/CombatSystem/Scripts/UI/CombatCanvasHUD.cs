@@ -23,6 +23,11 @@ namespace CombatSystem.UI
 		[SerializeField]
 		private UnitCombatStatusUI inspectUI;
 
+		private void Awake()
+		{
+			Instance = this;
+		}
+
 		public void SetUI(Team allyTeam)
 		{
 

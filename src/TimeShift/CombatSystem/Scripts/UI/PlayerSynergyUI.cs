@@ -20,6 +20,8 @@ namespace CombatSystem.UI
 		void Update()
 		{
 			playerTeam = GetComponent<TurnOrderHandler>().Players;
+			if (playerTeam == null)
+				return;
 
 			foreach (PlayerSynergyUIElement element in elements)
 			{

@@ -36,6 +36,7 @@ namespace CombatSystem
                 handler.Players = teamOne;
                 handler.Enemies = teamTwo;
                 handler.InitCombat(null);
+                handler.StartCombat();
                 Destroy(this);
                 return;
             }

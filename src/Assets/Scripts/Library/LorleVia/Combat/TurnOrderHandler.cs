@@ -77,6 +77,7 @@ namespace CombatSystem
         }
         public void StartCombat()
         {
+            CombatCanvasHUD.Instance.SetUI(Players);
             TurnOrderUI.Instance.SetUI(AllUnits);
             OnRoundUpdate();
         }
