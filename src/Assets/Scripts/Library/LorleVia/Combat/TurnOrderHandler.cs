@@ -18,6 +18,7 @@ namespace CombatSystem
         private List<Transform> enemySpawnPositions;
 
         private EncounterObject encounterObject;
+        private bool over;
 
         private List<GameObject> allUnits = new List<GameObject>();
         private Team players;
@@ -94,6 +95,8 @@ namespace CombatSystem
         }
         void OnRoundFinish()
         {
+            if (over)
+                return;
             TurnOrderUI.Instance.UpdateUI();
             if (TriggerActions.Count == 0)
             {
@@ -110,13 +113,13 @@ namespace CombatSystem
         {
             if(Enemies.UnitInstances.Count == 0)
             {
-                encounterObject.OnPlayerWin();
+                encounterObject?.OnPlayerWin();
                 GameObject.Destroy(this.gameObject);
                 return true;
             }
             if(Players.UnitInstances.Count == Players.DeadUnitInstances.Count)
             {
-                encounterObject.OnEnemyWin();
+                encounterObject?.OnEnemyWin();
                 GameObject.Destroy(this.gameObject);
                 return true;
             }
@@ -128,7 +131,8 @@ namespace CombatSystem
         /// </summary>
         public void Flee()
         {
-            encounterObject.OnFlee();
+            over = true;
+            encounterObject?.OnFlee();
             GameObject.Destroy(this.gameObject);
         }
 
