@@ -90,6 +90,7 @@ namespace CombatSystem.Units
             if (GetComponent<HealthComponent>().Dead)
             {
                 EndTurn(DefaultTurnDelay);
+                return;
             }
 
             foreach (IUnitTurnLogic turnLogic in GetComponentsInChildren<IUnitTurnLogic>())
