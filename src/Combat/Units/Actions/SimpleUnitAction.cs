@@ -76,7 +76,11 @@ namespace CombatSystem.Units
 
             source = targetting.gameObject;
 
-            if (TargettingRestriction.Type != TargetRestriction.TargetType.None)
+            if (TargettingRestriction.Type == TargetRestriction.TargetType.Self)
+            {
+                StartActing(targetting.gameObject, targetting.gameObject, new List<GameObject>(), OnFinish);
+            }
+            else if (TargettingRestriction.Type != TargetRestriction.TargetType.None)
             {
                 targetting.StartTargetting(OnUndo, (PrimaryTarget, OtherTargets) => StartActing(targetting.gameObject, PrimaryTarget, OtherTargets, OnFinish), TargettingRestriction);
             }

@@ -287,6 +287,7 @@ namespace CombatSystem.Units.PlayerLogic
             {
                 //If we are on player team but targeting player team, don't highlight!
                 if (currentRestriction.Type == TargetRestriction.TargetType.AllAllies ||
+                    currentRestriction.Type == TargetRestriction.TargetType.SingleAlly ||
                     currentRestriction.Type == TargetRestriction.TargetType.Self)
                 {
                     return false;
