@@ -1,0 +1,198 @@
+using System.Collections.Generic;
+using System.Linq;
+using Characters;
+using CombatSystem;
+using CombatSystem.UI;
+using CombatSystem.Units;
+using CombatSystem.Units.ActionEffects;
+using CombatSystem.Units.ActionRequirements;
+using CombatSystem.Units.BehaviourTreeComponents;
+using CombatSystem.Units.EnemyLogic;
+using CombatSystem.Units.PlayerLogic;
+using CombatSystem.Units.UnitComponents;
+using I2.Loc;
+using Library.Art;
+using Library.Localization;
+using Library.UI;
+using NodeCanvas.BehaviourTrees;
+using NodeCanvas.Framework;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Game.Tests
+{
+    // The author's combat test scene (TestCombatStart: press B) as Unity loads it, and the unit prefabs and
+    // character, action and behaviour-tree assets its characters hold.
+    public class BattleScene
+    {
+        public readonly TurnOrderHandler Handler;
+        public readonly CombatCanvasHUD Hud;
+        public readonly List<Image> TurnOrder;
+        public readonly List<UnitCombatStatusUI> Frontline;
+        public readonly UnitCombatStatusUI Inspect;
+        public readonly Text FloatingText = Make<Text>("FloatingText");
+        public readonly Image SynergyIcon;
+
+        public BattleScene(List<Character> players, List<Character> enemies)
+        {
+            PlayerTargetting.HighlightedUnits.Clear();
+            var localize = Make<Localize>("GlobalLocalize").gameObject;
+            Host.Add<Text>(localize);
+            Host.Add<GlobalLocalize>(localize);
+            var camera = Make<Camera>("Camera");
+            camera.transform.position = new Vector3(0, 0, -10);
+            Host.Add<CombatCamera>(camera.gameObject);
+            var text = Host.Prefab("FloatingCombatText");
+            Host.Add<FloatingCombatText>(text, new[] { "primaryText", "secondaryText1", "secondaryText2", "secondaryText3", "secondaryText4" }
+                .Select(f => (f, (object)FloatingText)).ToArray());
+            Host.Add<FloatingCombatTextMaker>(new GameObject("FloatingCombatTextMaker"), ("prefab", text));
+
+            var hud = new GameObject("CombatCanvas");
+            Frontline = Enumerable.Range(0, 2).Select(i => Status(Child("Status" + i, hud.transform))).ToList();
+            var inspect = Child("Inspect", hud.transform);
+            var buffIcon = Host.Prefab("BuffIcon");
+            Host.Add<OnHoverGeneric>(buffIcon);
+            Host.Add<ExpandedUnitCombatStatusUI>(inspect, new[] { "nameField", "totalHealth", "totalMana", "totalAtk", "totalDef", "totalSpd", "buffHealth",
+                "buffMana", "buffAtk", "buffDef", "buffSpd", "detailHeaderField", "detailDetailField" }.Select(f => (f, (object)Label(f, inspect.transform)))
+                .Append(("buffIconParent", inspect.transform)).Append(("buffIconPrefab", buffIcon)).ToArray());
+            Inspect = Status(inspect);
+            Hud = Host.Add<CombatCanvasHUD>(hud, ("inspectUI", Inspect),
+                ("frontlineUnitParentObjects", Frontline.Select(status => Child("Slot", status.transform))));
+
+            var turnOrder = new GameObject("TurnOrder");
+            TurnOrder = Enumerable.Range(0, 4).Select(i => Make<Image>("Face" + i, turnOrder.transform)).ToList();
+            Host.Add<TurnOrderUI>(turnOrder, ("faceIcons", TurnOrder.Select(face =>
+                Host.Add<TurnOrderFaceIcon>(Host.Add<BlinkIconColors>(face.gameObject).gameObject, ("faceIcon", face)))));
+
+            var handler = new GameObject("TurnOrderHandler");
+            List<Transform> Spawns(string name, float x) =>
+                Enumerable.Range(1, 3).Select(i => Child(name + (i - 1), handler.transform, new Vector3(x * i, 0, 0)).transform).ToList();
+            Handler = Host.Add<TurnOrderHandler>(handler, ("playerSpawnPositions", Spawns("PlayerSpawn", -2)), ("enemySpawnPositions", Spawns("EnemySpawn", 2)));
+            SynergyIcon = Make<Image>("Red", handler.transform);
+            Host.Add<PlayerSynergyUI>(handler, ("elements", new[] { Host.Add<PlayerSynergyUIElement>(SynergyIcon.gameObject, ("synergy", Synergy.Red),
+                ("activeColor", Color.red), ("inactiveColor", Color.black), ("icon", SynergyIcon), ("speed", 1f)) }));
+            Host.Add<TestCombatStart>(new GameObject("TestCombatStart"), ("handler", Handler), ("PlayerCharacters", players), ("EnemyChracters", enemies));
+        }
+
+        // The command menu on screen, if any.
+        public PlayerCombatUI Menu => Hud.GetComponentInChildren<PlayerCombatUI>();
+
+        public GameObject Player(int i) => Handler.Players.UnitInstances[i];
+
+        public GameObject Enemy(int i) => Handler.Enemies.UnitInstances[i];
+
+        public static int Health(GameObject unit) => unit.GetComponent<HealthComponent>().CurrentHealth;
+
+        public static void Click(GameObject unit)
+        {
+            Host.MousePosition = unit.transform.position;
+            Host.PressMouse(0);
+            Host.Step();
+        }
+
+        public static void Press(KeyCode key)
+        {
+            Host.PressKey(key);
+            Host.Step();
+        }
+
+        public static Character NewCharacter(string name, int speed, int health, GameObject prefab, Object attack = null, params Character.Skill[] skills)
+        {
+            return Asset<Character>(("characterNameKey", "characterName." + name), ("combatFaceIcon", new Sprite { name = name }), ("combatPrefab", prefab),
+                ("baseStats", Asset<Stats>(("speed", speed), ("health", health), ("mana", 20))), ("statsPerLevel", Asset<Stats>()),
+                ("basicAttack", attack), ("skills", skills));
+        }
+
+        public static Character.Skill Skill(Object action, string unlockKey = "default")
+        {
+            var skill = new Character.Skill();
+            Host.Set(skill, "targetUnitAction", action);
+            Host.Set(skill, "unlockKey", unlockKey);
+            return skill;
+        }
+
+        // Its turn delay is (the unit's default delay + modifier) * multiplier.
+        public static SimpleUnitAction Action(string name, TargetRestriction.TargetType type, ActionEffectScriptableObject effect, int manaCost = 0,
+            float range = 0, int modifier = 0, float multiplier = 1)
+        {
+            var info = new UnitActionInfo();
+            Host.Set(info, "nameKey", name);
+            var action = Asset<SimpleUnitAction>(("info", info), ("targettingRestriction", new TargetRestriction { Type = type, Range = range }),
+                ("turnOrderModifier", modifier), ("turnOrderMultiplier", multiplier), ("effects", Asset<EffectList>(("effects", new[] { effect }))));
+            if (manaCost > 0)
+                Host.Set(action, "requirements", Asset<ActionRequirementList>(("requirements", new[] { Asset<ManaRequirement>(("manaNeeded", manaCost)) })));
+            return action;
+        }
+
+        public static DamageEffect Damage(int damage, bool secondary = false) =>
+            Asset<DamageEffect>(("PrimaryTarget", true), ("SecondaryTargets", secondary), ("damageType", Attack.DamageType.Physical), ("baseDamage", damage));
+
+        public static GameObject PlayerPrefab()
+        {
+            var prefab = UnitPrefab("Player", typeof(PlayerDeathComponent));
+            Host.Add<PlayerTargetting>(prefab, ("highlightZonePrefab", Host.Prefab("HighlightZone")));
+            var button = Host.Prefab("SkillButton");
+            Host.Add<OnHoverGeneric>(button);
+            Host.Add<PlayerSkillUIElement>(button, ("nameField", Label("Name", button.transform)), ("costField", Label("Cost", button.transform)),
+                ("button", Host.Add<Button>(button)));
+            var skillMenu = Host.Prefab("SkillMenu");
+            Host.Add<PlayerSkillUI>(skillMenu, ("skillButtonPrefab", button), ("elementParent", Child("Skills", skillMenu.transform).transform),
+                ("skillBackground", Make<Image>("Background", skillMenu.transform)), ("skillDescriptionField", Label("Description", skillMenu.transform)));
+            var menu = Host.Prefab("PlayerCombatUI");
+            Host.Add<PlayerCombatUI>(menu, new[] { "attackButton", "skillsButton", "itemsButton", "runButton" }
+                .Select(f => (f, (object)Make<Button>(f, menu.transform))).Append(("faceIcon", Make<Image>("Face", menu.transform)))
+                .Append(("nameField", Make<Text>("Name", menu.transform))).ToArray());
+            var run = Action("button.run", TargetRestriction.TargetType.None, Asset<FleeEffect>());
+            Host.Add<CreateMenuOnPlayerTurn>(prefab, ("menuPrefab", menu), ("runAction", run),
+                ("skillAction", Host.Add<CreateSkillMenuAction>(prefab, ("skillMenuPrefab", skillMenu))));
+            Host.Add<BasicAttackComponent>(prefab);
+            return prefab;
+        }
+
+        // Its behaviour tree picks a random living player (the others too when allPlayers), or itself, and takes the action.
+        public static GameObject EnemyPrefab(SimpleUnitAction action, bool allPlayers = false, bool self = false)
+        {
+            var prefab = UnitPrefab("Enemy", typeof(DeathComponent), typeof(Blackboard), typeof(EnemyBehaviourTreeLogic));
+            var tree = Asset<BehaviourTree>(("RunWhile", "myTurn"));
+            tree.Tasks.Add(self ? new SelectSelfAsTarget() : new SelectTargets { PrimaryAtRandom = new BBParameter<bool> { value = true },
+                AllOthersAsSecondary = new BBParameter<bool> { value = allPlayers } });
+            tree.Tasks.Add(new BeginAction { UnitAction = new BBParameter<Object> { value = action } });
+            Host.Add<BehaviourTreeOwner>(prefab, ("behaviour", tree));
+            return prefab;
+        }
+
+        static GameObject UnitPrefab(string name, params System.Type[] extra)
+        {
+            var prefab = Host.Prefab(name);
+            foreach (var type in new[] { typeof(TeamComponent), typeof(CharacterComponent), typeof(StatsComponent), typeof(TurnTakingComponent),
+                typeof(HealthComponent), typeof(ManaComponent), typeof(AttackFactoryComponent), typeof(HealFactoryComponent), typeof(StatBuffFactoryComponent),
+                typeof(ReceiveAttackComponent), typeof(ReceiveHealComponent), typeof(BuffManager), typeof(ModelComponent), typeof(Collider) }.Concat(extra))
+                prefab.AddComponent(type);
+            Host.Add<MaterialColorWithFlash>(Make<Renderer>("Body", prefab.transform).gameObject, ("interpolateTimer", 1f));
+            return prefab;
+        }
+
+        static UnitCombatStatusUI Status(GameObject go) => Host.Add<UnitCombatStatusUI>(go, ("nameField", Label("Name", go.transform)),
+            ("healthField", Label("Health", go.transform)), ("manaField", Label("Mana", go.transform)));
+
+        static Text Label(string name, Transform parent) => Host.Add<Localize>(Make<Text>(name, parent).gameObject).GetComponent<Text>();
+
+        static T Make<T>(string name, Transform parent = null) where T : Component => Host.Add<T>(Child(name, parent));
+
+        static GameObject Child(string name, Transform parent, Vector3 position = default)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            go.transform.localPosition = position;
+            return go;
+        }
+
+        public static T Asset<T>(params (string field, object value)[] fields) where T : ScriptableObject
+        {
+            var asset = ScriptableObject.CreateInstance<T>();
+            foreach (var (field, value) in fields)
+                Host.Set(asset, field, value);
+            return asset;
+        }
+    }
+}
