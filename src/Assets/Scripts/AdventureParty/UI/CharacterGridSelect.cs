@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace AdventureParty.UI
 {
@@ -8,6 +9,12 @@ namespace AdventureParty.UI
     {
         [SerializeField]
         private bool destroyOnSelect = true;
+        [SerializeField]
+        private GameObject elementPrefab;
+        [SerializeField]
+        private Transform elementParent;
+
+        private List<GameObject> elements = new List<GameObject>();
 
         public bool DestroyOnSelect { get => destroyOnSelect; set => destroyOnSelect = value; }
 
@@ -16,7 +23,35 @@ namespace AdventureParty.UI
         /// </summary>
         public void SetUI(List<AdventurePartyMember> members, Action onBack, Action<AdventurePartyMember> onSelect)
         {
-            throw new NotImplementedException();
+            foreach (GameObject element in elements)
+            {
+                Destroy(element);
+            }
+            elements.Clear();
+            foreach (AdventurePartyMember member in members)
+            {
+                GameObject element = Instantiate(elementPrefab, elementParent);
+                Button button = element.GetComponentInChildren<Button>();
+                button.image.sprite = member.FaceIcon;
+                button.onClick.AddListener(() => Select(member, onSelect));
+                elements.Add(element);
+            }
+        }
+
+        /// <summary>
+        /// Closes the grid, or only hides it when it is kept to be shown again, and hands the member on
+        /// </summary>
+        private void Select(AdventurePartyMember member, Action<AdventurePartyMember> onSelect)
+        {
+            if (DestroyOnSelect)
+            {
+                Destroy(gameObject);
+            }
+            else
+            {
+                gameObject.SetActive(false);
+            }
+            onSelect?.Invoke(member);
         }
     }
 }
