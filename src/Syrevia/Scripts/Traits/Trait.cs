@@ -17,6 +17,11 @@ namespace Synthesis.Traits {
       get => serializationId;
       set => serializationId = value;
     }
+    // This trait and combinesWith (itself for two of a kind) combine into combinedTrait
+    [SerializeField]
+    private Trait combinesWith;
+    [SerializeField]
+    private Trait combinedTrait;
 
     public static List<Trait> RemoveDuplicates(List<Trait> traits) {
       List<Trait> result = new List<Trait>();
@@ -24,9 +29,22 @@ namespace Synthesis.Traits {
       return result;
     }
 
-    // The traits a crafted item can take from its ingredients' traits
+    // The traits a crafted item can take from its ingredients' traits: each pair that combines becomes
+    // the trait it combines into, until no pair is left
     public static List<Trait> TraitCombining(List<Trait> traits) {
-      return new List<Trait>(traits);
+      List<Trait> result = new List<Trait>(traits);
+      for (int i = 0; i < result.Count; i++) {
+        Trait trait = result[i];
+        if (trait.combinedTrait == null) continue;
+        result.RemoveAt(i);
+        if (result.Remove(trait.combinesWith)) {
+          result.Add(trait.combinedTrait);
+          i = -1;
+        } else {
+          result.Insert(i, trait);
+        }
+      }
+      return result;
     }
   }
 }
