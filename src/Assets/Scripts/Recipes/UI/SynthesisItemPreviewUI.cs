@@ -25,6 +25,11 @@ namespace Synthesis.Recipes.UI
 
             for (int i = 0; i < itemInherentElements.Count; i++)
             {
+                if (i >= synthesisItem.Recipe.InherentTraits.Count)
+                {
+                    itemInherentElements[i].gameObject.SetActive(false);
+                    continue;
+                }
                 var traitvalue = 0;
                 if (synthesisItem.Recipe.InherentTraits[i].RequiredCraftingType == Item.CraftingType.Red)
                 {
