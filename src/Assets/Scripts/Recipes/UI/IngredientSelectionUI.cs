@@ -87,7 +87,7 @@ namespace Synthesis.Recipes.UI
                     allItems.Add(item);
                 }
             }
-            grid.SetUI(allItems, SelectIngredient, null);
+            grid.SetUI(allItems, SelectIngredient, IsSelected);
         }
 
         bool IsSelected(Item item)
