@@ -14,9 +14,11 @@ namespace Synthesis.Recipes.UI {
     private GameObject recipeSelectUI;
     [SerializeField]
     private Button continueButton;
+    private void Awake() {
+      continueButton.onClick.AddListener(Continue);
+    }
     public void SetUI(Item finalItem) {
       detailUI.SetUI(finalItem);
-      continueButton.onClick.AddListener(Continue);
     }
 
     private void Update() {
