@@ -18,6 +18,7 @@ namespace Synthesis.Affix.UI
         Item copy;
 
         [SerializeField] GeneralInventoryGridUI grid;
+        [SerializeField] Button confirmButton;
 
         public void SetUI(Item item, ItemDetailUI itemDetailUI)
         {
@@ -25,6 +26,7 @@ namespace Synthesis.Affix.UI
             targetItem = item;
             originalInherents.AddRange(targetItem.InherentTraits);
             grid.SetUI(hasAffixTraitRequirement.ReturnOnlyMatches(InventoryObject.Instance.ItemsInInventory), OnClick, IsSelected);
+            confirmButton.onClick.AddListener(Confirm);
         }
 
         bool IsSelected(Item item)
@@ -67,6 +69,7 @@ namespace Synthesis.Affix.UI
             foreach (Item item in affixMaterials)
             {
                 targetItem.InherentTraits.Add(item.AffixTrait);
+                InventoryObject.Instance.RemoveItem(item);
             }
             Destroy(GetComponentInParent<AffixWeaponSelectUI>().gameObject);
         }
