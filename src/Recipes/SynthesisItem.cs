@@ -157,6 +157,7 @@ namespace Synthesis.Recipes {
         Item item = craftingStack[i] as Item;
         if (item != null) synergyUI.AddUnusedItem(item);
       }
+      for (int i = index; i < craftingStack.Count; i++) (craftingStack[i] as CraftingAbility)?.UndoCraftingAbility(this, synergyUI);
       craftingStack.RemoveRange(index, craftingStack.Count - index);
       Calculate();
     }
