@@ -185,6 +185,9 @@ namespace Synthesis.Recipes {
       BlueAmount = 0;
       YellowAmount = 0;
       PurpleAmount = 0;
+      Cost = 0;
+      CraftingValueBonus = 0;
+      BonusItems = 0;
       CostRemaining = MaxCost;
       SynergyUI?.ResetAssistant();
     }
