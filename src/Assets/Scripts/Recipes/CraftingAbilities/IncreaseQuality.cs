@@ -12,7 +12,7 @@ namespace Synthesis.Recipes.CraftingAbilities
         {
             base.ApplyCraftingAbility(item, synergyUI);
             item.AbilityQuality += flatQualityIncrease;
-            item.AbilityQuality += (int)(item.Quality * multiplierQualityIncrease - item.Quality);
+            item.AbilityQuality += (int)((item.AbilityQuality + item.IngredientQuality / item.Ingredients.Count) * (multiplierQualityIncrease - 1f));
         }
     }
 }
