@@ -63,7 +63,7 @@ namespace Synthesis.Recipes.CraftingAbilities.UI
 
         private void ApplyAbility()
         {
-            if (ability.CheckCraftingAbility(synergyUI.CurrentItem, synergyUI))
+            if (synergyUI.CurrentItem.IndexOfStackItem(ability) != -1 || ability.CheckCraftingAbility(synergyUI.CurrentItem, synergyUI))
             {
                 synergyUI.CurrentItem.AddOrRemoveItem(ability);
             }
