@@ -157,6 +157,7 @@ namespace Synthesis.Recipes {
         Item item = craftingStack[i] as Item;
         if (item != null) synergyUI.AddUnusedItem(item);
       }
+      for (int i = index; i < craftingStack.Count; i++) (craftingStack[i] as CraftingAbility)?.UndoCraftingAbility(this, synergyUI);
       craftingStack.RemoveRange(index, craftingStack.Count - index);
       Calculate();
     }
@@ -184,6 +185,9 @@ namespace Synthesis.Recipes {
       BlueAmount = 0;
       YellowAmount = 0;
       PurpleAmount = 0;
+      Cost = 0;
+      CraftingValueBonus = 0;
+      BonusItems = 0;
       CostRemaining = MaxCost;
       SynergyUI?.ResetAssistant();
     }
