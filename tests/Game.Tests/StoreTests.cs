@@ -202,7 +202,10 @@ namespace Game.Tests
             hasAffix.HasAffixTrait = true;
 
             var ingredients = Host.Prefab("ingredients");
-            Host.Add<AffixIngredientSelectUI>(ingredients, ("hasAffixTraitRequirement", hasAffix), ("grid", Grid(ingredients)));
+            var confirm = new GameObject("confirm");
+            confirm.transform.SetParent(ingredients.transform, false);
+            Host.Add<AffixIngredientSelectUI>(ingredients, ("hasAffixTraitRequirement", hasAffix), ("grid", Grid(ingredients)),
+                ("confirmButton", confirm.AddComponent<Button>()));
             var inheritMenu = Host.Prefab("inherit");
             Host.Add<EscapeToBack>(inheritMenu);
             Host.Add<AffixWeaponSelectUI>(inheritMenu, ("affixableWeaponRequirement", ScriptableObject.CreateInstance<RecipeRequirement>()),
