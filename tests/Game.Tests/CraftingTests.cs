@@ -4,6 +4,7 @@ using System.Reflection;
 using AdventureParty;
 using AdventureParty.UI;
 using Characters;
+using Characters.UI;
 using GameTime;
 using I2.Loc;
 using Inventory;
@@ -142,7 +143,7 @@ public class CraftingTests : HostTest, System.IDisposable
         GameObject abilities = Go(synergy, "abilities"), assistants = Go(synergy, "assistants");
         Ui<CraftingSynergyUI>(synergy, ("ingredientElementPrefab", ingredient), ("traitUIPrefab", traits),
             ("abilityUI", Ui<CraftingAbilityUI>(abilities, ("craftingAbilityElement", Prefab<CraftingAbilityElement>()), ("craftingAbilityParent", abilities.transform))),
-            ("assistantGridSelect", Ui<CharacterGridSelect>(assistants, ("elementPrefab", Prefab<Button>()), ("elementParent", assistants.transform))));
+            ("assistantGridSelect", Ui<CharacterGridSelect>(assistants, ("elementPrefab", Prefab<CharacterIcon>().GetComponent<CharacterIcon>()), ("elementParent", assistants.transform))));
         var select = Menu("ingredients");
         Ui<IngredientSelectionUI>(select, ("craftingSynergyUI", synergy), ("toggles",
             Enumerable.Range(0, 3).Select(i => Ui<IngredientRequirementToggle>(Host.Add<Toggle>(Go(select, "toggle" + i), ("m_IsOn", i == 0)).gameObject)).ToList()));
@@ -295,7 +296,7 @@ public class CraftingTests : HostTest, System.IDisposable
     {
         PickAll();
         var grid = syn.GetComponentInChildren<CharacterGridSelect>();
-        Assert.Equal(new[] { smith.FaceIcon, cook.FaceIcon }, grid.GetComponentsInChildren<Button>().Select(b => b.image.sprite));
+        Assert.Equal(new[] { smith.FaceIcon, cook.FaceIcon }, grid.GetComponentsInChildren<CharacterIcon>().Select(c => c.GetComponentInChildren<Image>().sprite));
         Assist(0);
         Assert.False(grid.gameObject.activeSelf);
         Assert.Equal(new[] { "ability.red", "ability.more" }, Abilities());

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
+using Characters.UI;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace AdventureParty.UI
 {
@@ -10,11 +10,11 @@ namespace AdventureParty.UI
         [SerializeField]
         private bool destroyOnSelect = true;
         [SerializeField]
-        private GameObject elementPrefab;
+        private CharacterIcon elementPrefab;
         [SerializeField]
         private Transform elementParent;
 
-        private List<GameObject> elements = new List<GameObject>();
+        private List<CharacterIcon> elements = new List<CharacterIcon>();
 
         public bool DestroyOnSelect { get => destroyOnSelect; set => destroyOnSelect = value; }
 
@@ -23,17 +23,15 @@ namespace AdventureParty.UI
         /// </summary>
         public void SetUI(List<AdventurePartyMember> members, Action onBack, Action<AdventurePartyMember> onSelect)
         {
-            foreach (GameObject element in elements)
+            foreach (CharacterIcon element in elements)
             {
-                Destroy(element);
+                Destroy(element.gameObject);
             }
             elements.Clear();
             foreach (AdventurePartyMember member in members)
             {
-                GameObject element = Instantiate(elementPrefab, elementParent);
-                Button button = element.GetComponentInChildren<Button>();
-                button.image.sprite = member.FaceIcon;
-                button.onClick.AddListener(() => Select(member, onSelect));
+                CharacterIcon element = Instantiate(elementPrefab, elementParent);
+                element.SetUI(member, selected => Select(selected, onSelect));
                 elements.Add(element);
             }
         }
