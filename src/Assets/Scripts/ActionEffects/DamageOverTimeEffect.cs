@@ -68,6 +68,7 @@ namespace CombatSystem.Units.ActionEffects
                 dot.Apply(Source, target);
                 dot.ItemSource = sourceItem;
             }
+            OnComplete.Invoke();
             yield return null;
         }
     }
