@@ -138,6 +138,7 @@ namespace CombatSystem.Units.ActionEffects
             for (int i = 0; i < buffs.Count; ++i)
             {
                 buffs[i].BuffDescriptionKey = buffDescriptionKey;
+                buffs[i].DurationType = durationType;
                 buffs[i].Apply(Source, targets[i]);
             }
             OnComplete?.Invoke();
