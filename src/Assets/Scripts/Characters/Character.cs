@@ -5,6 +5,8 @@ using CombatSystem.Units.PlayerLogic;
 using CombatSystem.Units.UnitComponents;
 using Inventory;
 using Synthesis;
+using Synthesis.Traits;
+using Synthesis.Traits.EquipmentTraits;
 using Unlocks;
 using UnityEngine;
 
@@ -108,7 +110,7 @@ namespace Characters
         }
 
         /// <summary>
-        /// Wires the character into its spawned combat unit: character, stats, basic attack, unlocked skills and passives
+        /// Wires the character into its spawned combat unit: character, stats, basic attack, unlocked skills, and its own and its equipment's passives
         /// </summary>
         public void ApplyToUnit(GameObject unit)
         {
@@ -136,6 +138,25 @@ namespace Characters
                     PassiveEffect unitPassive = Instantiate(passive);
                     unitPassive.SetPassiveSource(unit);
                     unitPassive.ApplyToUnit(unit);
+                }
+            }
+
+            foreach (EquipmentSlot slot in equipmentSlots)
+            {
+                Equipment equipment = slot.Equipment;
+                if (equipment != null)
+                {
+                    foreach (Trait trait in equipment.AllTraits)
+                    {
+                        PassiveGrantingTrait passiveTrait = trait as PassiveGrantingTrait;
+                        if (passiveTrait != null && passiveTrait.Passive != null)
+                        {
+                            PassiveEffect itemPassive = Instantiate(passiveTrait.Passive);
+                            itemPassive.SetPassiveSource(unit);
+                            itemPassive.ApplyItemBuff(equipment);
+                            itemPassive.ApplyToUnit(unit, equipment);
+                        }
+                    }
                 }
             }
         }
