@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using CombatSystem.Units;
+using CombatSystem.Units.ActionEffects;
 
 namespace Synthesis {
   [CreateAssetMenu(menuName = "Synthesis/CombatConsumableItem")]
@@ -11,8 +12,16 @@ namespace Synthesis {
       get => uses;
       set => uses = value;
     }
+    // What the item does when used; its ConsumableEffectTraits add to it
+    [SerializeField]
+    private EffectList effects;
     [SerializeField]
     private ItemAction action = new ItemAction();
-    public ItemAction Action => action;
+    public ItemAction Action {
+      get {
+        if (action.Effects == null) action.Effects = effects;
+        return action;
+      }
+    }
   }
 }
