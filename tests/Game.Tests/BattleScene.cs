@@ -11,11 +11,14 @@ using CombatSystem.Units.EnemyLogic;
 using CombatSystem.Units.PlayerLogic;
 using CombatSystem.Units.UnitComponents;
 using I2.Loc;
+using Inventory.UI;
 using Library.Art;
 using Library.Localization;
 using Library.UI;
 using NodeCanvas.BehaviourTrees;
 using NodeCanvas.Framework;
+using Synthesis.Recipes;
+using Synthesis.Recipes.UI;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -143,10 +146,32 @@ namespace Game.Tests
                 .Select(f => (f, (object)Make<Button>(f, menu.transform))).Append(("faceIcon", Make<Image>("Face", menu.transform)))
                 .Append(("nameField", Make<Text>("Name", menu.transform))).ToArray());
             var run = Action("button.run", TargetRestriction.TargetType.None, Asset<FleeEffect>());
+            Host.Add<ItemUsingComponent>(prefab);
             Host.Add<CreateMenuOnPlayerTurn>(prefab, ("menuPrefab", menu), ("runAction", run),
-                ("skillAction", Host.Add<CreateSkillMenuAction>(prefab, ("skillMenuPrefab", skillMenu))));
+                ("skillAction", Host.Add<CreateSkillMenuAction>(prefab, ("skillMenuPrefab", skillMenu))),
+                ("itemAction", Host.Add<CreateItemMenuAction>(prefab, ("itemMenuPrefab", ItemMenuPrefab()))));
             Host.Add<BasicAttackComponent>(prefab);
             return prefab;
+        }
+
+        // The Items menu lists the inventory's battle items (their names start with "item.") and shows the hovered one's details.
+        public static GameObject ItemMenuPrefab()
+        {
+            var menu = Host.Prefab("ItemMenu");
+            var detail = Child("Detail", menu.transform);
+            Host.Add<ItemDetailUI>(detail, ("parent", Child("Shown", detail.transform)), ("nameField", Label("Name", detail.transform)),
+                ("icon", Make<Image>("Icon", detail.transform)), ("qualityField", Label("Quality", detail.transform)),
+                ("pageButton", Make<Button>("Page", detail.transform)), ("inherentFields", new TraitUIElement[0]), ("traitFields", new TraitUIElement[0]));
+            var element = Host.Prefab("ItemElement");
+            Host.Add<Image>(element);
+            Host.Add<OnHoverGeneric>(element);
+            Host.Add<InventoryItemElement>(element, ("button", Host.Add<Button>(element)));
+            Host.Add<EscapeToBack>(menu);
+            var usable = Asset<RecipeRequirement>();
+            usable.RequiredName = "item.";
+            Host.Add<CombatItemUI>(menu, ("itemMatchRequirement", usable), ("ingredientElementParent", Child("Items", menu.transform).transform),
+                ("ingredientListElementPrefab", element), ("detailUI", detail.GetComponent<ItemDetailUI>()));
+            return menu;
         }
 
         // Its behaviour tree picks a random living player (the others too when allPlayers), or itself, and takes the action.

@@ -20,15 +20,15 @@ namespace Game.Tests
 {
     public class BattleTests : HostTest
     {
-        static SimpleUnitAction Hit(int damage) => Action("skill.attack", Target.SingleEnemy, Damage(damage));
+        internal static SimpleUnitAction Hit(int damage) => Action("skill.attack", Target.SingleEnemy, Damage(damage));
 
-        static Character Hero(string name, int speed, int health, params Character.Skill[] skills) =>
+        internal static Character Hero(string name, int speed, int health, params Character.Skill[] skills) =>
             NewCharacter(name, speed, health, PlayerPrefab(), Hit(10), skills);
 
-        static Character Foe(string name, int speed, int health, int damage = 7) => NewCharacter(name, speed, health, EnemyPrefab(Hit(damage)));
+        internal static Character Foe(string name, int speed, int health, int damage = 7) => NewCharacter(name, speed, health, EnemyPrefab(Hit(damage)));
 
         // Builds the scene, lets it run a frame and presses B.
-        static BattleScene Battle(Character[] players, params Character[] enemies)
+        internal static BattleScene Battle(Character[] players, params Character[] enemies)
         {
             var scene = new BattleScene(players.ToList(), enemies.ToList());
             Host.Step();
@@ -46,7 +46,7 @@ namespace Game.Tests
             return turns;
         }
 
-        static void UseSkill(BattleScene scene, GameObject unit, string name)
+        internal static void UseSkill(BattleScene scene, GameObject unit, string name)
         {
             scene.Menu.SkillsButton.onClick.Invoke();
             unit.GetComponentsInChildren<PlayerSkillUIElement>().Single(e => e.NameField.text == name).Button.onClick.Invoke();
