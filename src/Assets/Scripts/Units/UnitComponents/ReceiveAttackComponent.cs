@@ -56,7 +56,10 @@ namespace CombatSystem.Units.UnitComponents
                 hit.Damage = Mathf.Max(1, hit.Damage);
                 if (hit.Damage > int.MaxValue)
                     hit.Damage = int.MaxValue;
-                health.CurrentHealth -= (int)hit.Damage;
+                if ((hit.ResourceTargetType & ResourceTarget.Health) != 0)
+                    health.CurrentHealth -= (int)hit.Damage;
+                if ((hit.ResourceTargetType & ResourceTarget.Mana) != 0)
+                    GetComponent<ManaComponent>().CurrentMana -= (int)hit.Damage;
                 if (hit.DamageType == Attack.DamageType.Physical)
                 {
                     FloatingCombatTextMaker.Instance.MakeText(transform.position + offset, "-" + ((int)hit.Damage).ToString() + " HP", Color.white);
