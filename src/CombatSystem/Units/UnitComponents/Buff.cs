@@ -231,7 +231,7 @@ namespace CombatSystem.Units.UnitComponents
         }
         public virtual void Merge(Buff newBuff, GameObject target)
         {
-            if ((BuffMergeType & MergeType.Stack) != 0)
+            if ((BuffMergeType & (MergeType.Refresh | MergeType.Stack)) != 0)
             {
                 Duration = newBuff.duration;
             }
