@@ -31,6 +31,7 @@ namespace CombatSystem.Units.UnitComponents.BuffsAndDebuffs
         {
             ReceiveAttackComponent receiveAttack = target.GetComponent<ReceiveAttackComponent>();
             receiveAttack.RedirectEvents += Redirect;
+            OnBuffEnd += Remove;
             base.Add(target);
         }
         void Redirect(Attack attack)
