@@ -15,6 +15,7 @@ namespace CombatSystem.Units.UnitComponents.BuffsAndDebuffs
         public override void Add(GameObject target)
         {
             base.Add(target);
+            OnBuffEnd += Remove;
             Passive.ApplyToUnit(target, null);
         }
         public override void Remove(GameObject target)
