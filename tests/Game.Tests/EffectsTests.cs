@@ -5,6 +5,7 @@ using CombatSystem;
 using CombatSystem.UI;
 using CombatSystem.Units;
 using CombatSystem.Units.ActionEffects;
+using CombatSystem.Units.ActionRequirements;
 using CombatSystem.Units.PassiveEffects;
 using CombatSystem.Units.UnitComponents;
 using CombatSystem.Units.UnitComponents.BuffsAndDebuffs;
@@ -35,6 +36,36 @@ namespace Game.Tests
         static CombatSystem.Stats Stats(GameObject unit) => unit.GetComponent<StatsComponent>().UnitStats;
 
         static List<string> Buffs(GameObject unit) => unit.GetComponent<BuffManager>().GetBuffsAndDebuffs().Select(b => b.BuffNameKey).ToList();
+
+        static void SetHealth(GameObject unit, int health) => unit.GetComponent<HealthComponent>().CurrentHealth = health;
+
+        static DamageEffect Hit(int damage, Attack.DamageType type = Attack.DamageType.Physical, Stat scaling = Stat.None,
+            ResourceTarget resource = ResourceTarget.Health) =>
+            Asset<DamageEffect>(("PrimaryTarget", true), ("baseDamage", damage), ("damageType", type), ("scaling", scaling), ("resourceTarget", resource));
+
+        static HealEffect Heal(int amount, ResourceTarget resource = ResourceTarget.Health, bool percent = false) =>
+            Asset<HealEffect>(("PrimaryTarget", true), ("baseHealing", amount), ("resourceTarget", resource), ("AsMaxPercent", percent));
+
+        static StatBuff Might(float amount, Buff.MergeType merge = Buff.MergeType.Stack, string key = "buff.might") => new StatBuff { Amount = amount,
+            Stats = Stat.attack, BuffMergeType = merge, BuffNameKey = key, Duration = 2, DurationType = Buff.BuffDurationType.Turn, Cleanseable = true };
+
+        // Ann and Bob against a slime and a golem, all at 100 HP and 20 MP; Ann's turn comes first and waits at her menu, so effects and
+        // passives are tried on the units by hand once they have started.
+        static BattleScene Lab()
+        {
+            var scene = Battle(new[] { Hero("Ann", 300, 100), Hero("Bob", 200, 100) }, Foe("Slime", 50, 100), Foe("Golem", 40, 100));
+            Host.Step();
+            return scene;
+        }
+
+        // Starts the effect as an action does and runs a frame; tells whether it has completed.
+        static System.Func<bool> Run(ActionEffectScriptableObject effect, GameObject source, GameObject primary, Item item = null, params GameObject[] others)
+        {
+            bool done = false;
+            source.GetComponent<MonoBehaviour>().StartCoroutine((effect as IActionEffect).Action(source, primary, others.ToList(), () => done = true, item));
+            Host.Step();
+            return () => done;
+        }
 
         [Fact]
         public void ASkillPaysItsManaHitsKillsPoisonsAndEndsTheTurn()
@@ -122,6 +153,124 @@ namespace Game.Tests
                 Host.Step(2);
             }
             Assert.Equal(new Item[] { sword }, InventoryObject.Instance.ItemsInInventory);
+            Assert.Empty(Host.Errors);
+        }
+    
+        [Fact]
+        public void DamageAndHealsFollowScalingTypeDefenseHitsResourceAndTargets()
+        {
+            var scene = Lab();
+            GameObject ann = scene.Player(0), bob = scene.Player(1), slime = scene.Enemy(0), golem = scene.Enemy(1);
+            Stats(ann).Attack = 100;
+            Stats(golem).Defense = 100;
+            Run(Hit(10, scaling: Stat.attack), ann, slime); // 10 * 1.5 ^ (attack / 100)
+            Run(Hit(12), ann, golem); // 12 / 1.5 ^ (defense / 100)
+            Run(Hit(10, Attack.DamageType.Holy), ann, golem); // holy damage goes through defense
+            Run(Hit(6, resource: ResourceTarget.Mana), ann, slime);
+            Run(Asset<MultiHitDamageEffect>(("PrimaryTarget", true), ("hits", new[] { new Attack.AttackHit { Damage = 3, ResourceTargetType = ResourceTarget.Health,
+                DamageType = Attack.DamageType.Physical }, new Attack.AttackHit { Damage = 4, ResourceTargetType = ResourceTarget.Health }, })), ann, bob);
+            Run(Asset<DamageEffect>(("Source", true), ("SourceTeam", true), ("baseDamage", 1), ("resourceTarget", ResourceTarget.Health)), slime, null);
+            Assert.Equal((84, 14, 81, 93), (Health(slime), Mana(slime), Health(golem), Health(bob)));
+
+            Run(Heal(5), ann, bob);
+            Run(Heal(10, ResourceTarget.Mana), ann, slime);
+            Run(Heal(10, percent: true), ann, golem);
+            Run(Asset<HealEffect>(("SourceTeam", true), ("baseHealing", 4), ("resourceTarget", ResourceTarget.Health)), slime, null);
+            Assert.Equal((98, 20, 95, 84), (Health(bob), Mana(slime), Health(golem), Health(slime)));
+            SetHealth(bob, 0);
+            Run(Heal(50), ann, bob);
+            Assert.Equal((0, bob), (Health(bob), scene.Handler.Players.DeadUnitInstances.Single()));
+
+            Assert.True(Run(Asset<NullEffect>(), ann, null)());
+            Run(Asset<FloatingCombatTextEffect>(("textId", "text.dodge")), ann, null);
+            Assert.Equal("text.dodge", scene.FloatingText.text);
+            var delayed = Run(Asset<DelayedEffect>(("delay", 0.5f), ("effect", Hit(5))), ann, slime);
+            Assert.Equal((false, 84), (delayed(), Health(slime)));
+            Host.Step(40);
+            Assert.Equal((true, 79), (delayed(), Health(slime)));
+            Assert.Empty(Host.Errors);
+        }
+
+        [Fact]
+        public void SynergyAndManaDecideWhetherAnEffectOrSkillHappens()
+        {
+            var scene = Lab();
+            GameObject ann = scene.Player(0), slime = scene.Enemy(0);
+            var team = scene.Handler.Players;
+            team.CurrentSynergy = Synergy.Red;
+            Run(Asset<ChangeTeamSynergyEffect>(("targetSynergy", Synergy.Blue), ("Additive", true)), ann, null);
+            Assert.Equal(Synergy.Red | Synergy.Blue, team.CurrentSynergy);
+            foreach (var (required, exact, inverse, happens) in new[] { (Synergy.Red, false, false, true), (Synergy.Yellow, false, false, false),
+                (Synergy.Red, true, false, false), (Synergy.Red | Synergy.Blue, true, false, true), (Synergy.Red, false, true, false),
+                (Synergy.Yellow, false, true, true), (Synergy.Red, true, true, true), (Synergy.Red | Synergy.Blue, true, true, false) })
+            {
+                SetHealth(slime, 100);
+                var done = Run(Asset<SynergyRequiringEffect>(("requiredSynergy", required), ("exact", exact), ("inverse", inverse), ("effect", Hit(5))), ann, slime);
+                Assert.Equal((true, happens ? 95 : 100), (done(), Health(slime)));
+            }
+            Run(Asset<ChangeTeamSynergyEffect>(("targetSynergy", Synergy.Yellow)), ann, null);
+            Assert.Equal(Synergy.Yellow, team.CurrentSynergy);
+            Run(Asset<AddRandomTeamSynergyEffect>(("Additive", true)), ann, null);
+            Assert.Equal(Synergy.Yellow, team.CurrentSynergy & Synergy.Yellow);
+
+            ManaRequirement Cost(int mana, bool ofCurrent, bool ofMaximum) =>
+                Asset<ManaRequirement>(("manaNeeded", mana), ("asCurrentManaPercent", ofCurrent), ("asMaximumManaPercent", ofMaximum));
+            var half = Cost(50, true, false);
+            Assert.False(Asset<ActionRequirementList>(("requirements", new[] { half, Cost(150, false, true) })).RequirementsMet(ann));
+            Assert.True(half.RequirementsMet(ann));
+            half.PayRequirements(ann);
+            Assert.Equal(10, Mana(ann));
+            Assert.Empty(Host.Errors);
+        }
+
+        [Fact]
+        public void BuffsMergeTickOnTheirEventsAndEndOnCleanseOrPurge()
+        {
+            var scene = Lab();
+            GameObject ann = scene.Player(0), bob = scene.Player(1), slime = scene.Enemy(0), golem = scene.Enemy(1);
+            foreach (var (merge, second, attack, duration) in new[] { (Buff.MergeType.Stack, 5, 15, 2), (Buff.MergeType.TakeHighest, 20, 20, 1),
+                (Buff.MergeType.TakeLowest, 5, 5, 1), (Buff.MergeType.Ignore, 20, 10, 1), (Buff.MergeType.Refresh, 20, 10, 2) })
+            {
+                var buff = Might(10, merge);
+                buff.Apply(ann, slime);
+                buff.Tick(slime);
+                Might(second, merge).Apply(ann, slime);
+                Assert.Equal((attack, duration), (Stats(slime).Attack, buff.Duration));
+                buff.OnBuffEnd(slime);
+                Assert.Equal((0, 0), (Stats(slime).Attack, Buffs(slime).Count));
+            }
+
+            var dot = Dot(3, 2);
+            dot.DurationType = Buff.BuffDurationType.Attack;
+            dot.Apply(ann, golem);
+            new StatBuff { Stats = Stat.defense, Amount = 50, Duration = 1, DurationType = Buff.BuffDurationType.AttackReceive, BuffNameKey = "buff.shell" }
+                .Apply(ann, bob);
+            Run(Hit(10), golem, bob);
+            Assert.Equal((97, 92, 0), (Health(golem), Health(bob), Stats(bob).Defense)); // the shell softened the hit, then broke
+            Run(Hit(1), golem, slime); // its second attack wears the DoT out
+            Assert.Empty(Buffs(golem));
+
+            new DamageRedirect { DamageReductionPercent = 0.5f, BuffNameKey = "buff.guard", Cleanseable = true }.Apply(bob, ann);
+            Run(Hit(10), slime, ann);
+            Assert.Equal((95, 87), (Health(ann), Health(bob)));
+            Might(10).Apply(ann, ann);
+            new StatBuff { Stats = Stat.defense, Amount = 10, BuffNameKey = "buff.armour", Purgeable = true }.Apply(ann, ann);
+            new StatBuff { Stats = Stat.speed, Amount = 10, BuffNameKey = "buff.haste" }.Apply(ann, ann);
+            Run(Asset<PurgeEffect>(("PrimaryTarget", true), ("count", 5)), slime, ann);
+            Assert.Equal(new[] { "buff.guard", "buff.might", "buff.haste" }, Buffs(ann));
+            Run(Asset<CleanseEffect>(("Source", true), ("count", 1)), ann, null);
+            Assert.Equal(2, Buffs(ann).Count);
+            Run(Asset<CleanseEffect>(("Source", true), ("count", 5)), ann, null);
+            Assert.Equal(("buff.haste", 0, 0), (Buffs(ann).Single(), Stats(ann).Attack, Stats(ann).Defense));
+            Run(Hit(10), slime, ann);
+            Assert.Equal((85, 87), (Health(ann), Health(bob)));
+
+            var fury = new PassiveAsBuff { Passive = Asset<DamageBonusPassive>(("damageType", Attack.DamageType.Physical), ("multiplier", 2f)),
+                BuffNameKey = "buff.fury", Duration = 1, DurationType = Buff.BuffDurationType.Attack };
+            Run(Asset<PassiveBuffEffect>(("Source", true), ("passiveBuff", fury)), ann, null);
+            Run(Hit(10), ann, slime);
+            Run(Hit(10), ann, slime);
+            Assert.Equal((99 - 20 - 10, "buff.haste"), (Health(slime), Buffs(ann).Single()));
             Assert.Empty(Host.Errors);
         }
     }
