@@ -22,6 +22,7 @@ namespace CombatSystem.Units.UnitComponents
             get => currentHealth;
             set
             {
+                OnHealthChange?.Invoke(gameObject, currentHealth, Mathf.Max(0, Mathf.Min(value, CurrentMaxHealth)));
                 currentHealth = Mathf.Min(value, CurrentMaxHealth);
                 if (currentHealth <= 0)
                 {
