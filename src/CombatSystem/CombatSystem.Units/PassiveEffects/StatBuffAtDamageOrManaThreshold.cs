@@ -38,6 +38,7 @@ namespace CombatSystem.Units.PassiveEffects
         [SerializeField] bool healthInsteadOfMana = true;
 
         GameObject unit;
+        StatBuff buff;
 
         public override void ApplyToUnit(GameObject Unit, Item item = null)
         {
@@ -87,8 +88,8 @@ namespace CombatSystem.Units.PassiveEffects
                 maxValue = Source.GetComponent<ManaComponent>().CurrentMaxMana;
             }
 
-            float oldPercent = oldValue/maxValue;
-            float newPercent = newValue/maxValue;
+            float oldPercent = 100 * oldValue/maxValue;
+            float newPercent = 100 * newValue/maxValue;
 
             bool wasInPercentRange = oldPercent >= minimumPercent && oldPercent <= maximumPercent;
             bool isInPercentRange = newPercent >= minimumPercent && newPercent <= maximumPercent;
@@ -101,11 +102,12 @@ namespace CombatSystem.Units.PassiveEffects
             if(!wasInPercentRange && isInPercentRange)
             {
                 List<StatBuff> buffs = unit.GetComponent<StatBuffFactoryComponent>().CreateBuff(amount,Duration,statScaling,statsToBuff,1,null,mergeType, buffNameKey,buffDescriptionKey,dispellable,purgable);
-                unit.GetComponent<BuffManager>().Add(buffNameKey,buffs[0]);
+                buff = buffs[0];
+                unit.GetComponent<BuffManager>().Add(buffNameKey,buff);
             }
             else
             {
-                unit.GetComponent<BuffManager>().Remove(buffNameKey);
+                buff?.Remove(unit);
             }
         }
 
