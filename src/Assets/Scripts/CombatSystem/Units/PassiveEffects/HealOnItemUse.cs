@@ -68,7 +68,7 @@ namespace CombatSystem.Units.PassiveEffects
         void OnItemUse(Item item)
         {
             float healAmount = healAtMaxQuality * item.Quality / Item.MAXQUALITY;
-            unit.GetComponent<HealFactoryComponent>().CreateHeal(healAmount, resourceTarget, Characters.Stats.Stat.None, 1, 1, null, false, asMaxPercent);
+            unit.GetComponent<ReceiveHealComponent>().ReceiveHeal(unit.GetComponent<HealFactoryComponent>().CreateHeal(healAmount, resourceTarget, Characters.Stats.Stat.None, 1, 1, null, false, asMaxPercent)[0]);
         }
 
         public override void ApplyItemBuff(Item Item)
