@@ -64,6 +64,7 @@ namespace CombatSystem.Units.PassiveEffects
             dot.BuffNameKey = buffNameKey;
             dot.BuffDescriptionKey = buffDescriptionKey;
             dot.BuffMergeType = mergeType;
+            dot.ResourceTarget = ResourceTarget.Health;
             dot.Apply(attack.Source, target);
         }
 
