@@ -273,5 +273,99 @@ namespace Game.Tests
             Assert.Equal((99 - 20 - 10, "buff.haste"), (Health(slime), Buffs(ann).Single()));
             Assert.Empty(Host.Errors);
         }
+    
+        [Fact]
+        public void AttackPassivesChangeTheHitsTheUnitDeals()
+        {
+            var scene = Lab();
+            GameObject ann = scene.Player(0), slime = scene.Enemy(0);
+            var bomb = Asset<Item>(("quality", 50));
+            var scaled = Asset<ItemDamagePassive>(("multiplier", 2f));
+            scaled.ApplyItemBuff(bomb);
+            var doubled = Asset<DamageBonusPassive>(("damageType", Attack.DamageType.Physical), ("multiplier", 2f));
+            var extra = Asset<ExtraHitPassive>(("damage", 5f), ("resourceTarget", ResourceTarget.Health));
+            foreach (var (passive, item, dealt) in new (PassiveEffect, Item, int)[] { (doubled, null, 20), (extra, null, 15),
+                (Asset<MultiHitDamageBonusPassive>(("perMultiHit", 0.5f)), null, 15), (Asset<DamageBuffOverTurns>(("startingPercent", 2f)), null, 20),
+                (Asset<ExtraHitsPerHealthPassive>(("damage", 1f), ("healthPerHit", 25f), ("resourceTarget", ResourceTarget.Health)), null, 14),
+                (Asset<ExtraHitsPerManaPassive>(("damage", 2f), ("manaPerHit", 10f), ("resourceTarget", ResourceTarget.Health)), null, 14),
+                (scaled, null, 10), (scaled, bomb, 30), (Asset<MultiEffectPassive>(("passives", new PassiveEffect[] { doubled, extra })), null, 25),
+                (Asset<ConvertResourceToExtraHitPassive>(("damage", 7f), ("resourceCost", ResourceTarget.Mana), ("cost", 5f),
+                    ("resourceTarget", ResourceTarget.Health)), null, 17) })
+            {
+                SetHealth(slime, 100);
+                passive.ApplyToUnit(ann);
+                Run(Hit(10), ann, slime, item);
+                passive.RemoveFromUnit(ann);
+                Assert.Equal(100 - dealt, Health(slime));
+            }
+            Assert.Equal(15, Mana(ann));
+
+            Asset<FireAttacksMakeDoTsPassive>(("multiplier", 0.5f), ("durationType", Buff.BuffDurationType.Turn), ("duration", 1), ("buffNameKey", "buff.burn"))
+                .ApplyToUnit(ann);
+            Run(Hit(10, Attack.DamageType.Fire), ann, slime);
+            Assert.Equal((73, "buff.burn"), (Health(slime), Buffs(slime).Single()));
+            slime.GetComponent<TurnTakingComponent>().OnTurnStart(slime);
+            Assert.Equal((68, 0), (Health(slime), Buffs(slime).Count));
+            Assert.Empty(Host.Errors);
+        }
+
+        [Fact]
+        public void HealingPassivesChangeHealsAndAnswerHealsSpendingAttacksAndItems()
+        {
+            var scene = Lab();
+            GameObject ann = scene.Player(0), bob = scene.Player(1), slime = scene.Enemy(0);
+            SetHealth(ann, 50);
+            SetHealth(bob, 50);
+            var bonus = Asset<HealingBonus>(("multiplier", 2f));
+            foreach (var passive in new PassiveEffect[] { bonus, Asset<CleanseOnHeal>(("count", 1)),
+                Asset<StatBuffOnHealMade>(("multiplier", 1f), ("statsToBuff", Stat.defense), ("buffNameKey", "buff.glow")) })
+                passive.ApplyToUnit(ann);
+            Might(10).Apply(slime, bob);
+            Run(Heal(10), ann, bob);
+            Assert.Equal((70, 20, 0), (Health(bob), Stats(ann).Defense, Buffs(bob).Count));
+            bonus.RemoveFromUnit(ann);
+
+            Asset<ManaRestoreBoost>(("multiplier", 2f), ("additiveModifier", 1)).ApplyToUnit(bob);
+            bob.GetComponent<ManaComponent>().CurrentMana = 5;
+            Run(Heal(5, ResourceTarget.Mana), ann, bob);
+            Asset<HealOnManaSpent>(("multiplier", 1f)).ApplyToUnit(ann);
+            ann.GetComponent<ManaComponent>().CurrentMana -= 6;
+            Assert.Equal((16, 56), (Mana(bob), Health(ann)));
+            SetHealth(bob, 100);
+            Asset<HealRandomAllyOnAttackPassive>(("baseHealRatio", 4f), ("resourceTarget", ResourceTarget.Health)).ApplyToUnit(bob);
+            Run(Hit(1), bob, slime);
+            Asset<HealOnItemUse>(("healAtMaxQuality", 20f)).ApplyToUnit(ann);
+            Run(Hit(1), ann, slime, Asset<Item>(("quality", 50)));
+            Assert.Equal(70, Health(ann));
+            Assert.Empty(Host.Errors);
+        }
+
+        [Fact]
+        public void PassivesAnswerHitsHealthThresholdsAndStanceSwitches()
+        {
+            var scene = Lab();
+            GameObject ann = scene.Player(0), bob = scene.Player(1), slime = scene.Enemy(0), golem = scene.Enemy(1);
+            bob.GetComponent<ManaComponent>().CurrentMana = 10;
+            foreach (var passive in new PassiveEffect[] { Asset<ManaOnDamageTaken>(("multiplier", 0.5f)),
+                Asset<StatBuffOnDamageTaken>(("multiplier", 1f), ("statsToBuff", Stat.defense), ("buffNameKey", "buff.spite")),
+                Asset<TakeActionOnBeingHitPassive>(("unitAction", Action("skill.counter", Target.SingleEnemy, Hit(5))), ("targetIsAttackingEnemy", true), ("instant", true)) })
+                passive.ApplyToUnit(bob);
+            Run(Hit(10), slime, bob);
+            Assert.Equal((90, 15, 10, 95), (Health(bob), Mana(bob), Stats(bob).Defense, Health(slime)));
+
+            Asset<StatBuffAtDamageOrManaThreshold>(("amount", 20f), ("statsToBuff", Stat.attack), ("minimumPercent", 0), ("maximumPercent", 50),
+                ("buffNameKey", "buff.rage")).ApplyToUnit(ann);
+            Run(Hit(60), golem, ann);
+            Assert.Equal((40, 20), (Health(ann), Stats(ann).Attack));
+            Run(Heal(30), bob, ann);
+            Assert.Equal((70, 0), (Health(ann), Stats(ann).Attack));
+
+            Asset<BuffOnStanceSwitchPassive>(("buff", new PassiveAsBuff { BuffNameKey = "buff.flow",
+                Passive = Asset<DamageBonusPassive>(("damageType", Attack.DamageType.Physical), ("multiplier", 2f)) })).ApplyToUnit(golem);
+            new Buff { Stance = true, BuffNameKey = "stance.fire" }.Apply(golem, golem);
+            Run(Hit(10), golem, slime);
+            Assert.Equal((75, "buff.flow,stance.fire"), (Health(slime), string.Join(",", Buffs(golem))));
+            Assert.Empty(Host.Errors);
+        }
     }
 }
