@@ -159,9 +159,10 @@ namespace Game.Tests
         {
             var menu = Host.Prefab("ItemMenu");
             var detail = Child("Detail", menu.transform);
-            Host.Add<ItemDetailUI>(detail, ("parent", Child("Shown", detail.transform)), ("nameField", Label("Name", detail.transform)),
-                ("icon", Make<Image>("Icon", detail.transform)), ("qualityField", Label("Quality", detail.transform)),
-                ("pageButton", Make<Button>("Page", detail.transform)), ("inherentFields", new TraitUIElement[0]), ("traitFields", new TraitUIElement[0]));
+            var t = detail.transform;
+            Host.Add<ItemDetailUI>(detail, ("parent", Child("Shown", t)), ("nameField", Label("Name", t)), ("icon", Make<Image>("Icon", t)),
+                ("qualityField", Label("Quality", t)), ("pageButton", Make<Button>("Page", t)), ("inherentFields", new TraitUIElement[0]),
+                ("traitFields", new TraitUIElement[0]));
             var element = Host.Prefab("ItemElement");
             Host.Add<Image>(element);
             Host.Add<OnHoverGeneric>(element);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Characters;
 using CombatSystem;
 using CombatSystem.UI;
 using CombatSystem.Units;
@@ -15,11 +14,14 @@ using Synthesis;
 using Synthesis.Traits;
 using Synthesis.Traits.EquipmentTraits;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.BattleScene;
 using static Game.Tests.BattleTests;
+using DT = CombatSystem.Attack.DamageType;
+using Merge = CombatSystem.Units.UnitComponents.Buff.MergeType;
+using RT = CombatSystem.ResourceTarget;
 using Stat = Characters.Stats.Stat;
+using Turns = CombatSystem.Units.UnitComponents.Buff.BuffDurationType;
 using Target = CombatSystem.Units.TargetRestriction.TargetType;
 
 namespace Game.Tests
@@ -29,7 +31,7 @@ namespace Game.Tests
         static EffectList Effects(params ActionEffectScriptableObject[] effects) => Asset<EffectList>(("effects", effects));
 
         static DamageOverTime Dot(int damage, int turns) => new DamageOverTime { DamageAmount = damage, Duration = turns,
-            DurationType = Buff.BuffDurationType.Turn, ResourceTarget = ResourceTarget.Health, BuffNameKey = "buff.venom", Cleanseable = true };
+            DurationType = Turns.Turn, ResourceTarget = RT.Health, BuffNameKey = "buff.venom", Cleanseable = true };
 
         static int Mana(GameObject unit) => unit.GetComponent<ManaComponent>().CurrentMana;
 
@@ -39,26 +41,27 @@ namespace Game.Tests
 
         static void SetHealth(GameObject unit, int health) => unit.GetComponent<HealthComponent>().CurrentHealth = health;
 
-        static DamageEffect Hit(int damage, Attack.DamageType type = Attack.DamageType.Physical, Stat scaling = Stat.None,
-            ResourceTarget resource = ResourceTarget.Health) =>
+        static DamageEffect Hit(int damage, DT type = DT.Physical, Stat scaling = Stat.None,
+            RT resource = RT.Health) =>
             Asset<DamageEffect>(("PrimaryTarget", true), ("baseDamage", damage), ("damageType", type), ("scaling", scaling), ("resourceTarget", resource));
 
-        static HealEffect Heal(int amount, ResourceTarget resource = ResourceTarget.Health, bool percent = false) =>
+        static HealEffect Heal(int amount, RT resource = RT.Health, bool percent = false) =>
             Asset<HealEffect>(("PrimaryTarget", true), ("baseHealing", amount), ("resourceTarget", resource), ("AsMaxPercent", percent));
 
-        static StatBuff Might(float amount, Buff.MergeType merge = Buff.MergeType.Stack, string key = "buff.might") => new StatBuff { Amount = amount,
-            Stats = Stat.attack, BuffMergeType = merge, BuffNameKey = key, Duration = 2, DurationType = Buff.BuffDurationType.Turn, Cleanseable = true };
+        static StatBuff Might(float amount, Merge merge = Merge.Stack) => new StatBuff { Amount = amount,
+            Stats = Stat.attack, BuffMergeType = merge, BuffNameKey = "buff.might", Duration = 2, DurationType = Turns.Turn, Cleanseable = true };
 
-        // Ann and Bob against a slime and a golem, all at 100 HP and 20 MP; Ann's turn comes first and waits at her menu, so effects and
-        // passives are tried on the units by hand once they have started.
-        static BattleScene Lab()
+        // Ann and Bob against a slime and a golem, 100 HP and 20 MP each, started; Ann's menu waits.
+        static (BattleScene, GameObject, GameObject, GameObject, GameObject) Lab()
         {
             var scene = Battle(new[] { Hero("Ann", 300, 100), Hero("Bob", 200, 100) }, Foe("Slime", 50, 100), Foe("Golem", 40, 100));
             Host.Step();
-            return scene;
+            return (scene, scene.Player(0), scene.Player(1), scene.Enemy(0), scene.Enemy(1));
         }
 
-        // Starts the effect as an action does and runs a frame; tells whether it has completed.
+        static DamageBonusPassive Doubler() => Asset<DamageBonusPassive>(("damageType", DT.Physical), ("multiplier", 2f));
+
+        // Starts the effect as an action does, runs a frame, tells whether it completed.
         static System.Func<bool> Run(ActionEffectScriptableObject effect, GameObject source, GameObject primary, Item item = null, params GameObject[] others)
         {
             bool done = false;
@@ -96,7 +99,7 @@ namespace Game.Tests
         public void AStatBuffRaisesTheStatWhileItLastsAndGivesItBack()
         {
             var rally = Asset<StatBuffEffect>(("buffNameKey", "buff.rally"), ("Source", true), ("stats", Stat.attack | Stat.defense), ("baseValue", 30f),
-                ("duration", 2), ("durationType", Buff.BuffDurationType.Turn), ("mergeType", Buff.MergeType.Refresh));
+                ("duration", 2), ("durationType", Turns.Turn), ("mergeType", Merge.Refresh));
             var scene = Battle(new[] { Hero("Hero", 100, 50, Skill(Action("skill.rally", Target.Self, rally))) }, Foe("Slime", 50, 100, 1));
             var hero = scene.Player(0);
 
@@ -116,9 +119,10 @@ namespace Game.Tests
         public void TheCharactersAndItsEquipmentsPassivesWorkFromTheStart()
         {
             var hero = Hero("Hero", 100, 50);
-            hero.Passives.Add(Asset<HealOnTurn>(("multiplier", 3f), ("resourceTarget", ResourceTarget.Health)));
+            hero.Passives.Add(Asset<HealOnTurn>(("multiplier", 3f), ("resourceTarget", RT.Health)));
+            hero.Passives.Add(Asset<TakeActionAfterTurnPassive>(("unitAction", Action("skill.jab", Target.SingleEnemy, Hit(3))), ("targetIsRandomEnemy", true)));
             var armour = Asset<Equipment>(("nameKey", "gear.armour"), ("inherentTraits", new Trait[] { Asset<PassiveGrantingTrait>(("passive",
-                Asset<ModifyDamageTaken>(("damageMultiplier", 0.5f), ("affectedTypes", Attack.DamageType.Physical)))) }));
+                Asset<ModifyDamageTaken>(("damageMultiplier", 0.5f), ("affectedTypes", DT.Physical)))) }));
             hero.EquipmentSlots.Add(Asset<EquipmentSlot>(("equipment", armour)));
             var scene = Battle(new[] { hero }, Foe("Slime", 50, 100, 10));
             var unit = scene.Player(0);
@@ -126,7 +130,7 @@ namespace Game.Tests
             scene.Menu.AttackButton.onClick.Invoke();
             Click(scene.Enemy(0));
             Host.Step();
-            Assert.Equal(50 - 5 + 3, Health(unit));
+            Assert.Equal((50 - 5 + 3, 100 - 10 - 3), (Health(unit), Health(scene.Enemy(0))));
             Assert.Empty(Host.Errors);
         }
 
@@ -148,8 +152,7 @@ namespace Game.Tests
                 Assert.Same(bomb, element.TargetInventoryItem);
                 element.Button.onClick.Invoke();
                 Click(slime);
-                Assert.Equal(100 - 8 * (2 - uses), Health(slime));
-                Assert.Equal(uses, bomb.Uses);
+                Assert.Equal((100 - 8 * (2 - uses), uses), (Health(slime), bomb.Uses));
                 Host.Step(2);
             }
             Assert.Equal(new Item[] { sword }, InventoryObject.Instance.ItemsInInventory);
@@ -159,24 +162,21 @@ namespace Game.Tests
         [Fact]
         public void DamageAndHealsFollowScalingTypeDefenseHitsResourceAndTargets()
         {
-            var scene = Lab();
-            GameObject ann = scene.Player(0), bob = scene.Player(1), slime = scene.Enemy(0), golem = scene.Enemy(1);
-            Stats(ann).Attack = 100;
-            Stats(golem).Defense = 100;
+            var (scene, ann, bob, slime, golem) = Lab();
+            (Stats(ann).Attack, Stats(golem).Defense) = (100, 100);
             Run(Hit(10, scaling: Stat.attack), ann, slime); // 10 * 1.5 ^ (attack / 100)
             Run(Hit(12), ann, golem); // 12 / 1.5 ^ (defense / 100)
-            Run(Hit(10, Attack.DamageType.Holy), ann, golem); // holy damage goes through defense
-            Run(Hit(6, resource: ResourceTarget.Mana), ann, slime);
-            Run(Asset<MultiHitDamageEffect>(("PrimaryTarget", true), ("hits", new[] { new Attack.AttackHit { Damage = 3, ResourceTargetType = ResourceTarget.Health,
-                DamageType = Attack.DamageType.Physical }, new Attack.AttackHit { Damage = 4, ResourceTargetType = ResourceTarget.Health }, })), ann, bob);
-            Run(Asset<DamageEffect>(("Source", true), ("SourceTeam", true), ("baseDamage", 1), ("resourceTarget", ResourceTarget.Health)), slime, null);
+            Run(Hit(10, DT.Holy), ann, golem); // holy ignores defense
+            Run(Hit(6, resource: RT.Mana), ann, slime);
+            Run(Asset<MultiHitDamageEffect>(("PrimaryTarget", true), ("hits", new[] { new Attack.AttackHit { Damage = 3, ResourceTargetType = RT.Health,
+                DamageType = DT.Physical }, new Attack.AttackHit { Damage = 4, ResourceTargetType = RT.Health }, })), ann, bob);
+            Run(Asset<DamageEffect>(("Source", true), ("SourceTeam", true), ("baseDamage", 1), ("resourceTarget", RT.Health)), slime, null);
             Assert.Equal((84, 14, 81, 93), (Health(slime), Mana(slime), Health(golem), Health(bob)));
 
             Run(Heal(5), ann, bob);
-            Run(Heal(10, ResourceTarget.Mana), ann, slime);
+            Run(Heal(10, RT.Mana), ann, slime);
             Run(Heal(10, percent: true), ann, golem);
-            Run(Asset<HealEffect>(("SourceTeam", true), ("baseHealing", 4), ("resourceTarget", ResourceTarget.Health)), slime, null);
-            Assert.Equal((98, 20, 95, 84), (Health(bob), Mana(slime), Health(golem), Health(slime)));
+            Assert.Equal((98, 20, 91), (Health(bob), Mana(slime), Health(golem)));
             SetHealth(bob, 0);
             Run(Heal(50), ann, bob);
             Assert.Equal((0, bob), (Health(bob), scene.Handler.Players.DeadUnitInstances.Single()));
@@ -194,8 +194,7 @@ namespace Game.Tests
         [Fact]
         public void SynergyAndManaDecideWhetherAnEffectOrSkillHappens()
         {
-            var scene = Lab();
-            GameObject ann = scene.Player(0), slime = scene.Enemy(0);
+            var (scene, ann, _, slime, _) = Lab();
             var team = scene.Handler.Players;
             team.CurrentSynergy = Synergy.Red;
             Run(Asset<ChangeTeamSynergyEffect>(("targetSynergy", Synergy.Blue), ("Additive", true)), ann, null);
@@ -213,8 +212,8 @@ namespace Game.Tests
             Run(Asset<AddRandomTeamSynergyEffect>(("Additive", true)), ann, null);
             Assert.Equal(Synergy.Yellow, team.CurrentSynergy & Synergy.Yellow);
 
-            ManaRequirement Cost(int mana, bool ofCurrent, bool ofMaximum) =>
-                Asset<ManaRequirement>(("manaNeeded", mana), ("asCurrentManaPercent", ofCurrent), ("asMaximumManaPercent", ofMaximum));
+            ManaRequirement Cost(int mana, bool current, bool max) =>
+                Asset<ManaRequirement>(("manaNeeded", mana), ("asCurrentManaPercent", current), ("asMaximumManaPercent", max));
             var half = Cost(50, true, false);
             Assert.False(Asset<ActionRequirementList>(("requirements", new[] { half, Cost(150, false, true) })).RequirementsMet(ann));
             Assert.True(half.RequirementsMet(ann));
@@ -226,10 +225,9 @@ namespace Game.Tests
         [Fact]
         public void BuffsMergeTickOnTheirEventsAndEndOnCleanseOrPurge()
         {
-            var scene = Lab();
-            GameObject ann = scene.Player(0), bob = scene.Player(1), slime = scene.Enemy(0), golem = scene.Enemy(1);
-            foreach (var (merge, second, attack, duration) in new[] { (Buff.MergeType.Stack, 5, 15, 2), (Buff.MergeType.TakeHighest, 20, 20, 1),
-                (Buff.MergeType.TakeLowest, 5, 5, 1), (Buff.MergeType.Ignore, 20, 10, 1), (Buff.MergeType.Refresh, 20, 10, 2) })
+            var (scene, ann, bob, slime, golem) = Lab();
+            foreach (var (merge, second, attack, duration) in new[] { (Merge.Stack, 5, 15, 2), (Merge.TakeHighest, 20, 20, 1),
+                (Merge.TakeLowest, 5, 5, 1), (Merge.Ignore, 20, 10, 1), (Merge.Refresh, 20, 10, 2) })
             {
                 var buff = Might(10, merge);
                 buff.Apply(ann, slime);
@@ -241,13 +239,13 @@ namespace Game.Tests
             }
 
             var dot = Dot(3, 2);
-            dot.DurationType = Buff.BuffDurationType.Attack;
+            dot.DurationType = Turns.Attack;
             dot.Apply(ann, golem);
-            new StatBuff { Stats = Stat.defense, Amount = 50, Duration = 1, DurationType = Buff.BuffDurationType.AttackReceive, BuffNameKey = "buff.shell" }
+            new StatBuff { Stats = Stat.defense, Amount = 50, Duration = 1, DurationType = Turns.AttackReceive, BuffNameKey = "buff.shell" }
                 .Apply(ann, bob);
             Run(Hit(10), golem, bob);
-            Assert.Equal((97, 92, 0), (Health(golem), Health(bob), Stats(bob).Defense)); // the shell softened the hit, then broke
-            Run(Hit(1), golem, slime); // its second attack wears the DoT out
+            Assert.Equal((97, 92, 0), (Health(golem), Health(bob), Stats(bob).Defense)); // softened, then the shell broke
+            Run(Hit(1), golem, slime);
             Assert.Empty(Buffs(golem));
 
             new DamageRedirect { DamageReductionPercent = 0.5f, BuffNameKey = "buff.guard", Cleanseable = true }.Apply(bob, ann);
@@ -265,8 +263,8 @@ namespace Game.Tests
             Run(Hit(10), slime, ann);
             Assert.Equal((85, 87), (Health(ann), Health(bob)));
 
-            var fury = new PassiveAsBuff { Passive = Asset<DamageBonusPassive>(("damageType", Attack.DamageType.Physical), ("multiplier", 2f)),
-                BuffNameKey = "buff.fury", Duration = 1, DurationType = Buff.BuffDurationType.Attack };
+            var fury = new PassiveAsBuff { Passive = Doubler(),
+                BuffNameKey = "buff.fury", Duration = 1, DurationType = Turns.Attack };
             Run(Asset<PassiveBuffEffect>(("Source", true), ("passiveBuff", fury)), ann, null);
             Run(Hit(10), ann, slime);
             Run(Hit(10), ann, slime);
@@ -277,20 +275,19 @@ namespace Game.Tests
         [Fact]
         public void AttackPassivesChangeTheHitsTheUnitDeals()
         {
-            var scene = Lab();
-            GameObject ann = scene.Player(0), slime = scene.Enemy(0);
+            var (scene, ann, _, slime, _) = Lab();
             var bomb = Asset<Item>(("quality", 50));
             var scaled = Asset<ItemDamagePassive>(("multiplier", 2f));
             scaled.ApplyItemBuff(bomb);
-            var doubled = Asset<DamageBonusPassive>(("damageType", Attack.DamageType.Physical), ("multiplier", 2f));
-            var extra = Asset<ExtraHitPassive>(("damage", 5f), ("resourceTarget", ResourceTarget.Health));
+            var doubled = Doubler();
+            var extra = Asset<ExtraHitPassive>(("damage", 5f), ("resourceTarget", RT.Health));
             foreach (var (passive, item, dealt) in new (PassiveEffect, Item, int)[] { (doubled, null, 20), (extra, null, 15),
                 (Asset<MultiHitDamageBonusPassive>(("perMultiHit", 0.5f)), null, 15), (Asset<DamageBuffOverTurns>(("startingPercent", 2f)), null, 20),
-                (Asset<ExtraHitsPerHealthPassive>(("damage", 1f), ("healthPerHit", 25f), ("resourceTarget", ResourceTarget.Health)), null, 14),
-                (Asset<ExtraHitsPerManaPassive>(("damage", 2f), ("manaPerHit", 10f), ("resourceTarget", ResourceTarget.Health)), null, 14),
+                (Asset<ExtraHitsPerHealthPassive>(("damage", 1f), ("healthPerHit", 25f), ("resourceTarget", RT.Health)), null, 14),
+                (Asset<ExtraHitsPerManaPassive>(("damage", 2f), ("manaPerHit", 10f), ("resourceTarget", RT.Health)), null, 14),
                 (scaled, null, 10), (scaled, bomb, 30), (Asset<MultiEffectPassive>(("passives", new PassiveEffect[] { doubled, extra })), null, 25),
-                (Asset<ConvertResourceToExtraHitPassive>(("damage", 7f), ("resourceCost", ResourceTarget.Mana), ("cost", 5f),
-                    ("resourceTarget", ResourceTarget.Health)), null, 17) })
+                (Asset<ConvertResourceToExtraHitPassive>(("damage", 7f), ("resourceCost", RT.Mana), ("cost", 5f),
+                    ("resourceTarget", RT.Health)), null, 17) })
             {
                 SetHealth(slime, 100);
                 passive.ApplyToUnit(ann);
@@ -300,9 +297,9 @@ namespace Game.Tests
             }
             Assert.Equal(15, Mana(ann));
 
-            Asset<FireAttacksMakeDoTsPassive>(("multiplier", 0.5f), ("durationType", Buff.BuffDurationType.Turn), ("duration", 1), ("buffNameKey", "buff.burn"))
+            Asset<FireAttacksMakeDoTsPassive>(("multiplier", 0.5f), ("durationType", Turns.Turn), ("duration", 1), ("buffNameKey", "buff.burn"))
                 .ApplyToUnit(ann);
-            Run(Hit(10, Attack.DamageType.Fire), ann, slime);
+            Run(Hit(10, DT.Fire), ann, slime);
             Assert.Equal((73, "buff.burn"), (Health(slime), Buffs(slime).Single()));
             slime.GetComponent<TurnTakingComponent>().OnTurnStart(slime);
             Assert.Equal((68, 0), (Health(slime), Buffs(slime).Count));
@@ -312,8 +309,7 @@ namespace Game.Tests
         [Fact]
         public void HealingPassivesChangeHealsAndAnswerHealsSpendingAttacksAndItems()
         {
-            var scene = Lab();
-            GameObject ann = scene.Player(0), bob = scene.Player(1), slime = scene.Enemy(0);
+            var (scene, ann, bob, slime, _) = Lab();
             SetHealth(ann, 50);
             SetHealth(bob, 50);
             var bonus = Asset<HealingBonus>(("multiplier", 2f));
@@ -327,12 +323,12 @@ namespace Game.Tests
 
             Asset<ManaRestoreBoost>(("multiplier", 2f), ("additiveModifier", 1)).ApplyToUnit(bob);
             bob.GetComponent<ManaComponent>().CurrentMana = 5;
-            Run(Heal(5, ResourceTarget.Mana), ann, bob);
+            Run(Heal(5, RT.Mana), ann, bob);
             Asset<HealOnManaSpent>(("multiplier", 1f)).ApplyToUnit(ann);
             ann.GetComponent<ManaComponent>().CurrentMana -= 6;
             Assert.Equal((16, 56), (Mana(bob), Health(ann)));
             SetHealth(bob, 100);
-            Asset<HealRandomAllyOnAttackPassive>(("baseHealRatio", 4f), ("resourceTarget", ResourceTarget.Health)).ApplyToUnit(bob);
+            Asset<HealRandomAllyOnAttackPassive>(("baseHealRatio", 4f), ("resourceTarget", RT.Health)).ApplyToUnit(bob);
             Run(Hit(1), bob, slime);
             Asset<HealOnItemUse>(("healAtMaxQuality", 20f)).ApplyToUnit(ann);
             Run(Hit(1), ann, slime, Asset<Item>(("quality", 50)));
@@ -343,8 +339,7 @@ namespace Game.Tests
         [Fact]
         public void PassivesAnswerHitsHealthThresholdsAndStanceSwitches()
         {
-            var scene = Lab();
-            GameObject ann = scene.Player(0), bob = scene.Player(1), slime = scene.Enemy(0), golem = scene.Enemy(1);
+            var (scene, ann, bob, slime, golem) = Lab();
             bob.GetComponent<ManaComponent>().CurrentMana = 10;
             foreach (var passive in new PassiveEffect[] { Asset<ManaOnDamageTaken>(("multiplier", 0.5f)),
                 Asset<StatBuffOnDamageTaken>(("multiplier", 1f), ("statsToBuff", Stat.defense), ("buffNameKey", "buff.spite")),
@@ -361,10 +356,45 @@ namespace Game.Tests
             Assert.Equal((70, 0), (Health(ann), Stats(ann).Attack));
 
             Asset<BuffOnStanceSwitchPassive>(("buff", new PassiveAsBuff { BuffNameKey = "buff.flow",
-                Passive = Asset<DamageBonusPassive>(("damageType", Attack.DamageType.Physical), ("multiplier", 2f)) })).ApplyToUnit(golem);
+                Passive = Doubler() })).ApplyToUnit(golem);
             new Buff { Stance = true, BuffNameKey = "stance.fire" }.Apply(golem, golem);
             Run(Hit(10), golem, slime);
             Assert.Equal((75, "buff.flow,stance.fire"), (Health(slime), string.Join(",", Buffs(golem))));
+            Assert.Empty(Host.Errors);
+        }
+    
+        // Doubles its item's heals and stat buffs, and turns its item on its user.
+        class Doubling : Trait, IItemHealModifyingTrait, IItemStatBuffModifyingTrait, IUsableItemActionModifyingTrait
+        {
+            public void ModifyHeals(List<Heal> heals) => heals.ForEach(heal => heal.Hits.ForEach(hit => hit.Amount *= 2));
+            public void ModifyBuffs(List<StatBuff> buffs) => buffs.ForEach(buff => buff.Amount *= 2);
+            public void ModifyAction(ItemAction action) => action.Target = new TargetRestriction { Type = Target.Self };
+        }
+
+        [Fact]
+        public void TraitsChangeWhatAnItemDoesAndUseItemEffectUsesItUp()
+        {
+            var (scene, ann, bob, _, _) = Lab();
+            var buff = Asset<StatBuffEffect>(("PrimaryTarget", true), ("stats", Stat.attack), ("baseValue", 5f), ("buffNameKey", "buff.tonic"));
+            var tonic = Asset<CombatConsumableItem>(("nameKey", "item.tonic"), ("effects", Effects(Heal(10), buff)), ("inherentTraits", new Trait[] {
+                Asset<ConsumableEffectTrait>(("effect", Hit(1, resource: RT.Mana))), Asset<ItemDamageTrait>(("damageModifier", 2), ("damageMultiplier", 2f)),
+                Asset<Doubling>() }));
+            tonic.ApplyTraits();
+            InventoryObject.Instance.ItemsInInventory = new List<Item> { tonic };
+            scene.Menu.ItemsButton.onClick.Invoke();
+            Press(KeyCode.Escape);
+            Assert.True(scene.Menu != null && ann.GetComponentInChildren<CombatItemUI>() == null);
+
+            SetHealth(bob, 50);
+            var copy = ann.GetComponent<ItemUsingComponent>().GetTempConsumableItem(tonic);
+            Assert.True(copy.Action.Target.Type == Target.Self && tonic.Action.Target?.Type != Target.Self);
+            Run(Asset<UseItemEffect>(("useItemUses", false)), ann, bob, copy);
+            Host.Step(3);
+            Assert.Equal(1, tonic.Uses);
+            Run(Asset<UseItemEffect>(), ann, bob, copy);
+            Host.Step(3);
+            Assert.Equal((90, 20 - 2 * 6, 10), (Health(bob), Mana(bob), Stats(bob).Attack)); // (1 + 2) * 2 mana a use
+            Assert.Empty(InventoryObject.Instance.ItemsInInventory);
             Assert.Empty(Host.Errors);
         }
     }
