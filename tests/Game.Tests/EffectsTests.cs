@@ -31,7 +31,7 @@ namespace Game.Tests
         static EffectList Effects(params ActionEffectScriptableObject[] effects) => Asset<EffectList>(("effects", effects));
 
         static DamageOverTime Dot(int damage, int turns) => new DamageOverTime { DamageAmount = damage, Duration = turns,
-            DurationType = Turns.Turn, ResourceTarget = RT.Health, BuffNameKey = "buff.venom", Cleanseable = true };
+            DurationType = Turns.Turn, ResourceTarget = RT.Health, BuffNameKey = "buff.venom" };
 
         static int Mana(GameObject unit) => unit.GetComponent<ManaComponent>().CurrentMana;
 
@@ -49,7 +49,7 @@ namespace Game.Tests
             Asset<HealEffect>(("PrimaryTarget", true), ("baseHealing", amount), ("resourceTarget", resource), ("AsMaxPercent", percent));
 
         static StatBuff Might(float amount, Merge merge = Merge.Stack) => new StatBuff { Amount = amount,
-            Stats = Stat.attack, BuffMergeType = merge, BuffNameKey = "buff.might", Duration = 2, DurationType = Turns.Turn, Cleanseable = true };
+            Stats = Stat.attack, BuffMergeType = merge, BuffNameKey = "buff.might", Duration = 2, Cleanseable = true };
 
         // Ann and Bob against a slime and a golem, 100 HP and 20 MP each, started; Ann's menu waits.
         static (BattleScene, GameObject, GameObject, GameObject, GameObject) Lab()
@@ -79,7 +79,7 @@ namespace Game.Tests
             GameObject hero = scene.Player(0), slime = scene.Enemy(0), golem = scene.Enemy(1);
 
             UseSkill(scene, hero, "skill.blast");
-            Click(slime); // the turn ends and the golem's begins: the venom ticks
+            Click(slime); // the golem's turn begins: the venom ticks
             Assert.Equal((36, 5), (Health(golem), Mana(hero)));
             Assert.Equal(new[] { golem }, scene.Handler.Enemies.UnitInstances);
             Host.Step();
@@ -106,9 +106,9 @@ namespace Game.Tests
             UseSkill(scene, hero, "skill.rally");
             Assert.Equal((30, 30), (Stats(hero).Attack, Stats(hero).Defense));
             Host.Step(2);
-            Assert.Equal((30, "buff.rally"), (Stats(hero).Attack, Buffs(hero).Single())); // one turn on, it lasts
+            Assert.Equal((30, "buff.rally"), (Stats(hero).Attack, Buffs(hero).Single()));
             scene.Menu.AttackButton.onClick.Invoke();
-            Click(scene.Enemy(0)); // the slime acts at once and the hero's next turn begins
+            Click(scene.Enemy(0)); // the slime acts, the hero's turn begins
             Assert.Equal("characterName.Hero", scene.Menu.NameField.text);
             Assert.Equal((0, 0), (Stats(hero).Attack, Stats(hero).Defense));
             Assert.Empty(Buffs(hero));
@@ -330,9 +330,11 @@ namespace Game.Tests
             SetHealth(bob, 100);
             Asset<HealRandomAllyOnAttackPassive>(("baseHealRatio", 4f), ("resourceTarget", RT.Health)).ApplyToUnit(bob);
             Run(Hit(1), bob, slime);
-            Asset<HealOnItemUse>(("healAtMaxQuality", 20f)).ApplyToUnit(ann);
-            Run(Hit(1), ann, slime, Asset<Item>(("quality", 50)));
-            Assert.Equal(70, Health(ann));
+            Asset<HealOnItemUse>(("healAtMaxQuality", 10f)).ApplyToUnit(ann);
+            Asset<ItemsReduceDamageReceived>(("reductionAtMaxQuality", 0.5f)).ApplyToUnit(ann);
+            Run(Hit(1), ann, slime, Asset<Item>(("quality", 100)));
+            Run(Hit(10), slime, bob);
+            Assert.Equal((70, 95), (Health(ann), Health(bob)));
             Assert.Empty(Host.Errors);
         }
 
@@ -363,7 +365,7 @@ namespace Game.Tests
             Assert.Empty(Host.Errors);
         }
     
-        // Doubles its item's heals and stat buffs, and turns its item on its user.
+        // Doubles heals and buffs, turns the item on its user.
         class Doubling : Trait, IItemHealModifyingTrait, IItemStatBuffModifyingTrait, IUsableItemActionModifyingTrait
         {
             public void ModifyHeals(List<Heal> heals) => heals.ForEach(heal => heal.Hits.ForEach(hit => hit.Amount *= 2));
