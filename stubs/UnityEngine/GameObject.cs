@@ -39,8 +39,6 @@ namespace UnityEngine
 
         internal bool InScene => !destroyed && !transform.root.gameObject.isPrefab;
 
-        public bool CompareTag(string other) => tag == other;
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type type) => AddComponent(type, null);
@@ -129,8 +127,6 @@ namespace UnityEngine
         public Transform transform => go.transform;
 
         public string tag { get => go.tag; set => go.tag = value; }
-
-        public bool CompareTag(string other) => go.CompareTag(other);
 
         public Component GetComponent(Type type) => go.GetComponent(type);
 
