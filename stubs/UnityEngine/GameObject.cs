@@ -82,7 +82,12 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c));
 
-        public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+        public T GetComponent<T>()
+        {
+            if (destroyed)
+                throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
+            return components.OfType<T>().FirstOrDefault();
+        }
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 
@@ -128,8 +133,6 @@ namespace UnityEngine
 
         public string tag { get => go.tag; set => go.tag = value; }
 
-        public Component GetComponent(Type type) => go.GetComponent(type);
-
         public T GetComponent<T>() => go.GetComponent<T>();
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
@@ -174,5 +177,12 @@ namespace UnityEngine
             return coroutine;
         }
 
+    }
+
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message)
+        {
+        }
     }
 }
