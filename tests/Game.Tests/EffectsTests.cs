@@ -96,6 +96,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APoisonKeepsTickingOnceItsCasterIsDead()
+        {
+            var venom = Asset<DamageOverTimeEffect>(("PrimaryTarget", true), ("damageOverTime", Dot(4, 3)));
+            var viperCharacter = NewCharacter("Viper", 200, 5, EnemyPrefab(Action("skill.spit", Target.SingleEnemy, Effects(venom))));
+            var scene = Battle(new[] { Hero("Hero", 100, 50) }, viperCharacter, Foe("Golem", 40, 100));
+            GameObject hero = scene.Player(0), viper = scene.Enemy(0);
+            Host.Step(3);
+            scene.Menu.AttackButton.onClick.Invoke();
+            Click(viper);
+            Host.Step(5);
+            scene.Menu.AttackButton.onClick.Invoke();
+            Click(scene.Enemy(0));
+            Host.Step(10);
+            Assert.True(viper == null && scene.Menu != null);
+            Assert.Equal(50 - 3 * 4 - 2 * 7, Health(hero));
+            Assert.Empty(Host.Errors);
+        }
+
+        [Fact]
         public void AStatBuffRaisesTheStatWhileItLastsAndGivesItBack()
         {
             var rally = Asset<StatBuffEffect>(("buffNameKey", "buff.rally"), ("Source", true), ("stats", Stat.attack | Stat.defense), ("baseValue", 30f),

@@ -69,7 +69,7 @@ namespace CombatSystem.Units.UnitComponents.BuffsAndDebuffs
         }
         void DealDamage(GameObject target)
         {
-            List<Attack> attackToDeal = source.GetComponent<AttackFactoryComponent>().CreateAttack(damageAmount, damageType, statScaling, 1, 1, resourceTarget, ItemSource, true, false);
+            List<Attack> attackToDeal = (source != null ? source : target).GetComponent<AttackFactoryComponent>().CreateAttack(damageAmount, damageType, statScaling, 1, 1, resourceTarget, ItemSource, true, false);
             target.GetComponent<ReceiveAttackComponent>().ReceiveAttack(attackToDeal[0]);
         }
         public override void Remove(GameObject target)
