@@ -22,7 +22,8 @@ using UnityEngine.UI;
 namespace Start
 {
     // The author's combat test scene (TestCombatStart: press B) as Unity loads it, with the unit prefabs and the
-    // character, skill and behaviour-tree assets of its two players and two enemies.
+    // character, skill and behaviour-tree assets of its two players and two enemies. The tests build their battles
+    // from the same unit prefab and UI pieces.
     public class CombatTestScene
     {
         public readonly TurnOrderHandler Handler;
@@ -135,7 +136,7 @@ namespace Start
             return prefab;
         }
 
-        static GameObject UnitPrefab(string name, params System.Type[] extra)
+        public static GameObject UnitPrefab(string name, params System.Type[] extra)
         {
             var prefab = Host.Prefab(name);
             foreach (var type in new[] { typeof(TeamComponent), typeof(CharacterComponent), typeof(StatsComponent), typeof(TurnTakingComponent),
@@ -148,14 +149,14 @@ namespace Start
             return prefab;
         }
 
-        static UnitCombatStatusUI Status(GameObject go) => Host.Add<UnitCombatStatusUI>(go, ("nameField", Label("Name", go.transform)),
+        public static UnitCombatStatusUI Status(GameObject go) => Host.Add<UnitCombatStatusUI>(go, ("nameField", Label("Name", go.transform)),
             ("healthField", Label("Health", go.transform)), ("manaField", Label("Mana", go.transform)));
 
-        static Text Label(string name, Transform parent) => Host.Add<Localize>(Make<Text>(name, parent).gameObject).GetComponent<Text>();
+        public static Text Label(string name, Transform parent) => Host.Add<Localize>(Make<Text>(name, parent).gameObject).GetComponent<Text>();
 
-        static T Make<T>(string name, Transform parent) where T : Component => Host.Add<T>(Child(name, parent));
+        public static T Make<T>(string name, Transform parent = null) where T : Component => Host.Add<T>(Child(name, parent));
 
-        static GameObject Child(string name, Transform parent, Vector3 position = default)
+        public static GameObject Child(string name, Transform parent, Vector3 position = default)
         {
             var go = new GameObject(name);
             go.transform.SetParent(parent, false);
@@ -163,7 +164,7 @@ namespace Start
             return go;
         }
 
-        static T Asset<T>(params (string field, object value)[] fields) where T : ScriptableObject
+        public static T Asset<T>(params (string field, object value)[] fields) where T : ScriptableObject
         {
             var asset = ScriptableObject.CreateInstance<T>();
             foreach (var (field, value) in fields)

@@ -21,6 +21,7 @@ using Synthesis.Recipes;
 using Synthesis.Recipes.UI;
 using UnityEngine;
 using UnityEngine.UI;
+using static Start.CombatTestScene;
 
 namespace Game.Tests
 {
@@ -185,40 +186,6 @@ namespace Game.Tests
             tree.Tasks.Add(new BeginAction { UnitAction = new BBParameter<Object> { value = action } });
             Host.Add<BehaviourTreeOwner>(prefab, ("behaviour", tree));
             return prefab;
-        }
-
-        static GameObject UnitPrefab(string name, params System.Type[] extra)
-        {
-            var prefab = Host.Prefab(name);
-            foreach (var type in new[] { typeof(TeamComponent), typeof(CharacterComponent), typeof(StatsComponent), typeof(TurnTakingComponent),
-                typeof(HealthComponent), typeof(ManaComponent), typeof(AttackFactoryComponent), typeof(HealFactoryComponent), typeof(StatBuffFactoryComponent),
-                typeof(ReceiveAttackComponent), typeof(ReceiveHealComponent), typeof(BuffManager), typeof(ModelComponent), typeof(Collider) }.Concat(extra))
-                prefab.AddComponent(type);
-            Host.Add<MaterialColorWithFlash>(Make<Renderer>("Body", prefab.transform).gameObject, ("interpolateTimer", 1f));
-            return prefab;
-        }
-
-        static UnitCombatStatusUI Status(GameObject go) => Host.Add<UnitCombatStatusUI>(go, ("nameField", Label("Name", go.transform)),
-            ("healthField", Label("Health", go.transform)), ("manaField", Label("Mana", go.transform)));
-
-        static Text Label(string name, Transform parent) => Host.Add<Localize>(Make<Text>(name, parent).gameObject).GetComponent<Text>();
-
-        static T Make<T>(string name, Transform parent = null) where T : Component => Host.Add<T>(Child(name, parent));
-
-        static GameObject Child(string name, Transform parent, Vector3 position = default)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent, false);
-            go.transform.localPosition = position;
-            return go;
-        }
-
-        public static T Asset<T>(params (string field, object value)[] fields) where T : ScriptableObject
-        {
-            var asset = ScriptableObject.CreateInstance<T>();
-            foreach (var (field, value) in fields)
-                Host.Set(asset, field, value);
-            return asset;
         }
     }
 }

@@ -14,6 +14,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.BattleScene;
+using static Start.CombatTestScene;
 using Target = CombatSystem.Units.TargetRestriction.TargetType;
 
 namespace Game.Tests

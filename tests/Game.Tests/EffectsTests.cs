@@ -16,6 +16,7 @@ using Synthesis.Traits.EquipmentTraits;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.BattleScene;
+using static Start.CombatTestScene;
 using static Game.Tests.BattleTests;
 using DT = CombatSystem.Attack.DamageType;
 using Merge = CombatSystem.Units.UnitComponents.Buff.MergeType;
