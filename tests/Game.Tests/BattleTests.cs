@@ -189,7 +189,7 @@ namespace Game.Tests
             Click(foes[0]);
             Assert.Equal(100, Health(foes[0]));
             Click(bob);
-            Assert.Equal(47, Health(bob));
+            Assert.Equal((47, "Bob"), (Health(bob), scene.TurnOrder[0].sprite.name)); // the strip shows the order once the click is over
 
             Host.Step();
             UseSkill(scene, bob, "skill.area");

@@ -264,6 +264,7 @@ namespace CombatSystem.Units.PlayerLogic
             yield return new WaitForEndOfFrame();
 
             currentlySelecting = false;
+            TurnOrderUI.Instance.UpdateUI();
         }
 
         bool TeamMatchesTarget(TeamComponent team)
