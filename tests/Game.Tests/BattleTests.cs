@@ -56,7 +56,7 @@ namespace Game.Tests
         [Fact]
         public void PressingBSpawnsBothTeamsAndStartsTheRoundsWithTheFasterUnit()
         {
-            var scene = Battle(new[] { Hero("Hero", 100, 50) }, Foe("Slime", 50, 30));
+            var scene = Battle(new[] { Hero("Hero", 100, 50), null }, null, Foe("Slime", 50, 30)); // empty slots are skipped
             GameObject hero = scene.Player(0), slime = scene.Enemy(0);
             Assert.Equal(("characterName.Hero", "PlayerSpawn0", new Vector3(-2, 0, 0)), (hero.name, hero.transform.parent.gameObject.name, hero.transform.position));
             Assert.Equal(("characterName.Slime", "EnemySpawn0", 30), (slime.name, slime.transform.parent.gameObject.name, Health(slime)));

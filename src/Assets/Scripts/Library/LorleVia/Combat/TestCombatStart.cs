@@ -23,12 +23,12 @@ namespace CombatSystem
 
                 foreach(var character in PlayerCharacters)
                 {
-                    character.SetCurrentStats();
+                    character?.SetCurrentStats();
                 }
 
                 foreach(var character in EnemyChracters)
                 {
-                    character.SetCurrentStats();
+                    character?.SetCurrentStats();
                 }
 
                 teamOne.UnitCharacters = PlayerCharacters;
