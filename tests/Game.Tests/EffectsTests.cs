@@ -118,19 +118,24 @@ namespace Game.Tests
         [Fact]
         public void AStatBuffRaisesTheStatWhileItLastsAndGivesItBack()
         {
-            var rally = Asset<StatBuffEffect>(("buffNameKey", "buff.rally"), ("Source", true), ("stats", Stat.attack | Stat.defense), ("baseValue", 30f),
-                ("duration", 2), ("durationType", Turns.Turn), ("mergeType", Merge.Refresh));
+            var rally = Asset<StatBuffEffect>(("buffNameKey", "buff.rally"), ("Source", true), ("stats", Stat.attack | Stat.defense | Stat.health | Stat.mana |
+                Stat.speed), ("baseValue", 30f), ("duration", 2), ("durationType", Turns.Turn), ("mergeType", Merge.Refresh));
             var scene = Battle(new[] { Hero("Hero", 100, 50, Skill(Action("skill.rally", Target.Self, rally))) }, Foe("Slime", 50, 100, 1));
             var hero = scene.Player(0);
+            var delay = hero.GetComponent<TurnTakingComponent>().DefaultTurnDelay;
 
             UseSkill(scene, hero, "skill.rally");
             Assert.Equal((30, 30), (Stats(hero).Attack, Stats(hero).Defense));
+            Assert.Equal((80, 80, 50, 50, true), (Health(hero), hero.GetComponent<HealthComponent>().CurrentMaxHealth, Mana(hero),
+                hero.GetComponent<ManaComponent>().CurrentMaxMana, hero.GetComponent<TurnTakingComponent>().DefaultTurnDelay < delay));
             Host.Step(2);
             Assert.Equal((30, "buff.rally"), (Stats(hero).Attack, Buffs(hero).Single()));
             scene.Menu.AttackButton.onClick.Invoke();
             Click(scene.Enemy(0)); // the slime acts, the hero's turn begins
             Assert.Equal("characterName.Hero", scene.Menu.NameField.text);
             Assert.Equal((0, 0), (Stats(hero).Attack, Stats(hero).Defense));
+            Assert.Equal((80 - 2 - 30, 50, 20, delay), (Health(hero), hero.GetComponent<HealthComponent>().CurrentMaxHealth, Mana(hero),
+                hero.GetComponent<TurnTakingComponent>().DefaultTurnDelay));
             Assert.Empty(Buffs(hero));
             Assert.Empty(Host.Errors);
         }

@@ -54,8 +54,8 @@ namespace CombatSystem.Units.UnitComponents
             }
             {
                 var diff = New.Health - Old.Health;
-                CurrentHealth += diff;
                 CurrentMaxHealth += diff;
+                CurrentHealth += diff;
             }
         }
 

@@ -44,8 +44,8 @@ namespace CombatSystem.Units.UnitComponents
             }
             {
                 var diff = New.Mana - Old.Mana;
-                CurrentMana += diff;
                 CurrentMaxMana += diff;
+                CurrentMana += diff;
             }
         }
         

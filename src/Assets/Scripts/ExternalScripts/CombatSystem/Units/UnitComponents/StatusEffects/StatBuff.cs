@@ -40,6 +40,7 @@ namespace CombatSystem.Units.UnitComponents.BuffsAndDebuffs
         }
         void AddStats(StatsComponent stats)
         {
+            Stats old = Object.Instantiate(stats.UnitStats);
             if ((this.stats & Stat.attack) != 0)
             {
                 stats.UnitStats.Attack += (int)Amount;
@@ -60,9 +61,11 @@ namespace CombatSystem.Units.UnitComponents.BuffsAndDebuffs
             {
                 stats.UnitStats.Mana += (int)Amount;
             }
+            StatsChanged(stats, old);
         }
         void RemoveStats(StatsComponent stats)
         {
+            Stats old = Object.Instantiate(stats.UnitStats);
             if ((this.stats & Stat.attack) != 0)
             {
                 stats.UnitStats.Attack -= (int)Amount;
@@ -83,6 +86,12 @@ namespace CombatSystem.Units.UnitComponents.BuffsAndDebuffs
             {
                 stats.UnitStats.Mana -= (int)Amount;
             }
+            StatsChanged(stats, old);
+        }
+        void StatsChanged(StatsComponent stats, Stats old)
+        {
+            stats.OnStatsChange.Invoke(old, stats.UnitStats);
+            stats.GetComponent<TurnTakingComponent>().Speed = stats.UnitStats.Speed;
         }
         public override void Merge(Buff newBuff, GameObject target)
         {
