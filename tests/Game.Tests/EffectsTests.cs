@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using CombatSystem;
 using CombatSystem.UI;
 using CombatSystem.Units;
@@ -162,14 +163,24 @@ namespace Game.Tests
         [Fact]
         public void ABattleItemIsPickedFromTheItemsMenuUsedOnItsTargetAndUsedUp()
         {
-            var bomb = Asset<CombatConsumableItem>(("nameKey", "item.bomb"), ("uses", 2), ("effects", Effects(Damage(8))));
+            var bomb = Asset<CombatConsumableItem>(("nameKey", "item.bomb"), ("uses", 3), ("effects", Effects(Damage(8))));
             Host.Set(bomb.Action, "target", new TargetRestriction { Type = Target.SingleEnemy });
             Host.Set(bomb.Action, "animEffects", Effects(Asset<NullEffect>()));
             var sword = Asset<Equipment>(("nameKey", "gear.sword"));
             InventoryObject.Instance.ItemsInInventory = new List<Item> { sword, bomb };
-            var scene = Battle(new[] { Hero("Hero", 100, 50) }, Foe("Slime", 50, 100, 1));
+            var info = new UnitActionInfo();
+            Host.Set(info, "nameKey", "skill.throw");
+            var throwing = Asset<ItemUsingAction>(("info", info), ("itemMenuPrefab", ItemMenuPrefab()), ("consumeItemUses", true),
+                ("effects", Effects(Asset<UseItemEffect>())));
+            var scene = Battle(new[] { Hero("Hero", 100, 50, Skill(throwing)) }, Foe("Slime", 50, 100, 1));
             GameObject hero = scene.Player(0), slime = scene.Enemy(0);
 
+            UseSkill(scene, hero, "skill.throw"); // its UseItemEffect takes the one use: the bomb's effects run twice
+            var menu = (GameObject)typeof(ItemUsingAction).GetField("itemMenuInstance", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(throwing);
+            menu.GetComponentInChildren<InventoryItemElement>().Button.onClick.Invoke();
+            Click(slime);
+            Host.Step(2);
+            Assert.Equal((100 - 16, 2), (Health(slime), bomb.Uses));
             for (int uses = 1; uses >= 0; uses--)
             {
                 scene.Menu.ItemsButton.onClick.Invoke();
@@ -177,7 +188,7 @@ namespace Game.Tests
                 Assert.Same(bomb, element.TargetInventoryItem);
                 element.Button.onClick.Invoke();
                 Click(slime);
-                Assert.Equal((100 - 8 * (2 - uses), uses), (Health(slime), bomb.Uses));
+                Assert.Equal((100 - 16 - 8 * (2 - uses), uses), (Health(slime), bomb.Uses));
                 Host.Step(2);
             }
             Assert.Equal(new Item[] { sword }, InventoryObject.Instance.ItemsInInventory);

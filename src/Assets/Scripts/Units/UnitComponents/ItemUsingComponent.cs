@@ -42,9 +42,10 @@ namespace CombatSystem.Units.UnitComponents
                 tempConsumable = GetTempConsumableItem(consumable);
             }
 
+            bool consumeUses = ConsumeItemUses;
             tempConsumable.Action.PickTarget(onUndo, GetComponent<PlayerTargetting>(), onFinish + ((int a) =>
             {
-                if (ConsumeItemUses)
+                if (consumeUses)
                 {
                     consumable.Uses--;
                 }
