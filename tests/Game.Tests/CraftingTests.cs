@@ -269,6 +269,8 @@ public class CraftingTests : HostTest, System.IDisposable
         var ui = Open();
         Assert.Equal(new[] { ore1, ore2, ore3 }, OfferedItems(ui));
         Assert.Equal("0 10", Shown(Find<Transform>(ui, "bar0"), "currentValueField", "nextValueField"));
+        Host.PointerEnter(Offered(ui)[1].Button.gameObject); // the preview adds the hovered gold ore
+        Assert.Equal("60 20 20 20", Shown(Find<Transform>(ui, "preview"), "qualityField", "redAmountField", "blueAmountField", "currentValueField"));
         Pick(ui, ore1, ore1);
         Assert.Equal("0/2", Shown(ui, "requirementText"));
         Pick(ui, ore1, ore3);

@@ -18,6 +18,7 @@ namespace Inventory.UI
         [SerializeField] private TMP_Dropdown dropdown;
 
         private System.Action<InventoryItemElement> OnElementClick;
+        private System.Action<InventoryItemElement> OnElementHover;
         private List<Item> baseItemList = new List<Item>();
         private List<GameObject> currentItemList = new List<GameObject>();
         private int lastIndex;
@@ -33,9 +34,11 @@ namespace Inventory.UI
             }
         }
 
-        public void SetUI(List<Item> items, System.Action<InventoryItemElement> OnElementClick, System.Predicate<Item> IsPreSelected = null)
+        public void SetUI(List<Item> items, System.Action<InventoryItemElement> OnElementClick, System.Predicate<Item> IsPreSelected = null,
+            System.Action<InventoryItemElement> OnElementHover = null)
         {
             this.OnElementClick = OnElementClick;
+            this.OnElementHover = OnElementHover;
             baseItemList = items;
             PopulateList(IsPreSelected);
         }
@@ -125,6 +128,7 @@ namespace Inventory.UI
         private void InspectItem(InventoryItemElement item)
         {
             detailUI.SetUI(item.TargetInventoryItem);
+            OnElementHover?.Invoke(item);
         }
 
         private void SelectItem(InventoryItemElement item)

@@ -87,7 +87,7 @@ namespace Synthesis.Recipes.UI
                     allItems.Add(item);
                 }
             }
-            grid.SetUI(allItems, SelectIngredient, IsSelected);
+            grid.SetUI(allItems, SelectIngredient, IsSelected, InspectIngredient);
         }
 
         bool IsSelected(Item item)
