@@ -237,11 +237,13 @@ public class InventoryTests : HostTest
         Assert.Equal(("11", "110", "20", "material.weapon"), (Text(ui, "bonusAttack"), Text(ui, "storePrice"), Text(ui, "cost"), Text(ui, "material")));
         Assert.Equal("110", Text(Element(ui, "item.sword"), "price"));
 
+        Search(ui, "s");
         Pick(ui, "item.ore");
         var confirm = EscapeToBack.newestUiObject;
         Find<Button>(confirm, "yes").onClick.Invoke();
         Host.Step();
-        Assert.Equal(new[] { "item.herb", "item.sword" }, Listed(ui));
+        Assert.Equal(new[] { "item.herb", "item.sword" }, Listed(ui, true));
+        Assert.Equal("searchBar.search", Find<InputField>(ui, "search").text); // the whole list is shown, and so the search is cleared
         Assert.Equal(new Item[] { herb, sword }, InventoryObject.Instance.ItemsInInventory);
         Assert.True(ore == null && confirm == null);
         Assert.Empty(Host.Errors);

@@ -41,6 +41,7 @@ namespace Inventory.UI
             this.OnElementHover = OnElementHover;
             baseItemList = items;
             PopulateList(IsPreSelected);
+            searchBar.Clear();
         }
 
         private void OnSearchChange(string search)
