@@ -265,6 +265,7 @@ public class InventoryTests : HostTest
         Search(select, "axe");
         Assert.Equal(new[] { "item.axe" }, Listed(select, true));
         Search(select, "");
+        Assert.Equal(new[] { "item.sword", "item.axe", null }, Listed(select, true));
         Host.PointerEnter(Element(select, "item.sword"));
         Host.Step();
         Assert.Equal(("20", "80/80", "item.sword"), (Text(ui, "attack"), Text(ui, "health"), Text(ui, "slotName")));

@@ -61,6 +61,7 @@ namespace Characters.UI
                 var itemData = item.GetComponent<InventoryItemElement>().TargetInventoryItem;
                 if (itemData == null)
                 {
+                    item.SetActive(search == "");
                     continue;
                 }
                 if (itemData.NameKey.ToLower().Contains(search) || GlobalLocalize.Localize(itemData.NameKey).ToLower().Contains(search))
