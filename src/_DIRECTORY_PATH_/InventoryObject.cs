@@ -283,6 +283,7 @@ namespace Inventory
                     {
                         item.Traits.Add(
                             trait);
+                        (trait as ConsumableEffectTrait)?.ModifyItem(item);
                     }
                 }
 

@@ -5,6 +5,7 @@ using AdventureParty;
 using Characters;
 using Characters.UI;
 using CombatSystem;
+using CombatSystem.Units.ActionEffects;
 using CombatSystem.Units.PassiveEffects;
 using GameTime;
 using I2.Loc;
@@ -306,7 +307,8 @@ public class InventoryTests : HostTest
     [Fact]
     public void SavedItemsLoadBackTheSame()
     {
-        Trait hard = Trait("trait.hard", 0), sharp = Trait("trait.sharp", 1), light = Trait("trait.light", 2);
+        var boost = Asset<NullEffect>();
+        Trait hard = Asset<ConsumableEffectTrait>(("nameKey", "trait.hard"), ("serializationId", 0), ("effect", boost)), sharp = Trait("trait.sharp", 1), light = Trait("trait.light", 2);
         var traits = Asset<TraitSerializationList>(("traits", new ScriptableObject[] { hard, Asset<TraitSerializationList>(("traits", new[] { sharp, light })) }));
         Item ore = Item<Item>("item.ore"), sword = Item<Equipment>("item.sword"), potion = Item<CombatConsumableItem>("item.potion");
         var recipes = Asset<RecipeList>(("recipes", new ScriptableObject[] { Recipe(ore, 0), Asset<RecipeList>(("recipes", new[] { Recipe(sword, 1), Recipe(potion, 2) })) }));
@@ -321,8 +323,11 @@ public class InventoryTests : HostTest
         var saved = (Equipment)items[0];
         (saved.BaseBonusAttack, saved.BaseBonusDefense, saved.BaseBonusHealth, saved.BaseBonusMana, saved.BaseBonusSpeed) = (9, 8, 30, 4, 2);
         ((CombatConsumableItem)items[2]).Uses = 3;
+        items[2].Traits.Add(hard);
         var expected = items.Select(Saved).ToList();
-        Assert.Equal(expected, SaveAndLoad(items, recipes, traits).Select(Saved));
+        var loaded = SaveAndLoad(items, recipes, traits);
+        Assert.Equal(expected, loaded.Select(Saved));
+        Assert.Equal(new[] { boost }, ((CombatConsumableItem)loaded[2]).Action.Effects.Effects); // a regular trait's effect, as at its drop
     }
 
     [Fact]
