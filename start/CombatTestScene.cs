@@ -103,7 +103,7 @@ namespace Start
         static DamageEffect Damage(int damage) =>
             Asset<DamageEffect>(("PrimaryTarget", true), ("damageType", Attack.DamageType.Physical), ("baseDamage", damage));
 
-        static GameObject PlayerPrefab()
+        public static GameObject PlayerPrefab()
         {
             var prefab = UnitPrefab("Player", typeof(PlayerDeathComponent));
             Host.Add<PlayerTargetting>(prefab, ("highlightZonePrefab", Host.Prefab("HighlightZone")));

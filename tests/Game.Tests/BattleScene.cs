@@ -131,27 +131,13 @@ namespace Game.Tests
         public static DamageEffect Damage(int damage, bool secondary = false) =>
             Asset<DamageEffect>(("PrimaryTarget", true), ("SecondaryTargets", secondary), ("damageType", Attack.DamageType.Physical), ("baseDamage", damage));
 
-        public static GameObject PlayerPrefab()
+        // The start program's player prefab, with the Run and Items actions and the ItemUsingComponent they use.
+        public static GameObject PlayerPrefabWithItems()
         {
-            var prefab = UnitPrefab("Player", typeof(PlayerDeathComponent));
-            Host.Add<PlayerTargetting>(prefab, ("highlightZonePrefab", Host.Prefab("HighlightZone")));
-            var button = Host.Prefab("SkillButton");
-            Host.Add<OnHoverGeneric>(button);
-            Host.Add<PlayerSkillUIElement>(button, ("nameField", Label("Name", button.transform)), ("costField", Label("Cost", button.transform)),
-                ("button", Host.Add<Button>(button)));
-            var skillMenu = Host.Prefab("SkillMenu");
-            Host.Add<PlayerSkillUI>(skillMenu, ("skillButtonPrefab", button), ("elementParent", Child("Skills", skillMenu.transform).transform),
-                ("skillBackground", Make<Image>("Background", skillMenu.transform)), ("skillDescriptionField", Label("Description", skillMenu.transform)));
-            var menu = Host.Prefab("PlayerCombatUI");
-            Host.Add<PlayerCombatUI>(menu, new[] { "attackButton", "skillsButton", "itemsButton", "runButton" }
-                .Select(f => (f, (object)Make<Button>(f, menu.transform))).Append(("faceIcon", Make<Image>("Face", menu.transform)))
-                .Append(("nameField", Make<Text>("Name", menu.transform))).ToArray());
-            var run = Action("button.run", TargetRestriction.TargetType.None, Asset<FleeEffect>());
+            var prefab = Start.CombatTestScene.PlayerPrefab();
             Host.Add<ItemUsingComponent>(prefab);
-            Host.Add<CreateMenuOnPlayerTurn>(prefab, ("menuPrefab", menu), ("runAction", run),
-                ("skillAction", Host.Add<CreateSkillMenuAction>(prefab, ("skillMenuPrefab", skillMenu))),
-                ("itemAction", Host.Add<CreateItemMenuAction>(prefab, ("itemMenuPrefab", ItemMenuPrefab()))));
-            Host.Add<BasicAttackComponent>(prefab);
+            Host.Set(prefab.GetComponent<CreateMenuOnPlayerTurn>(), "runAction", Action("button.run", TargetRestriction.TargetType.None, Asset<FleeEffect>()));
+            Host.Set(prefab.GetComponent<CreateMenuOnPlayerTurn>(), "itemAction", Host.Add<CreateItemMenuAction>(prefab, ("itemMenuPrefab", ItemMenuPrefab())));
             return prefab;
         }
 

@@ -24,7 +24,7 @@ namespace Game.Tests
         internal static SimpleUnitAction Hit(int damage) => Action("skill.attack", Target.SingleEnemy, Damage(damage));
 
         internal static Character Hero(string name, int speed, int health, params Character.Skill[] skills) =>
-            NewCharacter(name, speed, health, PlayerPrefab(), Hit(10), skills);
+            NewCharacter(name, speed, health, PlayerPrefabWithItems(), Hit(10), skills);
 
         internal static Character Foe(string name, int speed, int health, int damage = 7) => NewCharacter(name, speed, health, EnemyPrefab(Hit(damage)));
 
