@@ -113,6 +113,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnUnusableOrMissingActionLeavesTheMenuOpen()
+        {
+            var scene = Battle(new[] { NewCharacter("Hero", 100, 50, PlayerPrefab(), Action("skill.attack", Target.SingleEnemy, Damage(5), manaCost: 99)) },
+                Foe("Slime", 50, 30));
+            scene.Menu.AttackButton.onClick.Invoke();
+            scene.Menu.RunButton.onClick.Invoke(); // the start program's player has no Run action
+            Assert.NotNull(scene.Menu);
+            Assert.Empty(Host.Errors);
+        }
+
+        [Fact]
         public void EnemyBehaviourTreePicksAPlayerAndActsOnItsTurn()
         {
             var scene = Battle(new[] { Hero("Hero", 100, 50) }, Foe("Slime", 200, 30));

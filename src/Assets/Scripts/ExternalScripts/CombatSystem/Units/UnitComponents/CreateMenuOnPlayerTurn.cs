@@ -40,10 +40,6 @@ namespace CombatSystem.Units.PlayerLogic
         private void Awake()
         {
             TurnTakingComponent turn = GetComponent<TurnTakingComponent>();
-            OnAttackButtonPress += Continue;
-            OnSkillButtonPress += Continue;
-            OnItemButtonPress += Continue;
-            OnRunButtonPress += Continue;
 
             var iAttackAction = AttackAction as IUnitAction;
             var iSkillAction = SkillAction as IUnitAction;
@@ -55,6 +51,7 @@ namespace CombatSystem.Units.PlayerLogic
                 iAttackAction = AttackAction as IUnitAction;
                 if (iAttackAction.IsUsable(gameObject))
                 {
+                    Continue(returnFunction, endTurn);
                     iAttackAction.PickTarget(returnFunction, GetComponent<PlayerTargetting>(), turn.EndTurn);
                 }
             };
@@ -64,6 +61,7 @@ namespace CombatSystem.Units.PlayerLogic
                 {
                     if (iSkillAction.IsUsable(gameObject))
                     {
+                        Continue(returnFunction, endTurn);
                         iSkillAction.PickTarget(returnFunction, GetComponent<PlayerTargetting>(), turn.EndTurn);
                     }
                 };
@@ -74,6 +72,7 @@ namespace CombatSystem.Units.PlayerLogic
                 {
                     if (iItemAction.IsUsable(gameObject))
                     {
+                        Continue(returnFunction, endTurn);
                         iItemAction.PickTarget(returnFunction, GetComponent<PlayerTargetting>(), turn.EndTurn);
                     }
                 };
@@ -84,6 +83,7 @@ namespace CombatSystem.Units.PlayerLogic
                 {
                     if (iRunAction.IsUsable(gameObject))
                     {
+                        Continue(returnFunction, endTurn);
                         iRunAction.PickTarget(returnFunction, GetComponent<PlayerTargetting>(), turn.EndTurn);
                     }
                 };
@@ -110,15 +110,15 @@ namespace CombatSystem.Units.PlayerLogic
                 });
                 comUI.SkillsButton.onClick.AddListener(() =>
                 {
-                    OnSkillButtonPress(Return, turn.EndTurn);
+                    OnSkillButtonPress?.Invoke(Return, turn.EndTurn);
                 });
                 comUI.ItemsButton.onClick.AddListener(() =>
                 {
-                    OnItemButtonPress(Return, turn.EndTurn);
+                    OnItemButtonPress?.Invoke(Return, turn.EndTurn);
                 });
                 comUI.RunButton.onClick.AddListener(() =>
                 {
-                    OnRunButtonPress(Return, turn.EndTurn);
+                    OnRunButtonPress?.Invoke(Return, turn.EndTurn);
                 });
 
                 comUI.NameField.text = GlobalLocalize.Localize(GetComponent<CharacterComponent>().OurCharacter.CharacterNameKey);
