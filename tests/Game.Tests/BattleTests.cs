@@ -185,7 +185,7 @@ namespace Game.Tests
         public void TargetingKeepsToTheRestrictionsTeamAndRange()
         {
             var skills = new[] { Skill(Action("skill.ally", Target.SingleAlly, Damage(3))), Skill(Action("skill.self", Target.Self, Damage(4))),
-                Skill(Action("skill.area", Target.EnemyArea, Damage(10, secondary: true), range: 3)) };
+                Skill(Action("skill.area", Target.EnemyArea, Damage(10, secondary: true), range: 3)), Skill(Action("skill.all", Target.All, Damage(2, secondary: true))) };
             var wait = Action("skill.wait", Target.Self, Asset<NullEffect>());
             var scene = Battle(new[] { Hero("Ann", 300, 50, skills), Hero("Bob", 200, 50, skills) },
                 new[] { 100, 90, 80 }.Select(speed => NewCharacter("Foe" + speed, speed, 100, EnemyPrefab(wait, self: true))).ToArray());
@@ -213,6 +213,9 @@ namespace Game.Tests
             Host.Step();
             Assert.Equal((46, 47), (Health(ann), Health(bob)));
             Assert.Equal("characterName.Bob", scene.Menu.NameField.text);
+            UseSkill(scene, bob, "skill.all");
+            Click(foes[0]);
+            Assert.Equal(new[] { 44, 45, 88, 88, 98 }, new[] { ann, bob }.Concat(foes).Select(Health)); // each unit is hit once
             Assert.Empty(Host.Errors);
         }
 

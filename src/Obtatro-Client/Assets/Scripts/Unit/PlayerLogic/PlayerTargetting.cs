@@ -160,10 +160,10 @@ namespace CombatSystem.Units.PlayerLogic
             }
 
 
-            //All teammates
+            //All teammates, or for All the other team
             if (currentRestriction.Type == TargetRestriction.TargetType.AllAllies || currentRestriction.Type == TargetRestriction.TargetType.All)
             {
-                foreach (GameObject unit in alliesAndEnemies)
+                foreach (GameObject unit in currentRestriction.Type == TargetRestriction.TargetType.All ? teamComponent.EnemyTeam.UnitInstances : alliesAndEnemies)
                 {
                     if (unit != null)
                         targets.Add(unit);
