@@ -193,6 +193,7 @@ namespace Game.Tests
             var foes = scene.Handler.Enemies.UnitInstances.ToArray();
 
             scene.Menu.AttackButton.onClick.Invoke();
+            Assert.Equal(new[] { "Ann", "Bob", "Foe100", "Foe90" }, scene.TurnOrder.Select(face => face.sprite.name)); // Ann acts now, once
             Click(bob);
             Assert.Equal(50, Health(bob));
             Press(KeyCode.Escape);

@@ -65,7 +65,7 @@ namespace CombatSystem.UI
 		{
 			faceIcons[0].SetUI(currentUnit);
 			Sort(currentUnit, delay);
-			UpdateElements(true);
+			UpdateElements();
 		}
 
 		/// <summary>
