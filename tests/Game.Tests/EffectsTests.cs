@@ -420,6 +420,7 @@ namespace Game.Tests
             tonic.ApplyTraits();
             InventoryObject.Instance.ItemsInInventory = new List<Item> { tonic };
             scene.Menu.ItemsButton.onClick.Invoke();
+            Assert.Single(ann.GetComponentInChildren<CombatItemUI>().GetComponent<Library.UI.EscapeToBack>().OnEscape.GetInvocationList()); // undone once
             Press(KeyCode.Escape);
             Assert.True(scene.Menu != null && ann.GetComponentInChildren<CombatItemUI>() == null);
 

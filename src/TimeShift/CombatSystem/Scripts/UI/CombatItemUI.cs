@@ -98,7 +98,6 @@ namespace CombatSystem.UI
 			PopulateList(currentlyAvailableItems);
 			detailUI.SetUI((Synthesis.Item)null);
 			detailUI.gameObject.SetActive(false);
-			this.gameObject.GetComponent<EscapeToBack>().OnEscape += OnUndo;
 		}
 
 		/// <summary>
