@@ -16,15 +16,6 @@ namespace CombatSystem.Units.ActionEffects
         /// </summary>
         [SerializeField] private List<ActionEffectScriptableObject> effects = new List<ActionEffectScriptableObject>();
 
-        // the funtion to call when we are finished (a stepping stone between other IEnumarator coroutines, as the callback does not matter to the other effects)
-        private Action callback;
-
-        // the coroutines that run the sub-Effects
-        private List<IEnumerator> routines = new List<IEnumerator>();
-
-        // the coroutines that have finished
-        private List<IEnumerator> finishedRoutines = new List<IEnumerator>();
-
         /// <summary>
         /// Effects field accessor for the effects we are combining
         /// </summary>
@@ -35,9 +26,11 @@ namespace CombatSystem.Units.ActionEffects
         /// </summary>
         public IEnumerator Action(GameObject Source, GameObject PrimaryTarget, List<GameObject> SecondaryTargets, Action OnComplete, Synthesis.Item sourceItem)
         {
-            routines.Clear();
-            finishedRoutines.Clear();
-            callback = OnComplete;
+            // the coroutines that run the sub-Effects
+            List<IEnumerator> routines = new List<IEnumerator>();
+
+            // the coroutines that have finished
+            List<IEnumerator> finishedRoutines = new List<IEnumerator>();
             for (int i = 0; i < Effects.Count; i++)
             {
                 ActionEffectScriptableObject effect = Effects[i];
@@ -45,7 +38,7 @@ namespace CombatSystem.Units.ActionEffects
                 routine = (effect as IActionEffect).Action(Source, PrimaryTarget, SecondaryTargets,
                     () =>
                     {
-                        AddToRemoveList(routine);
+                        AddToRemoveList(routine, finishedRoutines, OnComplete);
                     }, sourceItem);
                 routines.Add(routine);
             }
@@ -65,7 +58,8 @@ namespace CombatSystem.Units.ActionEffects
         }
 
         // a callback passed to our effects to determine when each has finished, and when we should conclude
-        private void AddToRemoveList(IEnumerator routine)
+        // (callback: the funtion to call when we are finished)
+        private void AddToRemoveList(IEnumerator routine, List<IEnumerator> finishedRoutines, Action callback)
         {
             finishedRoutines.Add(routine);
             if (Effects.Count == finishedRoutines.Count)
