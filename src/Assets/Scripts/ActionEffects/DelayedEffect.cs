@@ -47,7 +47,7 @@ namespace CombatSystem.Units.ActionEffects
                 IEnumerator effectRoutine = (effect as IActionEffect)?.Action(Source, PrimaryTarget, SecondaryTargets, () => { }, sourceItem);
                 while (effectRoutine.MoveNext())
                 {
-                    yield return null;
+                    yield return effectRoutine.Current;
                 }
             }
             OnComplete.Invoke();

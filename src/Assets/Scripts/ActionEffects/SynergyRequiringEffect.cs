@@ -49,7 +49,7 @@ namespace CombatSystem.Units.ActionEffects
                 IEnumerator routine = (effect as IActionEffect).Action(Source, PrimaryTarget, SecondaryTargets, OnComplete, sourceItem);
                 while (routine.MoveNext())
                 {
-                    yield return null;
+                    yield return routine.Current;
                 }
             }
 

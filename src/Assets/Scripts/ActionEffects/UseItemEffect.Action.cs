@@ -23,7 +23,7 @@ namespace CombatSystem.Units.ActionEffects
             IEnumerator routine = item.Action.Effects.Action(Source, PrimaryTarget, SecondaryTargets, () => { }, inventoryItem);
             while (routine.MoveNext())
             {
-                yield return null;
+                yield return routine.Current;
             }
             if (useItemUses)
             {
