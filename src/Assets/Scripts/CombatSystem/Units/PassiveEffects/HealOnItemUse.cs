@@ -43,6 +43,7 @@ namespace CombatSystem.Units.PassiveEffects
 
         void OnAttack(System.Collections.Generic.List<Attack> attacks, bool preview)
         {
+            if (preview) return;
             if (attacks.Count > 0 && attacks[0].SourceItem != null)
             {
                 OnItemUse(attacks[0].SourceItem);

@@ -39,6 +39,8 @@ namespace CombatSystem.Units.PassiveEffects
 
         void ApplyToAttack(List<Attack> attacks, bool preview)
         {
+            if (preview) return;
+
             float currentResource = 0;
             float maxResource = 0;
 
@@ -74,7 +76,7 @@ namespace CombatSystem.Units.PassiveEffects
 
             foreach (Attack attack in attacks)
             {
-                if (attack.DoT) return;
+                if (attack.DoT) continue;
 
                 if (damageAsMultiplier)
                 {
