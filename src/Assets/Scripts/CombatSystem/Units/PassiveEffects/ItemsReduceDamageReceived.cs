@@ -40,6 +40,7 @@ namespace CombatSystem.Units.PassiveEffects
 
         void OnAttack(System.Collections.Generic.List<Attack> attacks, bool preview)
         {
+            if (preview) return;
             if (attacks.Count > 0 && attacks[0].SourceItem != null)
             {
                 OnItemUse(attacks[0].SourceItem);
@@ -77,6 +78,7 @@ namespace CombatSystem.Units.PassiveEffects
                 if (unit != null)
                 {
                     ReceiveAttackComponent receiveAttack = unit.GetComponent<ReceiveAttackComponent>();
+                    receiveAttack.PostDefenseEvents -= ModifyAttack;
                     receiveAttack.PostDefenseEvents += ModifyAttack;
                 }
             }
@@ -99,7 +101,7 @@ namespace CombatSystem.Units.PassiveEffects
             float damageReduction = reductionAtMaxQuality * lastItem.Quality/Item.MAXQUALITY;
             foreach (Attack.AttackHit hit in attack.Hits)
             {
-                hit.Damage *= damageReduction;
+                hit.Damage *= 1 - damageReduction;
             }
         }
 
