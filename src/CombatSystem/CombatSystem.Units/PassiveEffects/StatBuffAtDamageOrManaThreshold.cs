@@ -39,6 +39,7 @@ namespace CombatSystem.Units.PassiveEffects
 
         GameObject unit;
         StatBuff buff;
+        float scaledAmount;
 
         public override void ApplyToUnit(GameObject Unit, Item item = null)
         {
@@ -54,9 +55,10 @@ namespace CombatSystem.Units.PassiveEffects
                 MC.OnManaChanged += OnValueChange;
             }
 
+            scaledAmount = amount;
             if(itemScaling && item != null)
             {
-                amount *= item.QualityModifier;
+                scaledAmount = amount * item.QualityModifier;
             }
         }
 
@@ -101,7 +103,7 @@ namespace CombatSystem.Units.PassiveEffects
             
             if(!wasInPercentRange && isInPercentRange)
             {
-                List<StatBuff> buffs = unit.GetComponent<StatBuffFactoryComponent>().CreateBuff(amount,Duration,statScaling,statsToBuff,1,null,mergeType, buffNameKey,buffDescriptionKey,dispellable,purgable);
+                List<StatBuff> buffs = unit.GetComponent<StatBuffFactoryComponent>().CreateBuff(scaledAmount,Duration,statScaling,statsToBuff,1,null,mergeType, buffNameKey,buffDescriptionKey,dispellable,purgable);
                 buff = buffs[0];
                 unit.GetComponent<BuffManager>().Add(buffNameKey,buff);
             }

@@ -23,7 +23,7 @@ namespace CombatSystem.Units.PassiveEffects
 
         public override void RemoveFromUnit(GameObject Unit)
         {
-            ReceiveAttackComponent receiveAttack = unit.GetComponent<ReceiveAttackComponent>();
+            ReceiveAttackComponent receiveAttack = Unit.GetComponent<ReceiveAttackComponent>();
             receiveAttack.PostDefenseEvents -= ModifyAttack;
         }
 
