@@ -224,7 +224,28 @@ namespace Game.Tests
             Assert.Equal((false, 84), (delayed(), Health(slime)));
             Host.Step(40);
             Assert.Equal((true, 79), (delayed(), Health(slime)));
+            var list = Effects(Asset<DelayedEffect>(("delay", 0.1f), ("effect", Hit(5))));
+            System.Func<bool> first = Run(list, ann, slime), second = Run(list, bob, golem); // one list used by two units at once
+            Host.Step(20);
+            Assert.Equal((true, true, 74, 88), (first(), second(), Health(slime), Health(golem)));
+            var nested = Asset<Nested>(("Effect", Hit(5)));
+            foreach (var wrapper in new ActionEffectScriptableObject[] { Asset<SynergyRequiringEffect>(("inverse", true), ("effect", nested)),
+                Asset<DelayedEffect>(("effect", nested)) })
+                Run(wrapper, ann, slime);
+            Assert.Equal(64, Health(slime)); // a wrapper passes on what its effect yields
             Assert.Empty(Host.Errors);
+        }
+
+        // Runs its effect as a nested routine.
+        class Nested : ActionEffectScriptableObject, IActionEffect
+        {
+            public ActionEffectScriptableObject Effect;
+
+            public System.Collections.IEnumerator Action(GameObject Source, GameObject PrimaryTarget, List<GameObject> SecondaryTargets,
+                System.Action OnComplete, Item sourceItem)
+            {
+                yield return (Effect as IActionEffect).Action(Source, PrimaryTarget, SecondaryTargets, OnComplete, sourceItem);
+            }
         }
 
         [Fact]
@@ -368,9 +389,18 @@ namespace Game.Tests
             Run(Hit(1), bob, slime);
             Asset<HealOnItemUse>(("healAtMaxQuality", 10f)).ApplyToUnit(ann);
             Asset<ItemsReduceDamageReceived>(("reductionAtMaxQuality", 0.5f)).ApplyToUnit(ann);
+            var convert = Asset<ConvertResourceToExtraHitPassive>(("resourceCost", RT.Mana), ("cost", 5f));
+            convert.ApplyToUnit(ann);
+            var burn = Dot(2, 1);
+            (burn.ItemSource, burn.BuffDescriptionKey) = (Asset<Item>(("quality", 100)), "buff.venom.info");
+            burn.Apply(ann, slime);
+            Assert.Equal("buff.venom.info", burn.BuffDescription); // its preview attack neither pays, heals nor guards
+            convert.RemoveFromUnit(ann);
+            Assert.Equal((60, 14, 1), (Health(ann), Mana(ann), Buffs(ann).Count));
             Run(Hit(1), ann, slime, Asset<Item>(("quality", 100)));
+            Run(Hit(1), ann, slime, Asset<Item>(("quality", 50))); // a second item this turn: one guard, 1 - 0.5 * 50% of the damage
             Run(Hit(10), slime, bob);
-            Assert.Equal((70, 95), (Health(ann), Health(bob)));
+            Assert.Equal((75, 93), (Health(ann), Health(bob))); // 60 + 10 + 5; 10 * (1 - 0.5 * 50%)
             Assert.Empty(Host.Errors);
         }
 
@@ -386,16 +416,23 @@ namespace Game.Tests
             Run(Hit(10), slime, bob);
             Assert.Equal((90, 15, 10, 95), (Health(bob), Mana(bob), Stats(bob).Defense, Health(slime)));
 
-            Asset<StatBuffAtDamageOrManaThreshold>(("amount", 20f), ("statsToBuff", Stat.attack), ("minimumPercent", 0), ("maximumPercent", 50),
-                ("buffNameKey", "buff.rage")).ApplyToUnit(ann);
+            var rage = Asset<StatBuffAtDamageOrManaThreshold>(("amount", 20f), ("statsToBuff", Stat.attack), ("minimumPercent", 0), ("maximumPercent", 50),
+                ("buffNameKey", "buff.rage"));
+            var gem = Asset<Item>(("quality", 50));
+            rage.ApplyToUnit(bob, gem);
+            rage.ApplyToUnit(ann, gem); // the asset keeps its amount: 20 * 1.5
             Run(Hit(60), golem, ann);
-            Assert.Equal((40, 20), (Health(ann), Stats(ann).Attack));
+            Assert.Equal((40, 30), (Health(ann), Stats(ann).Attack));
             Run(Heal(30), bob, ann);
             Assert.Equal((70, 0), (Health(ann), Stats(ann).Attack));
 
             Asset<BuffOnStanceSwitchPassive>(("buff", new PassiveAsBuff { BuffNameKey = "buff.flow",
                 Passive = Doubler() })).ApplyToUnit(golem);
             new Buff { Stance = true, BuffNameKey = "stance.fire" }.Apply(golem, golem);
+            var halve = Asset<ModifyDamageTaken>(("damageMultiplier", 0.5f), ("affectedTypes", DT.Physical));
+            halve.ApplyToUnit(slime);
+            halve.ApplyToUnit(golem);
+            halve.RemoveFromUnit(slime); // one asset on two units, taken off the first
             Run(Hit(10), golem, slime);
             Assert.Equal((75, "buff.flow,stance.fire"), (Health(slime), string.Join(",", Buffs(golem))));
             Assert.Empty(Host.Errors);
