@@ -84,6 +84,8 @@ namespace Game.Tests
             node.gameObject.SetActive(false);
             node.gameObject.SetActive(true);
             Assert.Equal(new[] { top, node }, EscapeToBack.uis);
+            node.gameObject.SetActive(false); // hidden by other code: escape goes to the menu under it
+            Assert.Same(top.gameObject, EscapeToBack.newestUiObject);
             Object.Destroy(node.gameObject);
             Object.Destroy(top.gameObject);
             Host.Step();

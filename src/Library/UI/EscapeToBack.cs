@@ -35,6 +35,11 @@ namespace Library.UI
             uis.Add(this);
         }
 
+        private void OnDisable()
+        {
+            uis.Remove(this);
+        }
+
         private void Update()
         {
             bool isEscape = Input.GetKeyDown(backingKey);
