@@ -294,6 +294,19 @@ public class CraftingTests : HostTest, System.IDisposable
     }
 
     [Fact]
+    public void AnItemMeetingTwoRequirementsIsTakenBackFromTheOneItCountsFor()
+    {
+        var both = NewItem("item.ore.herb", 50, C.Red, 10, 5);
+        InventoryObject.Instance.ItemsInInventory.Add(both);
+        var ui = Open();
+        Pick(ui, both);
+        Find<Toggle>(ui, "toggle1").isOn = true;
+        Host.Step();
+        Pick(ui, both);
+        Assert.Equal("0/2 0/1", string.Join(" ", new[] { "toggle0", "toggle1" }.Select(t => Shown(Find<Transform>(ui, t), "requirementText"))));
+    }
+
+    [Fact]
     public void SynergyStacksTheIngredientsAndTheAbilitiesOfTheChosenAssistant()
     {
         PickAll();

@@ -22,6 +22,7 @@ namespace Synthesis.Recipes.UI
         private List<GameObject> currentIngredientList = new List<GameObject>();
         private List<Item> selectedIngredients = new List<Item>();
         private Dictionary<int, int> selectedIngredientCategories = new Dictionary<int, int>();
+        private Dictionary<Item, int> selectedIngredientCategoryOf = new Dictionary<Item, int>();
         public SynthesisItem SynthesisItem { get{ return synthesisItem; } set { synthesisItem = value; } }
 
         private Recipe recipe;
@@ -99,11 +100,12 @@ namespace Synthesis.Recipes.UI
         {
             if (selectedIngredients.Contains(item.TargetInventoryItem))
             {
+                int category = selectedIngredientCategoryOf[item.TargetInventoryItem];
                 selectedIngredients.Remove(item.TargetInventoryItem);
-                selectedIngredientCategories[currentCategoryIndex]--;
+                selectedIngredientCategories[category]--;
                 SynthesisItem.Ingredients.Remove(item.TargetInventoryItem);
                 item.Toggle();
-                toggles[currentCategoryIndex].UpdateText(selectedIngredientCategories[currentCategoryIndex], recipe.Requirements[currentCategoryIndex].Quantity);
+                toggles[category].UpdateText(selectedIngredientCategories[category], recipe.Requirements[category].Quantity);
                 return;
             }
 
@@ -116,6 +118,7 @@ namespace Synthesis.Recipes.UI
             selectedIngredientCategories[currentCategoryIndex]++;
             toggles[currentCategoryIndex].UpdateText(selectedIngredientCategories[currentCategoryIndex], recipe.Requirements[currentCategoryIndex].Quantity);
             selectedIngredients.Add(item.TargetInventoryItem);
+            selectedIngredientCategoryOf[item.TargetInventoryItem] = currentCategoryIndex;
             SynthesisItem.Ingredients.Add(item.TargetInventoryItem);
             var requirementTotal = 0;
             foreach (var roll in recipe.Requirements)
