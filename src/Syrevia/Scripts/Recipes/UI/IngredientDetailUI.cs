@@ -10,7 +10,7 @@ namespace Synthesis.Recipes.UI {
     private Image icon;
 
     public void SetUI(Item target) {
-      nameField.text = target.NameKey;
+      nameField.text = GlobalLocalize.Localize(target.NameKey);
       icon.sprite = target.Icon;
     }
   }
