@@ -141,11 +141,11 @@ namespace Start
             var prefab = Host.Prefab(name);
             foreach (var type in new[] { typeof(TeamComponent), typeof(CharacterComponent), typeof(StatsComponent), typeof(TurnTakingComponent),
                 typeof(HealthComponent), typeof(ManaComponent), typeof(AttackFactoryComponent), typeof(HealFactoryComponent), typeof(StatBuffFactoryComponent),
-                typeof(ReceiveAttackComponent), typeof(ReceiveHealComponent), typeof(BuffManager), typeof(ModelComponent), typeof(Collider) }.Concat(extra))
+                typeof(ReceiveAttackComponent), typeof(ReceiveHealComponent), typeof(BuffManager), typeof(ModelComponent), typeof(BoxCollider) }.Concat(extra))
             {
                 prefab.AddComponent(type);
             }
-            Host.Add<MaterialColorWithFlash>(Make<Renderer>("Body", prefab.transform).gameObject, ("interpolateTimer", 1f));
+            Host.Add<MaterialColorWithFlash>(Make<MeshRenderer>("Body", prefab.transform).gameObject, ("interpolateTimer", 1f));
             return prefab;
         }
 

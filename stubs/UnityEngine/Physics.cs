@@ -1,12 +1,13 @@
 // Stand-in for the Unity engine's physics, camera and rendering components, which are not on these machines:
 // a Collider is a box (centre and size around its transform), RaycastAll tests a ray against every enabled one,
 // a Camera's screen point is the ray along +z from (x, y, the camera's z); renderers only keep what is set.
+// As in Unity, Collider and Renderer are abstract: a BoxCollider or a MeshRenderer is what can be added.
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public class Collider : Component
+    public abstract class Collider : Component
     {
         [SerializeField]
         private bool m_Enabled = true;
@@ -17,6 +18,10 @@ namespace UnityEngine
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
 
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
+    }
+
+    public class BoxCollider : Collider
+    {
     }
 
     public class Rigidbody : Component
@@ -90,7 +95,7 @@ namespace UnityEngine
         }
     }
 
-    public class Renderer : Component
+    public abstract class Renderer : Component
     {
         [SerializeField]
         private bool m_Enabled = true;
@@ -104,6 +109,10 @@ namespace UnityEngine
             get => m_Material != null ? m_Material : m_Material = new Material();
             set => m_Material = value;
         }
+    }
+
+    public class MeshRenderer : Renderer
+    {
     }
 
     public class ParticleSystem : Component

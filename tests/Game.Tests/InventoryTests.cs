@@ -376,7 +376,7 @@ public class InventoryTests : HostTest
         Host.Add<CollectionNodeUI>(menu, ("grid", Grid(menu.transform)));
         var node = Go("node");
         node.transform.position = new Vector3(5, 0, 0);
-        node.AddComponent<Collider>();
+        node.AddComponent<BoxCollider>();
         var player = Go("player");
         player.AddComponent<NavMeshAgent>();
         player.AddComponent<Rigidbody>();

@@ -63,7 +63,7 @@ namespace Game.Tests
         {
             var go = new GameObject(name) { tag = tag };
             go.transform.position = at;
-            go.AddComponent<Collider>();
+            go.AddComponent<BoxCollider>();
             return go;
         }
 

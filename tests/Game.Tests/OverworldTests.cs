@@ -35,7 +35,7 @@ namespace Game.Tests
         {
             var go = new GameObject(name) { tag = tag };
             go.transform.position = new Vector3(x, y, z);
-            go.AddComponent<Collider>();
+            go.AddComponent<BoxCollider>();
             return go;
         }
 
@@ -283,8 +283,8 @@ namespace Game.Tests
             var spot = Host.Add<SimpleRespawner>(At("HerbSpot", 30, 0), ("prefab", Host.Prefab("Herb")), ("respawnTime", 1f),
                 ("waitTillDestroyed", true), ("spawnOnAwake", true)).transform;
             GameObject lamp = At("Lamp", 0, 5), ghost = At("Ghost", 0, 5), fire = At("Fire", 0, 5);
-            Host.Add<BlinkColorWhenPlayerNearby>(lamp, ("targetColor", Color.red), ("distance", 2f)).gameObject.AddComponent<Renderer>();
-            Host.Add<BlinkTransparencyWhenPlayerNearby>(ghost, ("min", 0.2f), ("max", 0.8f), ("awayAmount", 1f), ("distance", 2f)).gameObject.AddComponent<Renderer>();
+            Host.Add<BlinkColorWhenPlayerNearby>(lamp, ("targetColor", Color.red), ("distance", 2f)).gameObject.AddComponent<MeshRenderer>();
+            Host.Add<BlinkTransparencyWhenPlayerNearby>(ghost, ("min", 0.2f), ("max", 0.8f), ("awayAmount", 1f), ("distance", 2f)).gameObject.AddComponent<MeshRenderer>();
             var particles = Host.Add<EnableParticlesBasedOnProximity>(fire, ("distance", 2f), ("particles", fire.AddComponent<ParticleSystem>())).GetComponent<ParticleSystem>();
             (Color, float, bool) Art() => (lamp.GetComponent<Renderer>().material.color, ghost.GetComponent<Renderer>().material.color.a, particles.isPlaying);
 

@@ -163,12 +163,12 @@ namespace Game.Tests
             Screen.SetResolution(800, 600, false);
             Host.Add<HardSetUI>(new GameObject("Settings"));
             var hidden = new GameObject("Hidden");
-            hidden.AddComponent<Renderer>();
+            hidden.AddComponent<MeshRenderer>();
             hidden.AddComponent<DisableRendererOnAwake>();
             var tinted = new GameObject("Tinted");
-            tinted.AddComponent<Renderer>();
+            tinted.AddComponent<MeshRenderer>();
             Host.Add<MaterialColor>(tinted, ("color", Color.red));
-            var flash = new GameObject("Flash").AddComponent<Renderer>();
+            var flash = new GameObject("Flash").AddComponent<MeshRenderer>();
             Host.Add<MaterialColorWithFlash>(flash.gameObject, ("color", Color.black), ("flashColor", Color.white), ("interpolateTimer", 2f));
             var icon = new GameObject("Icon").AddComponent<Image>();
             var blink = Host.Add<BlinkIconColors>(icon.gameObject, ("color1", Color.black), ("color2", Color.white));
