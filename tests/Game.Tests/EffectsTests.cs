@@ -358,8 +358,9 @@ namespace Game.Tests
                 .ApplyToUnit(ann);
             Run(Hit(10, DT.Fire), ann, slime);
             Assert.Equal((73, "buff.burn"), (Health(slime), Buffs(slime).Single()));
+            Asset<ConvertResourceToExtraHitPassive>(("resourceCost", RT.Mana), ("cost", 5f)).ApplyToUnit(ann);
             slime.GetComponent<TurnTakingComponent>().OnTurnStart(slime);
-            Assert.Equal((68, 0), (Health(slime), Buffs(slime).Count));
+            Assert.Equal((68, 0, 15), (Health(slime), Buffs(slime).Count, Mana(ann))); // the burn's tick gets no extra hit and costs nothing
             Assert.Empty(Host.Errors);
         }
 
@@ -419,7 +420,8 @@ namespace Game.Tests
             var rage = Asset<StatBuffAtDamageOrManaThreshold>(("amount", 20f), ("statsToBuff", Stat.attack), ("minimumPercent", 0), ("maximumPercent", 50),
                 ("buffNameKey", "buff.rage"));
             var gem = Asset<Item>(("quality", 50));
-            rage.ApplyToUnit(bob, gem);
+            rage.ApplyToUnit(ann, gem);
+            rage.RemoveFromUnit(ann);
             rage.ApplyToUnit(ann, gem); // the asset keeps its amount: 20 * 1.5
             Run(Hit(60), golem, ann);
             Assert.Equal((40, 30), (Health(ann), Stats(ann).Attack));

@@ -39,7 +39,7 @@ namespace CombatSystem.Units.PassiveEffects
 
         void ApplyToAttack(List<Attack> attacks, bool preview)
         {
-            if (preview) return;
+            if (preview || attacks.TrueForAll(attack => attack.DoT)) return;
 
             float currentResource = 0;
             float maxResource = 0;
