@@ -95,11 +95,11 @@ namespace Inventory
         }
         public void Load(FileStream file, RecipeList recipeList, TraitSerializationList traitList)
         {
-            byte[] intBuffer = new byte[1 * 4]; //4 bytes per int
+            byte[] intBuffer = new byte[sizeof(int)];
             file.Read(intBuffer, 0, intBuffer.Length);
 
             int count = System.BitConverter.ToInt32(intBuffer, 0);
-            byte[] bytes = new byte[count * itemIntCount * 4]; //4 bytes per int
+            byte[] bytes = new byte[count * itemIntCount * sizeof(int)];
             file.Read(bytes, 0, bytes.Length);
             itemsInInventory.Clear();
 
@@ -115,40 +115,40 @@ namespace Inventory
             file.Write(bytes, 0, bytes.Length);
         }
 
-        public static byte[] ConvertItemsToBytes(List<Item> itemsToConvert, RecipeList itemList, TraitSerializationList traitList)
+        public static byte[] ConvertItemsToBytes(List<Item> itemsToConvert, RecipeList recipeList, TraitSerializationList traitList)
         {
-            int[] objectWorldLevels = new int[itemsToConvert.Count * itemIntCount + 1];
-            objectWorldLevels.SetValue(itemsToConvert.Count, 0);
+            int[] itemData = new int[itemsToConvert.Count * itemIntCount + 1];
+            itemData.SetValue(itemsToConvert.Count, 0);
             for (int i = 0; i < itemsToConvert.Count; i++)
             {
                 Item item = itemsToConvert[i];
 
                 //index in recipe list
-                objectWorldLevels.SetValue(
-                    itemList.GetItemIndexFromItem(item),
+                itemData.SetValue(
+                    recipeList.GetItemIndexFromItem(item),
                     1 + i * itemIntCount);
-                if(itemList.GetItemIndexFromItem(item) == -1)
+                if(recipeList.GetItemIndexFromItem(item) == -1)
                 {
                     Debug.LogError(item + " is an unlisted item");
                 }
 
                 //itemQuality
-                objectWorldLevels.SetValue(
+                itemData.SetValue(
                     item.Quality,
                     2 + i * itemIntCount);
 
                 //itemCraftingVal
-                objectWorldLevels.SetValue(
+                itemData.SetValue(
                     item.CraftingValue,
                     3 + i * itemIntCount);
                 
                 //itmCost
-                objectWorldLevels.SetValue(
+                itemData.SetValue(
                     item.ItemCost,
                     4 + i * itemIntCount);
 
                 //craftingTypes
-                objectWorldLevels.SetValue(
+                itemData.SetValue(
                     (int)item.CraftingTypes,
                     5 + i * itemIntCount);
 
@@ -156,11 +156,11 @@ namespace Inventory
                 for (int j = 0; j < 4; j++)
                 {
                     if(j < item.InherentTraits.Count)
-                        objectWorldLevels.SetValue(
+                        itemData.SetValue(
                             item.InherentTraits[j].SerializationId,
                             6 + j + i * itemIntCount);
                         else
-                        objectWorldLevels.SetValue(
+                        itemData.SetValue(
                             -2,
                             6 + j + i * itemIntCount);
                 }
@@ -169,11 +169,11 @@ namespace Inventory
                 for (int j = 0; j < 3; j++)
                 {
                     if (j < item.Traits.Count)
-                        objectWorldLevels.SetValue(
+                        itemData.SetValue(
                             item.Traits[j].SerializationId,
                             10 + j + i * itemIntCount);
                     else
-                        objectWorldLevels.SetValue(
+                        itemData.SetValue(
                             -2,
                             10 + j + i * itemIntCount);
                 }
@@ -185,26 +185,26 @@ namespace Inventory
                 {
                     for (int j = 0; j < 5; j++)
                     {
-                        objectWorldLevels.SetValue(
+                        itemData.SetValue(
                             0,
                             13 + j + i * itemIntCount);
                     }
                 }
                 else
                 {
-                    objectWorldLevels.SetValue(
+                    itemData.SetValue(
                         equipment.BaseBonusAttack,
                         13 + i * itemIntCount);
-                    objectWorldLevels.SetValue(
+                    itemData.SetValue(
                         equipment.BaseBonusDefense,
                         14 + i * itemIntCount);
-                    objectWorldLevels.SetValue(
+                    itemData.SetValue(
                         equipment.BaseBonusHealth,
                         15 + i * itemIntCount);
-                    objectWorldLevels.SetValue(
+                    itemData.SetValue(
                         equipment.BaseBonusMana,
                         16 + i * itemIntCount);
-                    objectWorldLevels.SetValue(
+                    itemData.SetValue(
                         equipment.BaseBonusSpeed,
                         17 + i * itemIntCount);
                 }
@@ -212,14 +212,14 @@ namespace Inventory
                 CombatConsumableItem consumableItem = item as CombatConsumableItem;
                 if (consumableItem != null)
                 {
-                    objectWorldLevels.SetValue(
+                    itemData.SetValue(
                         consumableItem.Uses,
                         18 + i * itemIntCount);
                 }
             }
 
-            byte[] bytes = new byte[objectWorldLevels.Length * sizeof(int)];
-            System.Buffer.BlockCopy(objectWorldLevels, 0, bytes, 0, bytes.Length);
+            byte[] bytes = new byte[itemData.Length * sizeof(int)];
+            System.Buffer.BlockCopy(itemData, 0, bytes, 0, bytes.Length);
             return bytes;
         }
 

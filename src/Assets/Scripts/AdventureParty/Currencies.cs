@@ -22,14 +22,14 @@ namespace AdventureParty
                 Money,
             };
             
-            byte[] byteArray = new byte[floatArray.Length * 4];
+            byte[] byteArray = new byte[floatArray.Length * sizeof(float)];
             Buffer.BlockCopy(floatArray, 0, byteArray, 0, byteArray.Length);
             filestream.Write(byteArray, 0, byteArray.Length);
         }
 
         public static void Load(FileStream filestream)
         {
-            byte[] byteArray = new byte[4];
+            byte[] byteArray = new byte[sizeof(float)];
             filestream.Read(byteArray, 0, byteArray.Length);
             var floatArray = new float[1];
             Buffer.BlockCopy(byteArray, 0, floatArray, 0, byteArray.Length);

@@ -98,9 +98,9 @@ namespace Stores
 
         public static void Load(FileStream file, RecipeList recipes, TraitSerializationList traits)
         {
-            byte[] byteStore = new byte[sizeof(int)];
-            file.Read(byteStore, 0, byteStore.Length);
-            int storeCount = BitConverter.ToInt32(byteStore, 0);
+            byte[] storeCountBytes = new byte[sizeof(int)];
+            file.Read(storeCountBytes, 0, storeCountBytes.Length);
+            int storeCount = BitConverter.ToInt32(storeCountBytes, 0);
             stores.Clear();
 
             for (int i = 0; i < storeCount; i++)
@@ -121,9 +121,9 @@ namespace Stores
             store.StoreKey = Encoding.UTF8.GetString(nameBytes, 0, nameBytes.Length);
 
             //int itemCount
-            byte[] itemInt = new byte[sizeof(int)];
-            file.Read(itemInt, 0, itemInt.Length);
-            int itemCount = BitConverter.ToInt32(itemInt, 0);
+            byte[] itemCountBytes = new byte[sizeof(int)];
+            file.Read(itemCountBytes, 0, itemCountBytes.Length);
+            int itemCount = BitConverter.ToInt32(itemCountBytes, 0);
 
             //List<Item>
             //This will the the scary one-liner to create the items to add into the store
@@ -149,9 +149,9 @@ namespace Stores
             }
 
             //LastRestockedDay
-            byte[] lastRestockedInt = new byte[sizeof(int)];
-            file.Read(lastRestockedInt, 0, lastRestockedInt.Length);
-            store.LastRestockedDay = BitConverter.ToInt32(lastRestockedInt, 0);
+            byte[] lastRestockedBytes = new byte[sizeof(int)];
+            file.Read(lastRestockedBytes, 0, lastRestockedBytes.Length);
+            store.LastRestockedDay = BitConverter.ToInt32(lastRestockedBytes, 0);
             return store;
         }
 

@@ -20,12 +20,12 @@ namespace Stores
             get { return daysPerRestock; }
             set { daysPerRestock = value; }
         }
-        int lastVisitedDay;
+        int lastRestockedDay;
 
         public int LastRestockedDay
         {
-            get { return lastVisitedDay; }
-            set { lastVisitedDay = value; }
+            get { return lastRestockedDay; }
+            set { lastRestockedDay = value; }
         }
 
        

@@ -17,23 +17,21 @@ namespace LevelSelect.Difficulty.Serialization
                 worldLevel, starLevel
             };
 
-            byte[] worldLevelBytes = new byte[ints.Length * sizeof(int)];
-            System.Buffer.BlockCopy(ints, 0, worldLevelBytes, 0, worldLevelBytes.Length);
+            byte[] levelBytes = new byte[ints.Length * sizeof(int)];
+            System.Buffer.BlockCopy(ints, 0, levelBytes, 0, levelBytes.Length);
 
-            file.Write(worldLevelBytes, 0, worldLevelBytes.Length);
+            file.Write(levelBytes, 0, levelBytes.Length);
         }
 
         public static void Load(FileStream file)
         {
-            int worldLevel = 0;
-
-            byte[] intBytes = new byte[2 * 4]; //4 bytes per int
+            byte[] intBytes = new byte[2 * sizeof(int)];
             file.Read(intBytes, 0, intBytes.Length);
 
             int[] ints = new int[2];
 
             System.Buffer.BlockCopy(intBytes, 0, ints, 0, intBytes.Length);
-            worldLevel = ints[0];
+            int worldLevel = ints[0];
 
             int starLevel = ints[1];
 
