@@ -106,8 +106,8 @@ namespace CombatSystem.Units
             {
                 Debug.Log("FFFF");
 
-                IEnumerator routine2 = Effects.Action(Source, PrimaryTarget, OtherTargets, () => OnFinish(delay), sourceItem);
-                Source.GetComponent<MonoBehaviour>().StartCoroutine(routine2);
+                IEnumerator effectsRoutine = Effects.Action(Source, PrimaryTarget, OtherTargets, () => OnFinish(delay), sourceItem);
+                Source.GetComponent<MonoBehaviour>().StartCoroutine(effectsRoutine);
             }, sourceItem);
             Source.GetComponent<MonoBehaviour>().StartCoroutine(routine);
 

@@ -39,8 +39,8 @@ namespace CombatSystem.Units.PassiveEffects
         public override void ApplyToUnit(GameObject Unit, Item item = null)
         {
             this.unit = Unit;
-            HealFactoryComponent RAC = Unit.GetComponent<HealFactoryComponent>();
-            RAC.PostStatScalingEvents += OnHeal;
+            HealFactoryComponent healFactory = Unit.GetComponent<HealFactoryComponent>();
+            healFactory.PostStatScalingEvents += OnHeal;
 
             if(itemScaling && item != null)
             {
@@ -50,8 +50,8 @@ namespace CombatSystem.Units.PassiveEffects
 
         public override void RemoveFromUnit(GameObject Unit)
         {
-            HealFactoryComponent RAC = Unit.GetComponent<HealFactoryComponent>();
-            RAC.PostStatScalingEvents -= OnHeal;
+            HealFactoryComponent healFactory = Unit.GetComponent<HealFactoryComponent>();
+            healFactory.PostStatScalingEvents -= OnHeal;
         }
 
         void OnHeal(List<Heal> Heals)

@@ -37,13 +37,13 @@ namespace CombatSystem.Units.PassiveEffects
         {
             this.unit = Unit;
 
-            ReceiveAttackComponent TTC = Unit.GetComponent<ReceiveAttackComponent>();
-            TTC.PostDefenseEvents += OnAttack;
+            ReceiveAttackComponent receiveAttack = Unit.GetComponent<ReceiveAttackComponent>();
+            receiveAttack.PostDefenseEvents += OnAttack;
         }
         public override void RemoveFromUnit(GameObject Unit)
         {
-            ReceiveAttackComponent TTC = Unit.GetComponent<ReceiveAttackComponent>();
-            TTC.PostDefenseEvents -= OnAttack;
+            ReceiveAttackComponent receiveAttack = Unit.GetComponent<ReceiveAttackComponent>();
+            receiveAttack.PostDefenseEvents -= OnAttack;
         }
         public override void ApplyItemBuff(Item Item){}
         void OnAttack(Attack attack)

@@ -65,14 +65,14 @@ namespace CombatSystem.Units.UnitComponents
 
         public List<Attack> CreateAttack(float baseDamageRatio, Attack.DamageType damageType, Stat scaling, int attackCount, int hitCount, ResourceTarget resourceTargetType, Item sourceItem, bool DoT = false, bool preview = false)
         {
-            Attack.AttackHit a = new Attack.AttackHit();
-            a.Damage = baseDamageRatio;
-            a.DamageType = damageType;
-            a.ResourceTargetType = resourceTargetType;
+            Attack.AttackHit hit = new Attack.AttackHit();
+            hit.Damage = baseDamageRatio;
+            hit.DamageType = damageType;
+            hit.ResourceTargetType = resourceTargetType;
             List<Attack.AttackHit> attackHits = new List<Attack.AttackHit>();
             for (int i = 0; i < hitCount; i++)
             {
-                attackHits.Add(a);
+                attackHits.Add(hit);
             }
 
             return CreateAttack(attackHits, scaling, attackCount, sourceItem, DoT, preview);

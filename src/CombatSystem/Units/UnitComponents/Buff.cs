@@ -200,12 +200,12 @@ namespace CombatSystem.Units.UnitComponents
             TakeLowest = 16
         }
 
-        public bool Tick(GameObject obj)
+        public bool Tick(GameObject target)
         {
             Duration--;
             if (Duration == 0)
             {
-                OnBuffEnd?.Invoke(obj);
+                OnBuffEnd?.Invoke(target);
             }
 
             return Duration == 0;

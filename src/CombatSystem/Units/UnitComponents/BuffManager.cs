@@ -29,8 +29,8 @@ namespace CombatSystem.Units.UnitComponents
         // Start is called before the first frame update
         void Start()
         {
-            TurnTakingComponent tt = GetComponent<TurnTakingComponent>();
-            tt.OnTurnStart += OnTurnStart;
+            TurnTakingComponent turnTaking = GetComponent<TurnTakingComponent>();
+            turnTaking.OnTurnStart += OnTurnStart;
 
             AttackFactoryComponent factory = GetComponent<AttackFactoryComponent>();
             factory.PostStatScalingEvents += OnAttack;
@@ -154,18 +154,18 @@ namespace CombatSystem.Units.UnitComponents
             return possibles;
         }
 
-        public void PurgeX(int X, bool random = true)
+        public void PurgeX(int count, bool random = true)
         {
-            foreach (Buff b in GetPurgeableBuffs(X, random))
+            foreach (Buff b in GetPurgeableBuffs(count, random))
             {
                 Debug.Log("ff");
                 b.OnBuffEnd?.Invoke(gameObject);
             }
         }
 
-        public void CleanseX(int X, bool random = true)
+        public void CleanseX(int count, bool random = true)
         {
-            foreach (Buff b in GetCleansableBuffs(X, random))
+            foreach (Buff b in GetCleansableBuffs(count, random))
             {
                 b.OnBuffEnd?.Invoke(gameObject);
             }

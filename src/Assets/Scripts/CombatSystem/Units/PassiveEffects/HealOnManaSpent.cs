@@ -25,7 +25,7 @@ namespace CombatSystem.Units.PassiveEffects
         void OnManaSpent(GameObject Unit, int oldValue, int newValue)
         {
 
-            int deltaValue = (int)(newValue - oldValue);
+            int deltaValue = newValue - oldValue;
             if (deltaValue < 0)
             {
                 Unit.GetComponent<ReceiveHealComponent>().ReceiveHeal(Unit.GetComponent<HealFactoryComponent>().CreateHeal((-deltaValue) * multiplier,

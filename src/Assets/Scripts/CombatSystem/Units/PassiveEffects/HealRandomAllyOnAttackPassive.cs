@@ -51,8 +51,8 @@ namespace CombatSystem.Units.PassiveEffects
             }
             if (validTargets.Count == 0) return;
             GameObject targetHero = validTargets[Random.Range(0, validTargets.Count)];
-            List<Heal> healObject = unit.GetComponent<HealFactoryComponent>().CreateHeal(baseHealRatio, resourceTarget, scaling, 1, 1, item, false, asPercent);
-            targetHero.GetComponent<ReceiveHealComponent>().ReceiveHeal(healObject[0]);
+            List<Heal> heals = unit.GetComponent<HealFactoryComponent>().CreateHeal(baseHealRatio, resourceTarget, scaling, 1, 1, item, false, asPercent);
+            targetHero.GetComponent<ReceiveHealComponent>().ReceiveHeal(heals[0]);
         }
     }
 }

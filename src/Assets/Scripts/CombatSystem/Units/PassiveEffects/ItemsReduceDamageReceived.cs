@@ -73,11 +73,11 @@ namespace CombatSystem.Units.PassiveEffects
             unit.GetComponent<BuffManager>().Add("passive.itemsReduceDamageReceived", buff);
             Team team = unit.GetComponent<TeamComponent>().OurTeam;
             this.lastItem = item;
-            foreach (GameObject unit in team.UnitInstances)
+            foreach (GameObject hero in team.UnitInstances)
             {
-                if (unit != null)
+                if (hero != null)
                 {
-                    ReceiveAttackComponent receiveAttack = unit.GetComponent<ReceiveAttackComponent>();
+                    ReceiveAttackComponent receiveAttack = hero.GetComponent<ReceiveAttackComponent>();
                     receiveAttack.PostDefenseEvents -= ModifyAttack;
                     receiveAttack.PostDefenseEvents += ModifyAttack;
                 }

@@ -21,14 +21,14 @@ namespace CombatSystem.Units.PassiveEffects
         public override void ApplyToUnit(GameObject Unit, Item item = null)
         {
             unit = Unit;
-            ReceiveAttackComponent recieveAttack = Unit.GetComponent<ReceiveAttackComponent>();
-            recieveAttack.PostDefenseEvents += OnAttack;
+            ReceiveAttackComponent receiveAttack = Unit.GetComponent<ReceiveAttackComponent>();
+            receiveAttack.PostDefenseEvents += OnAttack;
         }
 
         public override void RemoveFromUnit(GameObject Unit)
         {
-            ReceiveAttackComponent recieveAttack = Unit.GetComponent<ReceiveAttackComponent>();
-            recieveAttack.PostDefenseEvents -= OnAttack;
+            ReceiveAttackComponent receiveAttack = Unit.GetComponent<ReceiveAttackComponent>();
+            receiveAttack.PostDefenseEvents -= OnAttack;
         }
 
         void OnAttack(Attack attack)

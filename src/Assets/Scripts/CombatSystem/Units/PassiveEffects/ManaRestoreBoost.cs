@@ -18,15 +18,15 @@ namespace CombatSystem.Units.PassiveEffects
 
         public override void ApplyToUnit(GameObject Unit, Item item = null)
         {
-            ReceiveHealComponent receieveHeal = Unit.GetComponent<ReceiveHealComponent>();
+            ReceiveHealComponent receiveHeal = Unit.GetComponent<ReceiveHealComponent>();
 
-            receieveHeal.PreDefenseEvents += ModifyHeals;
+            receiveHeal.PreDefenseEvents += ModifyHeals;
         }
 
         public override void RemoveFromUnit(GameObject Unit)
         {
-            ReceiveHealComponent recieveHeal = Unit.GetComponent<ReceiveHealComponent>();
-            recieveHeal.PreDefenseEvents -= ModifyHeals;
+            ReceiveHealComponent receiveHeal = Unit.GetComponent<ReceiveHealComponent>();
+            receiveHeal.PreDefenseEvents -= ModifyHeals;
         }
 
         void ModifyHeals(Heal heal)

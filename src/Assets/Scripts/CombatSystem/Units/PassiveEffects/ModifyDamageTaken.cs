@@ -29,12 +29,11 @@ namespace CombatSystem.Units.PassiveEffects
 
         void ModifyAttack(Attack attack)
         {
-            float damageReduction = damageMultiplier;
             foreach (Attack.AttackHit hit in attack.Hits)
             {
                 if ((hit.DamageType & affectedTypes) != 0)
                 {
-                    hit.Damage *= damageReduction;
+                    hit.Damage *= damageMultiplier;
                 }
             }
         }

@@ -50,14 +50,14 @@ namespace CombatSystem
         /// </summary>
         public List<GameObject> Initialize(List<Transform> spawnPositions, Team enemyTeam)
         {
-            var tmpSpawnPositions = new List<Transform>(spawnPositions);
+            var freeSpawnPositions = new List<Transform>(spawnPositions);
 
             foreach (Character character in UnitCharacters)
             {
                 if (character != null)
                 {
-                    var spawnPosition = tmpSpawnPositions[0];
-                    tmpSpawnPositions.Remove(spawnPosition);
+                    var spawnPosition = freeSpawnPositions[0];
+                    freeSpawnPositions.Remove(spawnPosition);
 
                     var unitInstance = Instantiate(character.CombatPrefab, spawnPosition.position, spawnPosition.rotation);
                     unitInstance.name = character.CharacterNameKey;

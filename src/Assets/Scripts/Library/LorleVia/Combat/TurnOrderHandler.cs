@@ -104,9 +104,9 @@ namespace CombatSystem
             }
             else
             {
-                var tempAction = TriggerActions[0];
-                TriggerActions.Remove(tempAction);
-                tempAction(OnRoundFinish);
+                var nextTriggerAction = TriggerActions[0];
+                TriggerActions.Remove(nextTriggerAction);
+                nextTriggerAction(OnRoundFinish);
             }
         }
         bool CheckIfDone()
@@ -138,7 +138,7 @@ namespace CombatSystem
 
         UnityEngine.Object GetNextUnit()
         {
-            List<GameObject> outUnits = new List<GameObject>();
+            List<GameObject> sortedUnits = new List<GameObject>();
             for (int i = 0; i < AllUnits.Count; i++)
             {
                 var unit = AllUnits[i];
@@ -148,29 +148,29 @@ namespace CombatSystem
                 }
 
                 bool addedUnit = false;
-                for (int j = 0; j < outUnits.Count; j++)
+                for (int j = 0; j < sortedUnits.Count; j++)
                 {
-                    addedUnit = unit.GetComponent<TurnTakingComponent>().IsBefore(outUnits[j].GetComponent<TurnTakingComponent>());
+                    addedUnit = unit.GetComponent<TurnTakingComponent>().IsBefore(sortedUnits[j].GetComponent<TurnTakingComponent>());
                     if (addedUnit)
                     {
-                        outUnits.Insert(j, unit);
+                        sortedUnits.Insert(j, unit);
                         break;
                     }
                 }
                 if (!addedUnit)
                 {
-                    outUnits.Add(unit);
+                    sortedUnits.Add(unit);
                 }
             }
 
-            AllUnits = outUnits;
+            AllUnits = sortedUnits;
 
             if (AllUnits.Count != 0)
             {
-                int i = AllUnits[0].GetComponent<TurnTakingComponent>().CurrentTurnIndex;
+                int firstTurnIndex = AllUnits[0].GetComponent<TurnTakingComponent>().CurrentTurnIndex;
                 foreach (var unit in AllUnits)
                 {
-                    unit.GetComponent<TurnTakingComponent>().CurrentTurnIndex -= i;
+                    unit.GetComponent<TurnTakingComponent>().CurrentTurnIndex -= firstTurnIndex;
                 }
             }
             return AllUnits[0].GetComponent<TurnTakingComponent>();

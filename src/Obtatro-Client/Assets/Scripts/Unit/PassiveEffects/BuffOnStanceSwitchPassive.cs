@@ -15,18 +15,14 @@ namespace CombatSystem.Units.PassiveEffects
         public override void ApplyToUnit(GameObject Unit, Synthesis.Item item = null)
         {
             BuffManager buffManager = Unit.GetComponent<BuffManager>();
-            buffManager.OnStanceChange =
-                (Action<GameObject>) Delegate.Combine(buffManager.OnStanceChange,
-                    new Action<GameObject>(ApplyBuff));
+            buffManager.OnStanceChange += ApplyBuff;
         }
 
         public override void RemoveFromUnit(GameObject Unit)
         {
 
             BuffManager buffManager = Unit.GetComponent<BuffManager>();
-            buffManager.OnStanceChange =
-                (Action<GameObject>) Delegate.Remove(buffManager.OnStanceChange,
-                    new Action<GameObject>(ApplyBuff));
+            buffManager.OnStanceChange -= ApplyBuff;
         }
         
         public override void ApplyItemBuff(Synthesis.Item Item){}

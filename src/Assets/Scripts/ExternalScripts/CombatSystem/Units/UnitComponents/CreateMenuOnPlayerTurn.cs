@@ -130,7 +130,7 @@ namespace CombatSystem.Units.PlayerLogic
             }
         }
 
-        void Continue(Action a, Action<int> b)
+        void Continue(Action returnFunction, Action<int> endTurn)
         {
             instance.SetActive(false);
         }

@@ -15,8 +15,7 @@ namespace CombatSystem.Units.UnitComponents.BuffsAndDebuffs
         public override string BuffDescription {
             get {
                 Debug.Log(BuffDescriptionKey);
-                var toReturn = string.Format(GlobalLocalize.Localize(BuffDescriptionKey), damageReductionPercent);
-                return toReturn;
+                return string.Format(GlobalLocalize.Localize(BuffDescriptionKey), damageReductionPercent);
             }
         }
 

@@ -38,60 +38,60 @@ namespace CombatSystem.Units.UnitComponents.BuffsAndDebuffs
             OnBuffEnd -= Remove;
             target.GetComponent<BuffManager>().Remove(BuffNameKey);
         }
-        void AddStats(StatsComponent stats)
+        void AddStats(StatsComponent statsComponent)
         {
-            Stats old = Object.Instantiate(stats.UnitStats);
+            Stats old = Object.Instantiate(statsComponent.UnitStats);
             if ((this.stats & Stat.attack) != 0)
             {
-                stats.UnitStats.Attack += (int)Amount;
+                statsComponent.UnitStats.Attack += (int)Amount;
             }
             if((this.stats & Stat.defense) != 0)
             {
-                stats.UnitStats.Defense += (int)Amount;
+                statsComponent.UnitStats.Defense += (int)Amount;
             }
             if ((this.stats & Stat.speed) != 0)
             {
-                stats.UnitStats.Speed += (int)Amount;
+                statsComponent.UnitStats.Speed += (int)Amount;
             }
             if ((this.stats & Stat.health) != 0)
             {
-                stats.UnitStats.Health += (int)Amount;
+                statsComponent.UnitStats.Health += (int)Amount;
             }
             if ((this.stats & Stat.mana) != 0)
             {
-                stats.UnitStats.Mana += (int)Amount;
+                statsComponent.UnitStats.Mana += (int)Amount;
             }
-            StatsChanged(stats, old);
+            StatsChanged(statsComponent, old);
         }
-        void RemoveStats(StatsComponent stats)
+        void RemoveStats(StatsComponent statsComponent)
         {
-            Stats old = Object.Instantiate(stats.UnitStats);
+            Stats old = Object.Instantiate(statsComponent.UnitStats);
             if ((this.stats & Stat.attack) != 0)
             {
-                stats.UnitStats.Attack -= (int)Amount;
+                statsComponent.UnitStats.Attack -= (int)Amount;
             }
             if ((this.stats & Stat.defense) != 0)
             {
-                stats.UnitStats.Defense -= (int)Amount;
+                statsComponent.UnitStats.Defense -= (int)Amount;
             }
             if ((this.stats & Stat.speed) != 0)
             {
-                stats.UnitStats.Speed -= (int)Amount;
+                statsComponent.UnitStats.Speed -= (int)Amount;
             }
             if ((this.stats & Stat.health) != 0)
             {
-                stats.UnitStats.Health -= (int)Amount;
+                statsComponent.UnitStats.Health -= (int)Amount;
             }
             if ((this.stats & Stat.mana) != 0)
             {
-                stats.UnitStats.Mana -= (int)Amount;
+                statsComponent.UnitStats.Mana -= (int)Amount;
             }
-            StatsChanged(stats, old);
+            StatsChanged(statsComponent, old);
         }
-        void StatsChanged(StatsComponent stats, Stats old)
+        void StatsChanged(StatsComponent statsComponent, Stats old)
         {
-            stats.OnStatsChange.Invoke(old, stats.UnitStats);
-            stats.GetComponent<TurnTakingComponent>().Speed = stats.UnitStats.Speed;
+            statsComponent.OnStatsChange.Invoke(old, statsComponent.UnitStats);
+            statsComponent.GetComponent<TurnTakingComponent>().Speed = statsComponent.UnitStats.Speed;
         }
         public override void Merge(Buff newBuff, GameObject target)
         {
