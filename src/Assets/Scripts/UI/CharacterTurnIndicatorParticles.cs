@@ -10,10 +10,10 @@ namespace CombatSystem.UI
 
         private void Awake()
         {
-            TurnTakingComponent tt = GetComponent<TurnTakingComponent>();
+            TurnTakingComponent turnTaking = GetComponent<TurnTakingComponent>();
 
-            tt.OnTurnStart += MakeParticles;
-            tt.OnTurnEnd += DestroyParticles;
+            turnTaking.OnTurnStart += MakeParticles;
+            turnTaking.OnTurnEnd += DestroyParticles;
         }
 
         private void MakeParticles(GameObject obj) => particleInstance = Instantiate(particlePrefab, this.transform);

@@ -104,7 +104,7 @@ namespace CombatSystem.UI
 		/// Whether no items are shown in this UI. 
 		/// </summary>
 		/// <returns></returns>
-		public bool CleanUp()
+		public bool IsEmpty()
 		{
 			if (currentlyAvailableItems.Count == 0)
 				return true;

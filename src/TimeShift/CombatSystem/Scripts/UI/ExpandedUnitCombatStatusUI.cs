@@ -70,9 +70,9 @@ namespace CombatSystem.UI
 			nameField.GetComponent<Localize>().Term = character.CharacterNameKey;
 
 			totalHealth.text = health.CurrentHealth.ToString() + "/" + health.CurrentMaxHealth.ToString();
-			int buffCount = health.CurrentMaxHealth - preStats.Health;
+			int buffAmount = health.CurrentMaxHealth - preStats.Health;
 
-			if (buffCount == 0)
+			if (buffAmount == 0)
 			{
 				buffHealth.text = "";
 			}
@@ -81,18 +81,18 @@ namespace CombatSystem.UI
 				buffHealth.text = "(";
 				buffHealth.color = debuffColor;
 
-				if (buffCount > 0)
+				if (buffAmount > 0)
 				{
 					buffHealth.text += "+";
 					buffHealth.color = buffColor;
 				}
-				buffHealth.text += buffCount.ToString() + ")";
+				buffHealth.text += buffAmount.ToString() + ")";
 			}
 
 			totalMana.text = mana.CurrentMana.ToString() + "/" + mana.CurrentMaxMana.ToString();
-			buffCount = mana.CurrentMaxMana - preStats.Mana;
+			buffAmount = mana.CurrentMaxMana - preStats.Mana;
 
-			if (buffCount == 0)
+			if (buffAmount == 0)
 			{
 				buffMana.text = "";
 			}
@@ -101,18 +101,18 @@ namespace CombatSystem.UI
 				buffMana.text = "(";
 				buffMana.color = debuffColor;
 
-				if (buffCount > 0)
+				if (buffAmount > 0)
 				{
 					buffMana.text += "+";
 					buffMana.color = buffColor;
 				}
-				buffMana.text += buffCount.ToString() + ")";
+				buffMana.text += buffAmount.ToString() + ")";
 			}
 
 			totalAtk.text = stats.Attack.ToString();
-			buffCount = stats.Attack - preStats.Attack;
+			buffAmount = stats.Attack - preStats.Attack;
 
-			if (buffCount == 0)
+			if (buffAmount == 0)
 			{
 				buffAtk.text = "";
 			}
@@ -121,18 +121,18 @@ namespace CombatSystem.UI
 				buffAtk.text = "(";
 				buffAtk.color = debuffColor;
 
-				if (buffCount > 0)
+				if (buffAmount > 0)
 				{
 					buffAtk.text += "+";
 					buffAtk.color = buffColor;
 				}
-				buffAtk.text += buffCount.ToString() + ")";
+				buffAtk.text += buffAmount.ToString() + ")";
 			}
 
 			totalDef.text = stats.Defense.ToString();
-			buffCount = stats.Defense - preStats.Defense;
+			buffAmount = stats.Defense - preStats.Defense;
 
-			if (buffCount == 0)
+			if (buffAmount == 0)
 			{
 				buffDef.text = "";
 			}
@@ -141,18 +141,18 @@ namespace CombatSystem.UI
 				buffDef.text = "(";
 				buffDef.color = debuffColor;
 
-				if (buffCount > 0)
+				if (buffAmount > 0)
 				{
 					buffDef.text += "+";
 					buffDef.color = buffColor;
 				}
-				buffDef.text += buffCount.ToString() + ")";
+				buffDef.text += buffAmount.ToString() + ")";
 			}
 
 			totalSpd.text = stats.Speed.ToString();
-			buffCount = stats.Speed - preStats.Speed;
+			buffAmount = stats.Speed - preStats.Speed;
 
-			if (buffCount == 0)
+			if (buffAmount == 0)
 			{
 				buffSpd.text = "";
 			}
@@ -161,12 +161,12 @@ namespace CombatSystem.UI
 				buffSpd.text = "(";
 				buffSpd.color = debuffColor;
 
-				if (buffCount > 0)
+				if (buffAmount > 0)
 				{
 					buffSpd.text += "+";
 					buffSpd.color = buffColor;
 				}
-				buffSpd.text += buffCount.ToString() + ")";
+				buffSpd.text += buffAmount.ToString() + ")";
 			}
 
 

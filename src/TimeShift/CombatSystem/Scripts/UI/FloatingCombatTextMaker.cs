@@ -20,11 +20,11 @@ namespace CombatSystem.UI
 		/// <param name="sprite">The sprite to display</param>
 		public void MakeText(Vector3 Position, string text, Color primaryColor, Sprite sprite = null)
 		{
-			FloatingCombatText tmp = Instantiate(prefab, Position, transform.rotation).GetComponent<FloatingCombatText>();
+			FloatingCombatText floatingText = Instantiate(prefab, Position, transform.rotation).GetComponent<FloatingCombatText>();
 			
 			
-			tmp.SetText(text, primaryColor, sprite);
-			tmp.transform.forward = CombatCamera.Instance.GetComponent<Camera>().transform.forward;
+			floatingText.SetText(text, primaryColor, sprite);
+			floatingText.transform.forward = CombatCamera.Instance.GetComponent<Camera>().transform.forward;
 			
 		}
 		public static FloatingCombatTextMaker Instance;

@@ -62,7 +62,7 @@ namespace CombatSystem.UI
 			}
 		}
 
-		PlayerSkillUI playerSKillUI;
+		PlayerSkillUI playerSkillUI;
 		IUnitAction unitAction;
 		/// <summary>
 		/// Initialize the UI element. 
@@ -74,7 +74,7 @@ namespace CombatSystem.UI
 		/// <param name="OnFinish"></param>
 		public void SetUI(System.Action onButtonPress, IUnitAction action, System.Action OnUndo, PlayerTargetting targetting, System.Action<int> OnFinish)
 		{
-			playerSKillUI = GetComponentInParent<PlayerSkillUI>();
+			playerSkillUI = GetComponentInParent<PlayerSkillUI>();
 			action.ModifyButton(targetting.gameObject, this);
 			if (!action.IsUsable(targetting.gameObject))
 			{
@@ -97,8 +97,7 @@ namespace CombatSystem.UI
 				OnHoverGeneric onHoverGeneric = button.GetComponent<OnHoverGeneric>();
 				onHoverGeneric.OnHoverEvents += OnHover;
 
-				OnHoverGeneric endHoverGeneric = button.GetComponent<OnHoverGeneric>();
-				endHoverGeneric.OnHoverEndEvents += OnHoverEnd;
+				onHoverGeneric.OnHoverEndEvents += OnHoverEnd;
 			}
 		}
 
@@ -114,13 +113,13 @@ namespace CombatSystem.UI
 
 		void OnHover()
 		{
-			playerSKillUI.SkillBackground.gameObject.SetActive(true);
-			playerSKillUI.SkillDescriptionField.text = GlobalLocalize.Localize( unitAction.GetInfo().DescriptionKey);
+			playerSkillUI.SkillBackground.gameObject.SetActive(true);
+			playerSkillUI.SkillDescriptionField.text = GlobalLocalize.Localize( unitAction.GetInfo().DescriptionKey);
 		}
 
 		void OnHoverEnd()
 		{
-			playerSKillUI.SkillBackground.gameObject.SetActive(false);
+			playerSkillUI.SkillBackground.gameObject.SetActive(false);
 		}
 	}
 	

@@ -84,7 +84,7 @@ namespace CombatSystem.UI
 		/// <param name="delay"></param>
 		void Sort(GameObject currentUnit = null, int delay = 0)
       {
-			List<GameObject> tempList = new List<GameObject>();
+			List<GameObject> sortedUnits = new List<GameObject>();
 	        for(int i = 0; i < lastKnownUnits.Count; i++)
 	        {
 		        GameObject unit = lastKnownUnits[i];
@@ -92,40 +92,40 @@ namespace CombatSystem.UI
 		        bool insert = false;
 		        if (unit == null)
 			        continue;
-		        for (int j = 0; j < tempList.Count; j++)
+		        for (int j = 0; j < sortedUnits.Count; j++)
 		        {
 			        if (currentUnit == unit)
 			        { 
-				        insert = unit.GetComponent<TurnTakingComponent>().PreviewIsBefore(delay, tempList[j].GetComponent<TurnTakingComponent>());
+				        insert = unit.GetComponent<TurnTakingComponent>().PreviewIsBefore(delay, sortedUnits[j].GetComponent<TurnTakingComponent>());
 			        }
-					else if (tempList[j] == currentUnit)
+					else if (sortedUnits[j] == currentUnit)
 					{
-						insert = !tempList[j].GetComponent<TurnTakingComponent>().PreviewIsBefore(delay, unit.GetComponent<TurnTakingComponent>());
+						insert = !sortedUnits[j].GetComponent<TurnTakingComponent>().PreviewIsBefore(delay, unit.GetComponent<TurnTakingComponent>());
 					}
 					else
 					{
-						insert = unit.GetComponent<TurnTakingComponent>().IsBefore(tempList[j].GetComponent<TurnTakingComponent>());
+						insert = unit.GetComponent<TurnTakingComponent>().IsBefore(sortedUnits[j].GetComponent<TurnTakingComponent>());
 					}
 					
 
 					if (insert)
 			        {
-				        tempList.Insert(j, unit);
+				        sortedUnits.Insert(j, unit);
 				        break;
 			        }
 		        }
 		        
 		        if (!insert)
 		        {
-			        tempList.Add(unit);
+			        sortedUnits.Add(unit);
 		        }
 	        }
 	        if (currentUnit != null)
-		        tempList.Insert(0, currentUnit);
+		        sortedUnits.Insert(0, currentUnit);
 
 	        
 
-	        units = tempList;
+	        units = sortedUnits;
 		}
     }
 }

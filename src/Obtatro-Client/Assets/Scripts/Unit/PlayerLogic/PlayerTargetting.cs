@@ -78,7 +78,7 @@ namespace CombatSystem.Units.PlayerLogic
             if (currentRestriction == null || currentRestriction.Type == TargetRestriction.TargetType.Self) return;
 
             //Raycast from camera to Mouse
-            foreach (RaycastHit hit in Physics.RaycastAll(cam.ScreenPointToRay(Input.mousePosition + new Vector3(0, 0, 1))))
+            foreach (RaycastHit hit in Physics.RaycastAll(cam.ScreenPointToRay(Input.mousePosition + Vector3.forward)))
             {
                 TeamComponent target = hit.transform.GetComponentInParent<TeamComponent>();
 
