@@ -201,13 +201,13 @@ namespace Synthesis.Recipes {
       // Inherent Traits
       result.InherentTraits.Clear();
       foreach (Recipe.InherentTraitOption option in recipe.InherentTraits) {
-        int incomeAmount = 0;
-        if (option.RequiredCraftingType == Item.CraftingType.Red) incomeAmount += redAmount;
-        if (option.RequiredCraftingType == Item.CraftingType.Blue) incomeAmount += blueAmount;
-        if (option.RequiredCraftingType == Item.CraftingType.Yellow) incomeAmount += yellowAmount;
-        if (option.RequiredCraftingType == Item.CraftingType.Purple) incomeAmount += purpleAmount;
+        int traitValue = 0;
+        if (option.RequiredCraftingType == Item.CraftingType.Red) traitValue += redAmount;
+        if (option.RequiredCraftingType == Item.CraftingType.Blue) traitValue += blueAmount;
+        if (option.RequiredCraftingType == Item.CraftingType.Yellow) traitValue += yellowAmount;
+        if (option.RequiredCraftingType == Item.CraftingType.Purple) traitValue += purpleAmount;
         for (int i = option.ValueThresholds.Count - 1; i >= 0; i--) {
-          if (option.ValueThresholds[i] <= incomeAmount) {
+          if (option.ValueThresholds[i] <= traitValue) {
             Traits.Trait trait = option.InherentResults[i];
             if (trait == null) break;
             result.InherentTraits.Add(trait);
@@ -226,19 +226,19 @@ namespace Synthesis.Recipes {
         traitList.AddRange(ingredient.InherentTraits);
         traitList.AddRange(ingredient.Traits);
         foreach (Traits.Trait t in traitList) {
-          ISynthesisIngredientTrait isit = t as ISynthesisIngredientTrait;
-          if (isit != null) isit.ModifySynthesisItem(result);
+          ISynthesisIngredientTrait ingredientTrait = t as ISynthesisIngredientTrait;
+          if (ingredientTrait != null) ingredientTrait.ModifySynthesisItem(result);
         }
       }
 
       // Time Traits
       foreach (Traits.Trait t in result.InherentTraits) {
-        ISynthesisTimeTrait trisit = t as ISynthesisTimeTrait;
-        if (trisit != null) trisit.ModifyItem(result);
+        ISynthesisTimeTrait timeTrait = t as ISynthesisTimeTrait;
+        if (timeTrait != null) timeTrait.ModifyItem(result);
       }
       foreach (Traits.Trait t in result.Traits) {
-        ISynthesisTimeTrait trisit = t as ISynthesisTimeTrait;
-        if (trisit != null) trisit.ModifyItem(result);
+        ISynthesisTimeTrait timeTrait = t as ISynthesisTimeTrait;
+        if (timeTrait != null) timeTrait.ModifyItem(result);
       }
 
       return result;

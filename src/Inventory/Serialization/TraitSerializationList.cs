@@ -76,10 +76,10 @@ namespace Inventory.Serialization
                 }
                 if (traitList != null)
                 {
-                    Trait temp = traitList.GetTraitFromIndex(traitIndex);
-                    if(temp != null)
+                    Trait foundTrait = traitList.GetTraitFromIndex(traitIndex);
+                    if(foundTrait != null)
                     {
-                        return temp;
+                        return foundTrait;
                     }
                 }
             }

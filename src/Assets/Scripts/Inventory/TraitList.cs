@@ -67,8 +67,8 @@ namespace Inventory
                 while (elementIndex < elements.Count - 1 && elements[elementIndex + 1].MinimumWorldLevel <= DifficultyHandler.WorldLevel)
                 {
                     float randomFromZeroToOne = Random.Range(0f, 1f);
-                    float MinVar = 1 - (1 / Mathf.Pow(1.5f, DifficultyHandler.LootQualityModifier));
-                    if (randomFromZeroToOne > MinVar)
+                    float upgradeChance = 1 - (1 / Mathf.Pow(1.5f, DifficultyHandler.LootQualityModifier));
+                    if (randomFromZeroToOne > upgradeChance)
                     {
                         break;
                     }

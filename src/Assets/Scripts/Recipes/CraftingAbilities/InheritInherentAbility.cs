@@ -26,10 +26,10 @@ namespace Synthesis.Recipes.CraftingAbilities
             storedSynergy = synergyUI;
             parentForNewUI = synergyUI.transform;
 
-            RecipeRequirement r = Instantiate(requiredItemType);
-            r.MinimumInherents = 1;
+            RecipeRequirement requirement = Instantiate(requiredItemType);
+            requirement.MinimumInherents = 1;
             instance = Instantiate(extraIngedientSelectionUIPrefab, parentForNewUI);
-            instance.GetComponent<ExtraIngredientSelectionUI>().SetUI(r, item, ItemSelectCallback);
+            instance.GetComponent<ExtraIngredientSelectionUI>().SetUI(requirement, item, ItemSelectCallback);
             storedItem = item;
             storedSynergy.GetComponent<Library.UI.EscapeToBack>().OnEscape += OnBack;
         }

@@ -80,15 +80,15 @@ namespace Synthesis.Recipes.UI
                 currentCategoryIndex = -1;
                 return;
             }
-            var allItems = new List<Item>();
+            var matchingItems = new List<Item>();
             foreach (var item in InventoryObject.Instance.ItemsInInventory)
             {
                 if (category.Matches(item) && !AdventureParty.PlayerParty.Instance.ItemIsEquipped(item))
                 {
-                    allItems.Add(item);
+                    matchingItems.Add(item);
                 }
             }
-            grid.SetUI(allItems, SelectIngredient, IsSelected, InspectIngredient);
+            grid.SetUI(matchingItems, SelectIngredient, IsSelected, InspectIngredient);
         }
 
         bool IsSelected(Item item)
@@ -121,9 +121,9 @@ namespace Synthesis.Recipes.UI
             selectedIngredientCategoryOf[item.TargetInventoryItem] = currentCategoryIndex;
             SynthesisItem.Ingredients.Add(item.TargetInventoryItem);
             var requirementTotal = 0;
-            foreach (var roll in recipe.Requirements)
+            foreach (var requirementPair in recipe.Requirements)
             {
-                requirementTotal += roll.Quantity;
+                requirementTotal += requirementPair.Quantity;
             }
             if (requirementTotal == selectedIngredients.Count)
             {

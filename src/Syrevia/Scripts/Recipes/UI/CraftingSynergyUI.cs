@@ -141,21 +141,21 @@ namespace Synthesis.Recipes.UI {
     private void SelectAssistant(AdventureParty.AdventurePartyMember assistant) {
       assistantIndex = assistantList.FindIndex(obj => obj == assistant);
       originalAssistantIndex = assistantIndex;
-      List<CraftingAbility> eAbilities = new List<CraftingAbility>();
+      List<CraftingAbility> unlockedAbilities = new List<CraftingAbility>();
       foreach (AdventureParty.AdventurePartyMember.CraftingAbilityUnlock unlock in assistant.AbilityUnlocks) {
-        if (unlock.requiredFriendshipLevel <= assistant.FriendshipLevel) eAbilities.Add(unlock.ability);
+        if (unlock.requiredFriendshipLevel <= assistant.FriendshipLevel) unlockedAbilities.Add(unlock.ability);
       }
-      abilityUI.SetUI(eAbilities, PreviewUISet, CurrentItem, assistant.FaceIcon);
+      abilityUI.SetUI(unlockedAbilities, PreviewUISet, CurrentItem, assistant.FaceIcon);
     }
 
     public void SelectAssitant(int indexChange) {
       assistantIndex = ((assistantIndex + indexChange) % assistantList.Count + assistantList.Count) % assistantList.Count;
       AdventureParty.AdventurePartyMember targetAssistant = assistantList[assistantIndex];
-      List<CraftingAbility> eAbilities = new List<CraftingAbility>();
+      List<CraftingAbility> unlockedAbilities = new List<CraftingAbility>();
       foreach (AdventureParty.AdventurePartyMember.CraftingAbilityUnlock unlock in targetAssistant.AbilityUnlocks) {
-        if (unlock.requiredFriendshipLevel <= targetAssistant.FriendshipLevel) eAbilities.Add(unlock.ability);
+        if (unlock.requiredFriendshipLevel <= targetAssistant.FriendshipLevel) unlockedAbilities.Add(unlock.ability);
       }
-      abilityUI.SetUI(eAbilities, PreviewUISet, CurrentItem, targetAssistant.FaceIcon);
+      abilityUI.SetUI(unlockedAbilities, PreviewUISet, CurrentItem, targetAssistant.FaceIcon);
     }
 
     public void ResetAssistant() => assistantIndex = originalAssistantIndex;

@@ -24,8 +24,8 @@ namespace Synthesis.Affix.UI
 
         private void OnClick(InventoryItemElement element)
         {
-            GameObject ingredients = Instantiate(affixIngredientSelectPrefab, transform);
-            ingredients.GetComponent<AffixIngredientSelectUI>().SetUI(element.TargetInventoryItem, detailUI);
+            GameObject ingredientSelectUI = Instantiate(affixIngredientSelectPrefab, transform);
+            ingredientSelectUI.GetComponent<AffixIngredientSelectUI>().SetUI(element.TargetInventoryItem, detailUI);
         }
     }
 }

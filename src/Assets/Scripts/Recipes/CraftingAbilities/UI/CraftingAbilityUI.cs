@@ -24,11 +24,11 @@ namespace Synthesis.Recipes.CraftingAbilities.UI
             {
                 Destroy(g);
             }
-            foreach (CraftingAbility cA in abilities)
+            foreach (CraftingAbility ability in abilities)
             {
                 GameObject instance = Instantiate(craftingAbilityElement, craftingAbilityParent);
                 elements.Add(instance);
-                instance.GetComponent<CraftingAbilityElement>().SetUI(cA, callbackForElements, synthesisItem);
+                instance.GetComponent<CraftingAbilityElement>().SetUI(ability, callbackForElements, synthesisItem);
             }
 
             assistantIcon.sprite = assistantSprite;

@@ -77,17 +77,17 @@ namespace Synthesis.Recipes.CraftingAbilities.UI
             {
                 if (ignoreList != null)
                 {
-                    bool breakLoop = false;
+                    bool isIgnored = false;
                     
-                    foreach (Item i in ignoreList)
+                    foreach (Item ignoredItem in ignoreList)
                     {
-                        if (i == item)
+                        if (ignoredItem == item)
                         {
-                            breakLoop = true;
+                            isIgnored = true;
                             break;
                         }
                     }
-                    if (breakLoop) continue;
+                    if (isIgnored) continue;
                     
                 }
                 if (category.Matches(item))
