@@ -56,7 +56,7 @@ namespace GameTime
 
         private void Simplify()
         {
-            int daysAdded = (int)(hours / 24);
+            int daysAdded = hours / 24;
             days += daysAdded;
             pureDays += daysAdded;
 
@@ -68,7 +68,7 @@ namespace GameTime
                 months++;
             }
 
-            years += (int)(months / 12);
+            years += months / 12;
             months %= 12;
         }
 

@@ -11,27 +11,27 @@ namespace Overworld.ArtSupport
         [SerializeField] private float awayAmount;
         [SerializeField] private float distance;
 
-        private float psuedoMax => max - min;
+        private float alphaRange => max - min;
 
         float timer;
 
         // Update is called once per frame
         void Update()
         {
-            var temp = GetComponentInChildren<Renderer>().material.color;
+            var currentColor = GetComponentInChildren<Renderer>().material.color;
             if((PlayerController.Instance.transform.position - transform.position).sqrMagnitude > distance * distance)
             {
-                GetComponentInChildren<Renderer>().material.color = new Color(temp.r, temp.g, temp.b, awayAmount);
+                GetComponentInChildren<Renderer>().material.color = new Color(currentColor.r, currentColor.g, currentColor.b, awayAmount);
                 return;
             }
             timer += speed * Time.deltaTime;
-            if(timer % (psuedoMax * 2) > psuedoMax)
+            if(timer % (alphaRange * 2) > alphaRange)
             {
-                GetComponentInChildren<Renderer>().material.color = new Color(temp.r, temp.g, temp.b, min + psuedoMax - timer % psuedoMax);
+                GetComponentInChildren<Renderer>().material.color = new Color(currentColor.r, currentColor.g, currentColor.b, min + alphaRange - timer % alphaRange);
             }
             else
             {
-                GetComponentInChildren<Renderer>().material.color = new Color(temp.r, temp.g, temp.b, min + timer % psuedoMax);
+                GetComponentInChildren<Renderer>().material.color = new Color(currentColor.r, currentColor.g, currentColor.b, min + timer % alphaRange);
             }
         }
     }

@@ -96,18 +96,18 @@ namespace Inventory.UI
             {
                 currentItemList.Reverse();
             }
-            foreach(GameObject gameObject in currentItemList)
+            foreach(GameObject element in currentItemList)
             {
-                gameObject.transform.SetAsLastSibling();
+                element.transform.SetAsLastSibling();
             }
             lastIndex = value;
         }
 
         private void PopulateList(System.Predicate<Item> IsPreSelected)
         {
-            foreach(GameObject obj in currentItemList)
+            foreach(GameObject element in currentItemList)
             {
-                Destroy(obj);
+                Destroy(element);
             }
             currentItemList.Clear();
             foreach(Item item in baseItemList)

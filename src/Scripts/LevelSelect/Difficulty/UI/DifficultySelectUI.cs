@@ -29,11 +29,11 @@ namespace LevelSelect.Difficulty.UI
         {
             this.levelId = levelNameId;
             levelNameField.GetComponent<I2.Loc.Localize>().Term = levelNameId;
-            foreach(var obj in levelPortraits)
+            foreach(var portrait in levelPortraits)
             {
-                if(obj.name == levelNameId)
+                if(portrait.name == levelNameId)
                 {
-                    obj.SetActive(true);
+                    portrait.SetActive(true);
                 }
             }
         }

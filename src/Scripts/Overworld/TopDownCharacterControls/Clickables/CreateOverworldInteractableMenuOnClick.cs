@@ -27,13 +27,13 @@ namespace Overworld.TopDownCharacterControls.Clickables
             if ((player.transform.position - transform.position).sqrMagnitude < distance * distance)
             {
                 menuInstance = Instantiate(menuPrefab);
-                var tempActions = new List<UnityAction>();
-                tempActions.AddRange(Actions);
-                tempActions.Add(ExitMenu);
-                var tempNames = new List<string>();
-                tempNames.AddRange(ButtonNames);
-                tempNames.Add("menu.exit");
-                menuInstance.GetComponent<OverworldInteractableMenu>().SetUI(tempActions, tempNames);
+                var menuActions = new List<UnityAction>();
+                menuActions.AddRange(Actions);
+                menuActions.Add(ExitMenu);
+                var menuButtonNames = new List<string>();
+                menuButtonNames.AddRange(ButtonNames);
+                menuButtonNames.Add("menu.exit");
+                menuInstance.GetComponent<OverworldInteractableMenu>().SetUI(menuActions, menuButtonNames);
                 EscapeToBack escape = menuInstance.GetComponent<EscapeToBack>();
                 escape.OnEscape += ExitMenu;
                 onDoneCallback = onDone;

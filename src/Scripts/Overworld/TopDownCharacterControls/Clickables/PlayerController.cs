@@ -31,9 +31,9 @@ namespace Overworld.TopDownCharacterControls
             }
             else
             {
-                var hitz = Physics.RaycastAll(aimCamera.ScreenPointToRay(Input.mousePosition + Vector3.forward), 1000000f).ToList();
-                hitz.OrderBy(hit => hit.distance);
-                foreach (var hit in hitz.OrderBy(hit => hit.distance)) {
+                var hits = Physics.RaycastAll(aimCamera.ScreenPointToRay(Input.mousePosition + Vector3.forward), 1000000f).ToList();
+                hits.OrderBy(hit => hit.distance);
+                foreach (var hit in hits.OrderBy(hit => hit.distance)) {
                     if (hit.transform == null)
                     {
                         return;
