@@ -234,8 +234,6 @@ public class CraftingTests : HostTest, System.IDisposable
         return s;
     }
 
-    // ---- one test per job
-
     [Fact]
     public void CategoryListsUnlockedMatchingRecipesHoverShowsOneAndAClickOpensItsIngredients()
     {
@@ -386,8 +384,6 @@ public class CraftingTests : HostTest, System.IDisposable
         Assert.Equal(new[] { sword, gem1, rock }, InventoryObject.Instance.ItemsInInventory);
         Assert.False(affix);
     }
-
-    // ---- the rules the jobs rest on
 
     [Fact]
     public void ColoursAddUpQualityAveragesAndItemsPastTheCostBudgetCountForNothing()
